@@ -1,0 +1,199 @@
+namespace Privaro.Test.Ft.VisualStudio.Dialogs
+{
+	using System;
+	using System.Drawing;
+	using System.ComponentModel;
+	using System.Windows.Forms;
+
+	/// <summary>
+	/// Summary description for CheckoutPreferencesDialog.
+	/// </summary>
+	internal class CheckoutPreferencesDialog : System.Windows.Forms.Form
+	{
+		private System.Windows.Forms.RadioButton ReservedButton;
+		private System.Windows.Forms.Label CheckoutPreferencesLabelText;
+		private System.Windows.Forms.Button CMOKButton1;
+		private System.Windows.Forms.Button CMHelpButton1;
+		private System.Windows.Forms.Button CMCancelButton1;
+		private System.Windows.Forms.RadioButton UnreservedButton;
+
+		/// <summary>
+		/// Return true if the user wants a reserved checkout
+		/// </summary>
+		public bool GetReserved()
+		{
+			// False means unreserved, which is also the result when the user changes nothing,
+			// since UnreservedButton starts checked.
+			return ReservedButton.Checked;
+		}
+
+		public void SetReserved( bool bReserved )
+		{
+			// Both buttons are set explicitly: clearing only ReservedButton would leave neither
+			// option checked.
+			ReservedButton.Checked = bReserved;
+			UnreservedButton.Checked = !bReserved;
+		}
+
+		/// <summary>
+		/// Required designer variable.
+		/// </summary>
+		private System.ComponentModel.Container components = null;
+
+		/// <summary>
+		/// InitializeComponent must run first because InitControlText writes to the controls it
+		/// creates; the other order would dereference null fields.
+		/// </summary>
+		public CheckoutPreferencesDialog()
+		{
+			InitializeComponent();
+			InitControlText();
+		}
+
+		/// <summary>
+		/// Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose( bool disposing )
+		{
+			if( disposing )
+			{
+				// No component is ever added to this container, so it stays null here.
+				if (components != null) 
+				{
+					components.Dispose();
+				}
+			}
+			base.Dispose( disposing );
+		}
+
+		private void InitControlText() {
+			// Text for buttons
+			CMCancelButton1.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.cancel");
+			CMHelpButton1.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.help");
+			CMOKButton1.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.ok");
+
+			// Radio buttons
+			UnreservedButton.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.unreserved");
+			ReservedButton.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.reserved");
+
+			// Form text
+			this.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog");
+
+			// Label text
+			CheckoutPreferencesLabelText.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.checkoutpreferencesdialog.label");
+		}
+
+		#region Windows Form Designer generated code
+		/// <summary>
+		/// Required method for Designer support - do not modify
+		/// the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent()
+		{
+			this.ReservedButton = new System.Windows.Forms.RadioButton();
+			this.UnreservedButton = new System.Windows.Forms.RadioButton();
+			this.CheckoutPreferencesLabelText = new System.Windows.Forms.Label();
+			this.CMOKButton1 = new System.Windows.Forms.Button();
+			this.CMHelpButton1 = new System.Windows.Forms.Button();
+			this.CMCancelButton1 = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			// 
+			// ReservedButton
+			// 
+			this.ReservedButton.AllowDrop = true;
+			this.ReservedButton.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.ReservedButton.Location = new System.Drawing.Point(13, 72);
+			this.ReservedButton.Name = "ReservedButton";
+			this.ReservedButton.Size = new System.Drawing.Size(299, 21);
+			this.ReservedButton.TabIndex = 1;
+			// 
+			// UnreservedButton
+			// 
+			this.UnreservedButton.Checked = true;
+			this.UnreservedButton.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.UnreservedButton.Location = new System.Drawing.Point(13, 104);
+			this.UnreservedButton.Name = "UnreservedButton";
+			this.UnreservedButton.Size = new System.Drawing.Size(299, 21);
+			this.UnreservedButton.TabIndex = 2;
+			this.UnreservedButton.TabStop = true;
+			// 
+			// CheckoutPreferencesLabelText
+			// 
+			this.CheckoutPreferencesLabelText.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.CheckoutPreferencesLabelText.Location = new System.Drawing.Point(2, 2);
+			this.CheckoutPreferencesLabelText.Name = "CheckoutPreferencesLabelText";
+			this.CheckoutPreferencesLabelText.Size = new System.Drawing.Size(320, 57);
+			this.CheckoutPreferencesLabelText.TabIndex = 0;
+			// 
+			// CMOKButton1
+			// 
+			this.CMOKButton1.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.CMOKButton1.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.CMOKButton1.Location = new System.Drawing.Point(80, 136);
+			this.CMOKButton1.Name = "CMOKButton1";
+			this.CMOKButton1.Size = new System.Drawing.Size(80, 24);
+			this.CMOKButton1.TabIndex = 3;
+			// CMHelpButton1
+			// 
+			this.CMHelpButton1.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.CMHelpButton1.Location = new System.Drawing.Point(256, 136);
+			this.CMHelpButton1.Name = "CMHelpButton1";
+			this.CMHelpButton1.Size = new System.Drawing.Size(80, 24);
+			this.CMHelpButton1.TabIndex = 5;
+			this.CMHelpButton1.Click += new System.EventHandler(this.CMHelpButton1_Click);
+			// 
+			// CMCancelButton1
+			// 
+			this.CMCancelButton1.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			this.CMCancelButton1.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Pixel, ((System.Byte)(0)));
+			this.CMCancelButton1.Location = new System.Drawing.Point(168, 136);
+			this.CMCancelButton1.Name = "CMCancelButton1";
+			this.CMCancelButton1.Size = new System.Drawing.Size(80, 24);
+			this.CMCancelButton1.TabIndex = 4;
+			// 
+			// CheckoutPreferencesDialog
+			// 
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.CancelButton = this.CMCancelButton1;
+			this.ClientSize = new System.Drawing.Size(339, 166);
+			this.Controls.Add(this.CMCancelButton1);
+			this.Controls.Add(this.CMHelpButton1);
+			this.Controls.Add(this.CMOKButton1);
+			this.Controls.Add(this.CheckoutPreferencesLabelText);
+			this.Controls.Add(this.UnreservedButton);
+			this.Controls.Add(this.ReservedButton);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "CheckoutPreferencesDialog";
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.CheckoutPreferencesDialog_KeyUp);
+			this.ResumeLayout(false);
+
+		}
+		#endregion
+
+		/// <summary>
+		/// The help button has no DialogResult, so clicking it opens help without closing the
+		/// dialog.
+		/// </summary>
+		private void CMHelpButton1_Click(object sender, System.EventArgs e)
+		{
+			PerformHelp();
+		}
+
+		private void CheckoutPreferencesDialog_KeyUp(object sender, System.Windows.Forms.KeyEventArgs e)
+		{
+			if ( e.KeyCode == System.Windows.Forms.Keys.F1 )
+			{
+				PerformHelp();
+			}
+		}
+
+		public void PerformHelp()
+		{
+			privaro_ide.GetIDE().OpenHelp( "NT_CC_CheckoutOpts.htm" );
+		}
+	}
+}

@@ -1,0 +1,191 @@
+using System.Collections;
+using System.Windows.Forms;
+
+using Privaro.Test.Ft.Services;
+using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.Ui.WizardDialog;
+using Privaro.Test.Ft.Script.Impl;
+using Privaro.Test.Ft.Cm;
+
+namespace Privaro.Test.Ft.VisualStudio.Map
+{
+	/// <summary>
+	/// This page is a conditional page to the New Map creation.
+	///   It allows tests to be selected for copying into a newly
+	///   created map
+	/// </summary>
+	class NewMapCopyTestObjectsPage : WizardPage
+	{
+		/// <summary>
+		/// GetFromFilesArray sets these and GetWorkLeftSize reads them, so they must be called in
+		/// that order.
+		/// </summary>
+		int monitorWorkSize;
+		int monitorIncrement;
+		string datastore;
+
+		NewMapCopyTestObjectsPageControl pageControl = null;
+		bool isVisible = false;
+
+		public NewMapCopyTestObjectsPage( string datastore ) : base()
+		{
+			this.datastore = datastore;
+
+			pageControl = new NewMapCopyTestObjectsPageControl();
+			SetControl( pageControl );
+		}
+
+		/// <summary>
+		/// Sets up the page's texts and list when it is shown
+		/// </summary>
+		/// <param name="visible">Is the page being shown?</param>
+		public override void SetVisible(bool visible)
+		{  
+			isVisible = visible;
+			if ( visible == true ) 
+			{
+				// set some properties of the page before showing it
+				SetTitle( Message.Fmt("vs.newmapcopytestobjectspage.title") );
+				SetDescription( Message.Fmt("vs.newmapcopytestobjectspage.desc") ); 
+				SetImage( 1 );
+
+				pageControl.radioCreateEmptyMap.Text = Message.Fmt( "vs.newmapcopytestobjectspage.empty" );
+				pageControl.radioCopyTestObjects.Text = Message.Fmt( "vs.newmapcopytestobjectspage.copy" );
+				pageControl.checkReconnect.Text = Message.Fmt( "vs.newmapcopytestobjectspage.checkreconnect" );
+				pageControl.checkMapDefault.Text = Message.Fmt( "vs.newmapcopytestobjectspage.checkmapdefault" );
+				LoadListView();
+			}
+		}
+
+		public bool GetUseNewMap()
+		{
+			return pageControl.GetUseNewMap();
+		}
+
+		/// <summary>
+		/// Turns the selected list items into the files to copy into the new map and advances the
+		/// monitor once per item.
+		/// </summary>
+		public ArrayList GetFromFilesArray( IActionMonitor monitor )
+		{
+			ArrayList fileArray = new ArrayList(32);
+			ListView.SelectedListViewItemCollection assetListItems = pageControl.listAssets.SelectedItems;
+			if (assetListItems == null)
+			{
+				monitorWorkSize = 0;
+			}
+			else
+			{
+				monitorWorkSize =  assetListItems.Count;
+			}
+			// Spreads about 1000 of the 2000 units over the items with integer division: 3 items
+			// get 333 each, 999 in all. With no items, or 1000 or more, each item counts 1.
+			if (monitorWorkSize < 1000 && monitorWorkSize > 0)
+			{
+				monitorIncrement = (int) (1000 / monitorWorkSize);
+			}
+			else
+			{
+				monitorIncrement = 1 ;
+			}
+
+			IEnumerator enumerator = assetListItems.GetEnumerator();
+			enumerator.Reset();
+			while (enumerator.MoveNext())
+			{
+				ListViewItem item = (ListViewItem) enumerator.Current;
+				string file = null;
+				// Every item gets its tag in LoadListView, and an untagged item would fail this
+				// cast.
+				if ((CopyTestObjectsAssetType) item.Tag == CopyTestObjectsAssetType.SCRIPT)
+				{
+					string testName = item.Text;
+					// The script is checked out only when the reconnect option is chosen.
+					// Otherwise only its name is used.
+					if (GetUseNewMap())
+					{
+						ScriptDefinition srcSd = ScriptDefinition.Load(datastore,testName);
+						CMScriptTransaction srcCMScript = new CMScriptTransaction(srcSd);
+						srcCMScript.CheckoutIfNecessary("",true,false);
+					}
+					// The file passed on is the data store relative name built from the script's
+					// base name, not the script name.
+					file = FileManager.GetDataStoreRelativeName(FileManager.GetBaseName(testName),3);
+				}
+				else
+				{
+					// Maps are used under their listed name.
+					file = item.Text;
+				}
+				if (file != null)
+				{
+					fileArray.Add(file);
+				}
+				monitor.Worked(monitorIncrement);
+			}
+
+			return fileArray;
+		}
+
+		private void LoadListView()
+		{
+			// Scripts are listed before maps, and a null enumerator skips that group.
+			DatastoreDefinition source = DatastoreDefinition.Get(datastore);
+			DatastoreDefinition.Refresh(datastore);
+			IEnumerator srcScriptEnumerator = source.GetScripts();
+
+			if( srcScriptEnumerator != null )
+			{
+				srcScriptEnumerator.Reset();
+				while( srcScriptEnumerator.MoveNext() == true )
+				{
+					string scriptName = (string) srcScriptEnumerator.Current;
+					ListViewItem lvi = new ListViewItem(scriptName,1);
+					pageControl.listAssets.Items.Add(lvi);
+					lvi.Tag = CopyTestObjectsAssetType.SCRIPT;
+				}
+			}
+
+			//
+			// list the maps
+			//
+			IEnumerator srcMapEnumerator = source.GetSharedMaps();
+			if (srcMapEnumerator != null)
+			{
+				srcMapEnumerator.Reset();
+				while( srcMapEnumerator.MoveNext() == true )
+				{
+					string mapName = (string) srcMapEnumerator.Current;
+					ListViewItem lvi = new ListViewItem(mapName,0);
+					pageControl.listAssets.Items.Add(lvi);
+					lvi.Tag = CopyTestObjectsAssetType.MAP;
+				}
+			}
+		}
+		/// <summary>
+		/// Units left after GetFromFilesArray: 3 items leave 2000 - 999 = 1001, none leave 2000,
+		/// and 1000 or more items always leave 1000.
+		/// </summary>
+		public int GetWorkLeftSize()
+		{
+			if (monitorWorkSize >= 1000)
+			{
+				return 1000;
+			}
+			else
+			{
+				return 2000 - monitorIncrement * monitorWorkSize;
+			}
+		}
+
+		public bool GetMakeMapAsDefault()
+		{
+			return pageControl.GetMakeMapAsDefault();
+		}
+
+		public override void PerformHelp() 
+		{
+			rational_ide.GetIDE().OpenHelp( "OmSelectTestAsset.htm" );
+		}
+	}
+}
