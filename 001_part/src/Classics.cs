@@ -2,7 +2,7 @@
 
 using Privaro.Test.Ft.Object.Interfaces;
 using Privaro.Test.Ft.Script;
-using Privaro.Test.Ft.VP;
+using Privaro.Test.Ft.Vp;
 
 #endregion
 

@@ -17,12 +17,12 @@ namespace Privaro.Test.Ft.VisualStudio {
 				return;
 			}
 			try {
-				privaro_ft_client ftclient = FtClientManager.GetClient("", false);
-				privaro_ide ide = privaro_ide.GetIDE();
+				rational_ft_client ftclient = FtClientManager.GetClient("", false);
+				rational_ide ide = rational_ide.GetIDE();
 				ide.SetOperationStarted();
 				ftclient.EditApplications("", true);
 			} catch (Exception e) {
-				privaro_ide.GetIDE().SetOperationCompleted();
+				rational_ide.GetIDE().SetOperationCompleted();
 				uimsg.ShowThrowableAsError(e);
 			}
 		}

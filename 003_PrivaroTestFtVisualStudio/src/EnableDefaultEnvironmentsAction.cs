@@ -15,7 +15,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 			try {
 				// Sets the foreground lock timeout to zero before enabling environments.
 				Sys.OperatingSystem.SetForegroundLockTimeout(0);
-				Application.privaro_ft_client ftclient = Application.FtClientManager.GetClient("", false);
+				Application.rational_ft_client ftclient = Application.FtClientManager.GetClient("", false);
 				int count = ftclient.GetDefaultEnvironmentsCount();
 				if (count > 0) {
 					//  Set the size of the envs

@@ -9,7 +9,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 
 		public void Run() {
 			try {
-				Application.privaro_ft_client ftclient = Application.FtClientManager.GetClient("", false);
+				Application.rational_ft_client ftclient = Application.FtClientManager.GetClient("", false);
 			    // Any failure is reported with the same message key as enabling default
 			    // environments.
 			    ftclient.EnableDefaultJRE();

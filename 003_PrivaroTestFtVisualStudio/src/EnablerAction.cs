@@ -16,13 +16,13 @@ namespace Privaro.Test.Ft.VisualStudio {
 				return;
 			}
 			try {
-				privaro_ft_client ftclient = FtClientManager.GetClient("", false);
-				privaro_ide ide = privaro_ide.GetIDE();
+				rational_ft_client ftclient = FtClientManager.GetClient("", false);
+				rational_ide ide = rational_ide.GetIDE();
 				ide.SetOperationStarted();
 				ftclient.EnableEnvironment("", true);
 			} catch (Exception e) {
 				// Completion is signalled here only when enabling throws.
-				privaro_ide.GetIDE().SetOperationCompleted();
+				rational_ide.GetIDE().SetOperationCompleted();
 				uimsg.ShowThrowableAsError(e);
 			}
 		}

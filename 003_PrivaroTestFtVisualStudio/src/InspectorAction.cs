@@ -11,9 +11,9 @@ namespace Privaro.Test.Ft.VisualStudio {
 		}
 
 		public void Run() {
-			privaro_ide ide = privaro_ide.GetIDE();
+			rational_ide ide = rational_ide.GetIDE();
 			ide.SetOperationStarted();
-			privaro_ft_client ftclient = FtClientManager.GetClient("", false);
+			rational_ft_client ftclient = FtClientManager.GetClient("", false);
 			ftclient.RunTestObjectInspectorTool(true);
 			ide.SetOperationCompleted();
 		}

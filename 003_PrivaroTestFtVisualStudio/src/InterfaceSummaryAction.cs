@@ -13,7 +13,7 @@ internal class InterfaceSummaryAction {
 	}
 
 	public void Run() {
-		InterfaceSummaryHelpService service= new InterfaceSummaryHelpService(Privaro.Test.Ft.VisualStudio.privaro_ide.GetIDE(), new UIMessage());
+		InterfaceSummaryHelpService service= new InterfaceSummaryHelpService(Privaro.Test.Ft.VisualStudio.rational_ide.GetIDE(), new UIMessage());
 		// The argument order here is script, object, datastore, unlike the constructor.
 		service.ShowHelp(script, testObjectName, datastore);
 	}

@@ -10,12 +10,11 @@ using System.IO;
 
 using Privaro.Test.Ft.Sys;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.VPException;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.VisualStudio.Script;
-using Privaro.Test.Ft.VisualStudio.Tree;
 namespace Privaro.Test.Ft.VisualStudio {
 	using OperatingSystem = Privaro.Test.Ft.Sys.OperatingSystem;	// resolve ambiguitiy
 
@@ -486,7 +485,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 			ClzRecordNewScript crns = new ClzRecordNewScript(datastore, script, fHasDatastore);
 			// The command runs on a separate thread so this call returns without waiting for the
 			// wizard.
-			Thread t = new Thread(new ThreadStart(crns.Run));
+			System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(crns.Run));
 			t.Start();
 		}
 
@@ -507,7 +506,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 			}
 
 			ClzCreateNewScript ccns = new ClzCreateNewScript(datastore, fHasDatastore);
-			Thread t = new Thread(new ThreadStart(ccns.Run));
+			System.Threading.Thread t = new System.Threading.Thread(new ThreadStart(ccns.Run));
 			t.Start();
 		}
 

@@ -20,7 +20,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 		{
 			UIMessage monitor= new UIMessage();
 			// Errors are reported through the UIMessage passed to the service.
-			new HighlightService(privaro_ide.GetIDE(), monitor).Run(datastore, scriptName, testObjectName);
+			new HighlightService(rational_ide.GetIDE(), monitor).Run(datastore, scriptName, testObjectName);
 		}
 
 		string datastore;

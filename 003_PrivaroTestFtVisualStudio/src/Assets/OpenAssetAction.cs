@@ -20,13 +20,13 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 		public void Run() {
 			// Serializes concurrent runs on the same action so start and completion calls pair up.
 			lock (this) {
-				privaro_ide.GetIDE().SetOperationStarted();
+				rational_ide.GetIDE().SetOperationStarted();
 				EditFileDelegate();
 			}
 		}
 
 		void EditFileDelegate() {
-			privaro_ft_client client= FtClientManager.GetClient(datastore, false);
+			rational_ft_client client= FtClientManager.GetClient(datastore, false);
 			try {
 				client.EditFile(filename, mapId, script);
 			} catch (Exception e) {
@@ -34,7 +34,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 			} finally {
 				// Always marks the operation completed, matching the start call in Run even when
 				// editing fails.
-				privaro_ide.GetIDE().SetOperationCompleted();
+				rational_ide.GetIDE().SetOperationCompleted();
 			}
 		}
 

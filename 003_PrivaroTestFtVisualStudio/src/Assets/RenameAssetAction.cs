@@ -26,7 +26,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				new UIMessage().ShowError(message);
 				// After the error has been shown, the exception still stops the caller; nothing
 				// has been renamed yet.
-				throw new PrivaroTestException(message);
+				throw new RationalTestException(message);
 			}
 
 			UIFeedback monitor= new UIFeedback();

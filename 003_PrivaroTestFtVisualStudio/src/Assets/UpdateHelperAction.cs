@@ -32,7 +32,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
  				scriptName= scriptName.Trim(new char[] {'.'});
  				scriptPath= scriptName;
 
-	 			privaro_ft_client client= FtClientManager.GetClient(testDirPath, false);
+	 			rational_ft_client client= FtClientManager.GetClient(testDirPath, false);
 	 			try {
 					client.RecreateHelper(scriptPath);
 	 			} catch (Exception e) {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Services;
 using System.Runtime.InteropServices;

@@ -3,12 +3,8 @@ using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
-using Privaro.Test.Ft.Script.Common.Configuration;
-using Privaro.Test.Ft.Network;
-using Privaro.Test.Ft.Controller.Arguments;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.VisualStudio;
-using Privaro.Test.Ft.VisualStudio.Connect;
 using Privaro.Test.Ft.Script;
 using EnvDTE;
 
@@ -63,8 +59,8 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			    throw new RationalTestException("Unable to complete the current operation because of an internal error.");
             }
 
-			// The DTE reports the main window handle as an int, which is wrapped here as IntPtr.
-			return new IntPtr(m_DTE.MainWindow.HWnd);			
+			// The DTE reports the main window handle as an IntPtr.
+			return m_DTE.MainWindow.HWnd;			
 		}
 	}	
 }

@@ -3,13 +3,10 @@ using System.IO;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
-using Privaro.Test.Ft.Script.Common.Configuration;
-using Privaro.Test.Ft.Network;
-using Privaro.Test.Ft.Controller.Arguments;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.VisualStudio;
-using Privaro.Test.Ft.VisualStudio.Connect;
 using Privaro.Test.Ft.Script;
 using Privaro.Test.Ft.Application;
 

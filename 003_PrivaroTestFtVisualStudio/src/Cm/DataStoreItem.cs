@@ -3,9 +3,9 @@ using System.Collections;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Services;
-using Privaro.Test.Ft.Vfs;
 using Privaro.Test.Ft.Script.Impl;
 using System.IO;
 

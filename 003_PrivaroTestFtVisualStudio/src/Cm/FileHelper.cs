@@ -35,7 +35,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			// Nothing happens for a file outside any datastore.
 			if (dsPath != null)
 			{
-				FtClient api = FtClientManager.GetClient(dsPath, false);
+				rational_ft_client api = FtClientManager.GetClient(dsPath, false);
 				// The helper is rebuilt from the new script name only. sOldScriptName is not
 				// passed on.
 				api.RecreateHelper(sNewScriptName);

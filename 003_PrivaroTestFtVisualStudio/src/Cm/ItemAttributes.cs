@@ -1,13 +1,11 @@
 using EnvDTE;
 using System.Windows.Forms ;
 using Privaro.Test.Ft.Cm;
-using Privaro.Test.Ft.Cmdline;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft;
-using Privaro.Test.Ft.Wscmd;
 using Privaro.Test.Ft.Script;
 using Privaro.Test.Ft.Vp;
 using Privaro.Test.Ft.VisualStudio;

@@ -1,9 +1,7 @@
 using Privaro.Test.Ft.Cm;
-using Privaro.Test.Ft.Cmdline;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft;
-using Privaro.Test.Ft.Wscmd;
 
 
 namespace Privaro.Test.Ft.VisualStudio.Cm

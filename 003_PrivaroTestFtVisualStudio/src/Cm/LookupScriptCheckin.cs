@@ -1,6 +1,5 @@
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.Datastore;
 
 namespace Privaro.Test.Ft.VisualStudio.Cm
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Cm;
-using Privaro.Test.Ft.Datastore;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Application;

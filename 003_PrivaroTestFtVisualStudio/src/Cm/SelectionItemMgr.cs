@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
-using Privaro.Test.Ft.DotNet.Wrappers;
 using Privaro.Test.Ft.Util;
 using Message = Privaro.Test.Ft.Util.Message;
 

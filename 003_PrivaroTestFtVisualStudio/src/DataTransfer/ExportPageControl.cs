@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Ui;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.Ui.Controls;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Ui.WizardDialog;

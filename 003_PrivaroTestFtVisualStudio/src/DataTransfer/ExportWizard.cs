@@ -1,8 +1,8 @@
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Ui;
-using Privaro.Test.Ft.Ui.Controls;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using System;
 using System.Windows.Forms;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.Script.Impl;

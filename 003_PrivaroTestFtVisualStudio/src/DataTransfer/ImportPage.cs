@@ -3,6 +3,7 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.VisualStudio.Dialogs;

@@ -4,11 +4,9 @@ using System.Collections;
 using Privaro.Test.Ft;
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Cm;
-using Privaro.Test.Ft.CmEx;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
-using Privaro.Test.Ft.VisualStudio.Forms.Explorerbar;
 using Privaro.Test.Ft.Util;
 
 namespace Privaro.Test.Ft.VisualStudio.DataTransfer
@@ -44,7 +42,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		/// </summary>
 		public override bool PerformFinish()
 		{			
-			privaro_ide.GetIDE().SetOperationStarted();
+			rational_ide.GetIDE().SetOperationStarted();
 			mainPage.SavePersistentValues();
 			string importFileName = mainPage.GetImportFileName();
 			string[] selectedFiles = importOverwritePage.GetSelectedFilesArray();			
@@ -61,12 +59,12 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 			}
 			catch(Exception e)
 			{
-				privaro_ide.GetIDE().SetOperationCompleted();
+				rational_ide.GetIDE().SetOperationCompleted();
 				new UIMessage().ShowThrowableAsErrorDetail(Message.Fmt("vs.importwizard.operation_failed"), e);
 				return false;
 			}
-			privaro_ide.GetIDE().SetOperationCompleted();
-			privaro_ide.GetIDE().Refresh(selectedFiles);
+			rational_ide.GetIDE().SetOperationCompleted();
+			rational_ide.GetIDE().Refresh(selectedFiles);
 			return true;
 		}
 	          

@@ -2,11 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Privaro.Test.Ft;
-using Privaro.Test.Ft.CmEx;
-using Privaro.Test.Ft.Vfs;
-using Privaro.Test.Ft.Vfs.Commands;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.VisualStudio.Forms.Explorerbar;
+using Message = Privaro.Test.Ft.Util.Message;
 
 namespace Privaro.Test.Ft.VisualStudio.Dialogs
 {
@@ -235,7 +232,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 
 		public void PerformHelp()
 		{
-			privaro_ide.GetIDE().OpenHelp("Nt_CC_CheckinOpts.htm");
+			rational_ide.GetIDE().OpenHelp("Nt_CC_CheckinOpts.htm");
 		}
 	}
 }

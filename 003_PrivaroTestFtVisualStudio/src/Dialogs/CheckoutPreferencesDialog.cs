@@ -193,7 +193,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 
 		public void PerformHelp()
 		{
-			privaro_ide.GetIDE().OpenHelp( "NT_CC_CheckoutOpts.htm" );
+			rational_ide.GetIDE().OpenHelp( "NT_CC_CheckoutOpts.htm" );
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using System.Windows.Forms;
 using System.Drawing;
 using Privaro.Test.Ft.VisualStudio.Cm;
@@ -483,7 +484,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 		public void PerformHelp()
 		{
 			// The topic name is fixed. The IDE's help viewer resolves it.
-			privaro_ide.GetIDE().OpenHelp("NT_CC_Details.htm");
+			rational_ide.GetIDE().OpenHelp("NT_CC_Details.htm");
 		}
 	}
 }

@@ -4,11 +4,11 @@ using System.IO;
 using System.Windows.Forms;
 using Privaro.Test.Ft;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Ui.WizardDialog;
-using Privaro.Test.Ft.Port.Environment;
 using Privaro.Test.Ft.Script.Impl;
 
 namespace Privaro.Test.Ft.VisualStudio.Dp

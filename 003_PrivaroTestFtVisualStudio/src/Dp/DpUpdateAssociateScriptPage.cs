@@ -4,10 +4,9 @@ using System.IO;
 using System.Windows.Forms;
 
 using Privaro.Test.Ft;
-using Privaro.Test.Ft.Connection;
-using Privaro.Test.Ft.Port.Environment;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.Value;
 
 using Microsoft.Win32;
@@ -18,7 +17,6 @@ using EnvDTE;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Dp;
-using Privaro.Test.Ft.VisualStudio.Ddts;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 
 using Privaro.Test.Ft.Ui;

@@ -4,6 +4,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 	using Privaro.Test.Ft.VisualStudio.Dialogs;
 	using Privaro.Test.Ft.Ui.WizardDialog;
 	using Privaro.Test.Ft.Util;
+	using Message = Privaro.Test.Ft.Util.Message;
 	using System.Windows.Forms;
 	using EnvDTE ;
 

@@ -8,6 +8,7 @@ using Privaro.Test.Ft.Datapool.Impl;
 using Privaro.Test.Ft.Ui;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 
 namespace Privaro.Test.Ft.VisualStudio.Dp 
 {

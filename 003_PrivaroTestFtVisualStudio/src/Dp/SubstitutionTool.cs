@@ -4,11 +4,8 @@ using System.Resources;
 
 using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Script;
-using Privaro.Test.Ft.Execution;
 using Privaro.Test.Ft.Services.Ide;
-using Privaro.Test.Ft.Ui.FindReplace;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.Util.Preferences;
 using Privaro.Test.Ft.Sys;
 using Privaro.Test.Ft.VisualStudio.Launcher;
 using Privaro.Test.Ft.VisualStudio.Dialogs;

@@ -2,15 +2,10 @@ using System;using System.Windows.Forms;
 using System.Resources;
 
 using Privaro.Test.Ft.VisualStudio.Folder;
-using Privaro.Test.Ft.VisualStudio.Util;
-using Privaro.Test.Ft.VisualStudio.Execution;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Script;
-using Privaro.Test.Ft.Services.Manager;
-using Privaro.Test.Ft.Execution;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.Util.Preferences;
 
 using EnvDTE;
 

@@ -4,47 +4,19 @@ using System.IO;
 using System.Resources;
 using System.ComponentModel;
 
-using com.ibm.rational.test.ft.@object.interfaces;
-using com.ibm.rational.test.ft.datapool.reference;
 using com.ibm.rational.test.lt.arm;
 
 using Privaro.Test.Ft;
-using Privaro.Test.Ft.Dlp;
-using Privaro.Test.Ft.By;
-using Privaro.Test.Ft.Asserts;
-using Privaro.Test.Ft.Web;
-using Privaro.Test.Ft.Device;
-using Privaro.Test.Ft.Java;
-using Privaro.Test.Ft.Sap;
-using Privaro.Test.Ft.Win32;
-using Privaro.Test.Ft.Dp;
-using Privaro.Test.Ft.Data;
-using Privaro.Test.Ft.Env;
-using Privaro.Test.Ft.Vu;
-using Privaro.Test.Ft.Factory;
-using Privaro.Test.Ft.Cfg;
 using Privaro.Test.Ft.Ui.WizardDialog;
-using Privaro.Test.Ft.Ui.BaseUI;
 using Privaro.Test.Ft.Ui;
-using Privaro.Test.Ft.Execution;
-using Privaro.Test.Ft.Pref;
-using Privaro.Test.Ft.Logging;
-using Privaro.Test.Ft.Design;
 using Privaro.Test.Ft.Script;
-using Privaro.Test.Ft.Object.Interfaces.TopLevel;
-using Privaro.Test.Ft.Object.Interfaces.HTML;
 using Privaro.Test.Ft.Util;
-using Privaro.Test.Ft.Util.Preferences;
+using Message = Privaro.Test.Ft.Util.Message;
 
 using EnvDTE;
-using Eclipse.Hyades.Edit.Datapool.Internal.Tasks;
 using Eclipse.Hyades.Edit;
-using Eclipse.Hyades.Asset;
 using Eclipse.Hyades.Edit.Datapool;
-using Eclipse.Hyades.Execution.Control;
-using Eclipse.Hyades.Execution.Interfaces;
 using Eclipse.Hyades.Execution.Runtime;
-using Eclipse.Hyades.Execution.Runtime.Internal;
 using Object = System.Object;
 
 namespace Privaro.Test.Ft.VisualStudio.Launcher
@@ -480,7 +452,7 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 		{
 			MergedOption dfEnable = MergedOptions.GetOption ("rt.dynamic_find_enable_option");
 			if (FtDebug.DEBUG)
-				debug.verbose("Dynamic find enable" + enableDynamicFind.Checked);
+				debug.Verbose("Dynamic find enable" + enableDynamicFind.Checked);
 			// The option is stored as soon as the box changes, whether the wizard then finishes or
 			// is cancelled.
 			if (enableDynamicFind.Checked) dfEnable.OverrideDefaultValue(true);

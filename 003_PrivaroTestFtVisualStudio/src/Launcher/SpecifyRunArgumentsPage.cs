@@ -5,6 +5,7 @@ using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 
 namespace Privaro.Test.Ft.VisualStudio.Launcher
 {

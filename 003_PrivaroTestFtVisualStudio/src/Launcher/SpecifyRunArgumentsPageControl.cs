@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using com.ibm.rational.test.lt.arm;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 
 using System.IO;
 

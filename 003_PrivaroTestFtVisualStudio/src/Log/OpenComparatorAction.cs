@@ -1,7 +1,6 @@
 using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Vp.Impl;
-using Privaro.Test.Ft.Config;
 using Privaro.Test.Ft.Sys;
 using System.IO;
 using Privaro.Test.Ft.VisualStudio.Dialogs;

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Privaro.Test.Ft.Application;
-using Privaro.Test.Ft.Config;
 using Privaro.Test.Ft.Sys;
 
 namespace Privaro.Test.Ft.VisualStudio.Log

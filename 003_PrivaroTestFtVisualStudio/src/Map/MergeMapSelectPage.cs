@@ -2,6 +2,7 @@ using System.Collections;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Cm;

@@ -1,5 +1,4 @@
 using EnvDTE;
-using Privaro.Test.Ft.Library.Project;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Vp;
@@ -7,7 +6,6 @@ using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using System;
 using System.Windows.Forms;
-using Window = Privaro.Test.Ft.VisualStudio.Dialogs.Window;
 
 namespace Privaro.Test.Ft.VisualStudio.Project {
     /// <summary>

@@ -1,5 +1,4 @@
 using EnvDTE;
-using Privaro.Test.Ft.Library.Project;
 using Privaro.Test.Ft.Script;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Services;

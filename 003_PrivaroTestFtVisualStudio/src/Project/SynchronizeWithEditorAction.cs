@@ -3,7 +3,6 @@ using EnvDTE;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using System;
 using System.IO;
-using Window = Privaro.Test.Ft.VisualStudio.Dialogs.Window;
 
 namespace Privaro.Test.Ft.VisualStudio.Project {
     /// <summary>

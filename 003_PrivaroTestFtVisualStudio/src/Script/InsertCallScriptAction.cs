@@ -8,6 +8,7 @@ using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 
 namespace Privaro.Test.Ft.VisualStudio.Script 
 {

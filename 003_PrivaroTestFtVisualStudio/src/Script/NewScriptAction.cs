@@ -7,6 +7,7 @@ using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Util;
+using Message = Privaro.Test.Ft.Util.Message;
 
 namespace Privaro.Test.Ft.VisualStudio.Script 
 {

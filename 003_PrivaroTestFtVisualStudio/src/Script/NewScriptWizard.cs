@@ -158,7 +158,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 // 267 Not sure the check of map file size is still neccessary
                 // but we keep unchange now in order to not change the code too much.
                 IDEModes ideModes = IDEModes.GetInstance();
-                privaro_ide ide = privaro_ide.GetIDE();
+                rational_ide ide = rational_ide.GetIDE();
 
                 FileInfo mapFile = null;
                 long mapFileSize = -1;

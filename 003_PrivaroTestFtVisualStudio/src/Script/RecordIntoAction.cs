@@ -77,7 +77,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 doc.Close(vsSaveChanges.vsSaveChangesYes);
 
                 IDEModes ideModes = IDEModes.GetInstance();
-                privaro_ide ide = privaro_ide.GetIDE();
+                rational_ide ide = rational_ide.GetIDE();
 
                 // 267 Get the map size in case it's too big and takes long time to open
                 ScriptDefinition definition = ScriptDefinition.GetFile(datastore, fileName);
@@ -102,7 +102,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 
                 // Reopens the script on a separate thread so this method can go on to the map
                 // step. The stored file and startLine must already be set when the thread starts.
-                Thread thread = new Thread(new ThreadStart(this.OpenDelegate));
+                System.Threading.Thread thread = new System.Threading.Thread(new ThreadStart(this.OpenDelegate));
                 thread.Start();
 
                 if (mapFileSize > 600)

@@ -8,7 +8,6 @@ namespace Privaro.Test.Ft.VisualStudio.Script
     using Privaro.Test.Ft.Services.Ide;
     using Privaro.Test.Ft.Util;
     using Privaro.Test.Ft.VisualStudio.Project;
-    using Privaro.Test.Ft.VisualStudio.Services;
     using Privaro.Test.Ft.Ui.WizardDialog;
 
     /// <summary>
@@ -109,7 +108,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 
         public override void PerformHelp()
         {
-            privaro_ide.GetIDE().OpenHelp("SelectTestObjectMapHelp.htm");
+            rational_ide.GetIDE().OpenHelp("SelectTestObjectMapHelp.htm");
         }
 
         /// <summary>

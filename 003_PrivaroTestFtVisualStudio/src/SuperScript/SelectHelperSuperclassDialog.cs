@@ -8,8 +8,7 @@ namespace Privaro.Test.Ft.VisualStudio.SuperScript
 	using Privaro.Test.Ft.Script.Impl;
 	using Privaro.Test.Ft.Script;
 	using Privaro.Test.Ft.Util;
-	using Privaro.Test.Ft.Vscript;
-	using Privaro.Test.Ft.ExternalGui;
+	using Message = Privaro.Test.Ft.Util.Message;
 
 	internal class SelectHelperSuperclassDialog : Form
 	{

@@ -20,7 +20,7 @@ namespace Privaro.Test.Ft.VisualStudio.Tm {
 				return;
 			}
 
-			privaro_ide ide = privaro_ide.GetIDE();
+			rational_ide ide = rational_ide.GetIDE();
 			try {
 				if(ide != null)
 					ide.SetOperationStarted();
