@@ -28,7 +28,7 @@ namespace Privaro.Test.Ft.Services.Ide
 	}
 
 	/// <summary>
-	/// The levels a message can be given at; 0 asks for no message at all.
+	/// The levels a message can be given at; 0 is a plain message with no level.
 	/// </summary>
 	public sealed class IMessageDialog_Fields
 	{
