@@ -8,6 +8,7 @@ using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Ui;
 using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.VisualStudio.Launcher;
 using Privaro.Test.Ft.VisualStudio.Options;
 using Xunit;
 
@@ -231,6 +232,26 @@ namespace Privaro.Test.Ft.Tests.Options
 			UIColor.Load();
 			Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), UIColor.GetColor(key).ToArgb());
 			Assert.Equal(Color.Black.ToArgb(), UIColor.GetDefaultColor(key).ToArgb());
+		}
+
+		[Fact]
+		public void RunArgumentsPageStartsFromTheInteractiveOptionAndTheArmFile()
+		{
+			const string name = "rt.perform_playback_in_interactive_mode";
+			MergedOptions.GetOption(name).OverrideDefaultValue(false);
+			File.WriteAllText(ArmRFTConstants.ARM_CONFIGURE_FILE, ArmRFTConstants.ARM_CONFIGURE_ENABLE + "\n");
+			try
+			{
+				SpecifyRunArgumentsPageControl control = new SpecifyRunArgumentsPageControl();
+				Assert.False(control.IsInteractive());
+				Assert.True(control.IsArmEnabled());
+			}
+			finally
+			{
+				MergedOptions.GetOption(name).RestoreDefaultValue();
+				File.Delete(ArmRFTConstants.ARM_CONFIGURE_FILE);
+			}
+			Assert.True(new SpecifyRunArgumentsPageControl().IsInteractive());
 		}
 
 		private class WarningsSeen : IMessageDialog

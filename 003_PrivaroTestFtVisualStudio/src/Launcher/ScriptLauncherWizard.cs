@@ -4,7 +4,6 @@ using System.IO;
 using System.Resources;
 using System.ComponentModel;
 
-using com.ibm.rational.test.lt.arm;
 
 using Privaro.Test.Ft;
 using Privaro.Test.Ft.Ui.WizardDialog;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using com.ibm.rational.test.lt.arm;
 using Privaro.Test.Ft.Util;
 using Message = Privaro.Test.Ft.Util.Message;
 
@@ -83,7 +82,6 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 			// chkInteractive
 			// 
 			this.chkInteractive.Checked = OptionManager.GetBoolean("rt.perform_playback_in_interactive_mode");
-			this.chkInteractive.CheckState = System.Windows.Forms.CheckState.Checked;
 			this.chkInteractive.Location = new System.Drawing.Point(8, 120);
 			this.chkInteractive.Name = "chkInteractive";
 			this.chkInteractive.Size = new System.Drawing.Size(504, 20);
