@@ -24,11 +24,17 @@ namespace Privaro.Test.Ft.Util
 			lock (changed)
 			{
 				MergedOption option = MergedOptions.GetOption(key);
+				object value;
 				if (changed.ContainsKey(key))
-					return changed[key] != null ? changed[key] : option.GetDefault();
-				string text = GetStored().Get(key);
-				object value = text == null || option == null ? (object) text : option.Parse(text);
-				return value != null || option == null ? value : option.GetDefault();
+				{
+					value = changed[key];
+				}
+				else
+				{
+					string text = GetStored().Get(key);
+					value = text == null || option == null ? (object) text : option.Parse(text);
+				}
+				return value == null && option != null ? option.GetDefault() : value;
 			}
 		}
 
