@@ -32,7 +32,7 @@ public class TableTest : TableTestHelper
 		System.Console.WriteLine($"Total Cols: {dataTable.GetColumnCount()}");
 		for (int i = 0; i < dataTable.GetRowCount(); i++)
 			for (int j = 0; j < dataTable.GetColumnCount(); j++)
-				System.Console.WriteLine("Value at cell {0}, {1}, {2}: {3}", "Row", "Col", "is", dataTable.GetCell(i, j));
+				System.Console.WriteLine("Value at cell Row {0}, Col {1} is: {2}", i, j, dataTable.GetCell(i, j));
 		Close().Click();
 		ClassicsJava(ANY, MAY_EXIT).Close();
 		return null;

@@ -3,6 +3,7 @@ using Microsoft.Win32;
 using System.Windows.Forms;
 
 namespace Privaro.Test.Ft.VisualStudio {
+	using Object = System.Object;
 
 	/// <summary>
 	/// Stores preferences as values under one HKEY_CURRENT_USER key; the static instance is

@@ -1,0 +1,121 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Privaro.Test.Ft.Util;
+
+namespace Privaro.Test.Ft.Script.Impl
+{
+	/// <summary>
+	/// Plays a script back: -datastore folder -log name -script dotted.name [-iterations count]
+	/// [-args arguments...]. Loads the script's class from the assemblies the datastore's project
+	/// compiled (under its bin folder, the newest first), calls its TestMain with the arguments
+	/// as many times as asked, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
+	/// </summary>
+	public sealed class ScriptRunner
+	{
+		private const string USAGE = "-datastore <folder> -log <name> -script <dotted name> [-iterations <count>] [-args <arguments>...]";
+
+		private ScriptRunner()
+		{
+		}
+
+		/// <summary>0 when the run passed, 1 when it failed, 2 when it could not start.</summary>
+		public static int Run(string[] args)
+		{
+			Hashtable named = new Hashtable();
+			string[] scriptArgs = new string[0];
+			for (int i = 0; i < args.Length; i++)
+			{
+				if (args[i] == "-args")
+				{
+					scriptArgs = new string[args.Length - i - 1];
+					Array.Copy(args, i + 1, scriptArgs, 0, scriptArgs.Length);
+					break;
+				}
+				if (i + 1 < args.Length)
+					named[args[i]] = args[++i];
+			}
+			string datastore = (string) named["-datastore"];
+			string log = (string) named["-log"];
+			string scriptName = (string) named["-script"];
+			int iterations;
+			if (datastore == null || log == null || scriptName == null || !Int32.TryParse(named["-iterations"] == null ? "1" : (string) named["-iterations"], out iterations))
+			{
+				Console.Error.WriteLine(USAGE);
+				return 2;
+			}
+			datastore = Path.GetFullPath(datastore).TrimEnd('\\', '/');
+			RationalTestScript script;
+			try
+			{
+				ScriptDefinition.Load(datastore, scriptName);
+				script = Load(datastore, scriptName);
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine(e.Message);
+				return 2;
+			}
+			MergedOptions.GetOption("rt.datastore").OverrideDefaultValue(datastore);
+			((IScriptInternal) script).SetScriptName(scriptName);
+			script.Start();
+			RunLog runLog = RunLog.Open(Path.Combine(datastore + "_logs", log));
+			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
+			MethodInfo testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
+			for (int i = 0; i < iterations; i++)
+			{
+				try
+				{
+					testMain.Invoke(script, new object[] { scriptArgs });
+				}
+				catch (TargetInvocationException e)
+				{
+					if (!script.OnUnhandledException(e.InnerException))
+						RationalTestScript.LogException(e.InnerException);
+					break;
+				}
+			}
+			string result = runLog.Close(scriptName);
+			Console.WriteLine(scriptName + ": " + result + " (" + runLog.GetFile() + ")");
+			if (Convert.ToBoolean(RationalTestScript.GetOption("rt.bring_up_logviewer")))
+			{
+				try
+				{
+					Sys.OperatingSystem.ShellExecute(runLog.GetFile());
+				}
+				catch (Exception e)
+				{
+					Console.Error.WriteLine(e.Message);
+				}
+			}
+			return result == RunLog.FAIL || result == RunLog.ERROR ? 1 : 0;
+		}
+
+		/// <summary>A new instance of the script's class, from the datastore's compiled assemblies.</summary>
+		private static RationalTestScript Load(string datastore, string scriptName)
+		{
+			string bin = Path.Combine(datastore, "bin");
+			ArrayList assemblies = new ArrayList();
+			if (Directory.Exists(bin))
+				foreach (string file in Directory.GetFiles(bin, "*.dll", SearchOption.AllDirectories))
+					assemblies.Add(new FileInfo(file));
+			assemblies.Sort(new NewestFirst());
+			foreach (FileInfo file in assemblies)
+			{
+				Type type = Assembly.LoadFrom(file.FullName).GetType(scriptName);
+				if (type != null && typeof(RationalTestScript).IsAssignableFrom(type))
+					return (RationalTestScript) Activator.CreateInstance(type);
+			}
+			throw new RationalTestException(Message.Fmt("runner.script_not_compiled", scriptName, bin));
+		}
+
+		private class NewestFirst : IComparer
+		{
+			public int Compare(object x, object y)
+			{
+				return ((FileInfo) y).LastWriteTime.CompareTo(((FileInfo) x).LastWriteTime);
+			}
+		}
+	}
+}
