@@ -245,9 +245,10 @@ namespace Privaro.Test.Ft.Object.Interfaces
 		{
 		}
 
+		/// <summary>The browser's process, also once the browser is closed.</summary>
 		public ProcessTestObject GetProcess()
 		{
-			return new ProcessTestObject(Find().application);
+			return new ProcessTestObject((found != null ? found : Find()).application);
 		}
 	}
 

@@ -27,6 +27,8 @@ namespace Privaro.Test.Ft.Object.Interfaces
 		internal long flags;
 		internal AutControl bound;
 		internal bool registered;
+		// what this object was last found as
+		internal AutControl found;
 
 		/// <summary>A test object of the map: name, recognition properties, map properties, parent.</summary>
 		internal TestObject(string name, Hashtable recognition, Hashtable mapProperties, TestObject parent)
@@ -186,9 +188,9 @@ namespace Privaro.Test.Ft.Object.Interfaces
 				DateTime end = DateTime.Now.AddSeconds(maximum);
 				while (true)
 				{
-					AutControl found = Match();
-					if (found != null)
-						return found;
+					AutControl match = Match();
+					if (match != null)
+						return found = match;
 					if (DateTime.Now >= end)
 						break;
 					RationalTestScript.Sleep(delay);
