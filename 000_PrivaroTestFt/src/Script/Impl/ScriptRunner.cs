@@ -47,10 +47,14 @@ namespace Privaro.Test.Ft.Script.Impl
 			}
 			datastore = Path.GetFullPath(datastore).TrimEnd('\\', '/');
 			RationalTestScript script;
+			MethodInfo testMain;
 			try
 			{
 				ScriptDefinition.Load(datastore, scriptName);
 				script = Load(datastore, scriptName);
+				testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
+				if (testMain == null)
+					throw new RationalTestException(Message.Fmt("runner.no_testmain", scriptName));
 			}
 			catch (Exception e)
 			{
@@ -62,7 +66,6 @@ namespace Privaro.Test.Ft.Script.Impl
 			script.Start();
 			RunLog runLog = RunLog.Open(Path.Combine(datastore + "_logs", log));
 			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
-			MethodInfo testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
 			for (int i = 0; i < iterations; i++)
 			{
 				try

@@ -60,7 +60,7 @@ namespace Privaro.Test.Ft.Vp.Impl
 		/// <summary>The baseline file of a script's verification point.</summary>
 		public static string GetVPBaselineFileName(string datastore, string scriptName, string vpName)
 		{
-			return ScriptDefinition.Load(datastore, scriptName).GetVpFileName(vpName);
+			return new ScriptDefinition(datastore, scriptName, "vb").GetVpFileName(vpName);
 		}
 
 		/// <summary>Captures the value from the test object the baseline names.</summary>
