@@ -89,7 +89,7 @@ namespace Privaro.Test.Ft.Script.Impl
 				}
 				catch (Exception e)
 				{
-					Console.Error.WriteLine(e.Message);
+					Console.Error.WriteLine(runLog.GetFile() + ": " + e.Message);
 				}
 			}
 			return result == RunLog.FAIL || result == RunLog.ERROR ? 1 : 0;
