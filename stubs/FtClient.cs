@@ -10,6 +10,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.IO.Compression;
 using Privaro.Test.Ft.Sys;
 
 namespace Privaro.Test.Ft.Application
@@ -184,15 +185,143 @@ namespace Privaro.Test.Ft.Application
 			return lines;
 		}
 
+		/// <summary>Shows a failed VP's actual result, left in the log folder, against its baseline.</summary>
+		public void OpenComparator(string logFolder, string actualFile)
+		{
+			string actual = Path.Combine(logFolder, actualFile);
+			if (!File.Exists(actual))
+				throw new FileNotFoundException("The actual result " + actual + " is not there.", actual);
+			ShowWindow("the comparator: the actual result " + actual + " against its baseline in " + Described(datastore));
+		}
+
+		// A data transfer file (.rftvdtr) is a zip archive: the datastore's files under
+		// "datastore/", the files of its log store (the datastore's folder + "_logs") under "logs/",
+		// each by its path relative to its store.
+		private const string DATASTORE_ENTRIES = "datastore/";
+		private const string LOG_ENTRIES = "logs/";
+
+		/// <summary>Writes the files, each relative to the store beside it (the datastore or its log store), into the archive.</summary>
+		public void ExportFiles(string[] datastores, string[] files, string destination)
+		{
+			using (ZipArchive archive = new ZipArchive(new FileStream(destination, FileMode.Create), ZipArchiveMode.Create))
+			{
+				for (int i = 0; i < files.Length; i++)
+				{
+					bool log = Normalized(datastores[i]) != Normalized(datastore);
+					ZipArchiveEntry entry = archive.CreateEntry((log ? LOG_ENTRIES : DATASTORE_ENTRIES) + files[i].Replace('\\', '/'));
+					using (Stream from = File.OpenRead(Path.Combine(datastores[i], files[i])))
+					using (Stream to = entry.Open())
+						from.CopyTo(to);
+				}
+			}
+		}
+
+		/// <summary>Whether the file is a data transfer archive: a zip whose entries all lie under the datastore or the log store.</summary>
+		public bool ValidateDataTransferFile(string file)
+		{
+			try
+			{
+				ArrayList entries = ReadEntries(file);
+				foreach (string entry in entries)
+				{
+					if (!entry.StartsWith(DATASTORE_ENTRIES) && !entry.StartsWith(LOG_ENTRIES))
+						return false;
+				}
+				return entries.Count > 0;
+			}
+			catch (InvalidDataException)
+			{
+				return false;
+			}
+		}
+
+		/// <summary>The full paths of the datastore's files that importing the archive would overwrite.</summary>
+		public string[] GetMatchingDataTransferFiles(string datastore, string file)
+		{
+			ArrayList matching = new ArrayList();
+			foreach (string entry in ReadEntries(file))
+			{
+				string target = Target(datastore, entry);
+				if (target != null && File.Exists(target))
+					matching.Add(target);
+			}
+			return (string[]) matching.ToArray(typeof(string));
+		}
+
+		/// <summary>Writes the archive's files into the datastore; a file already there is overwritten only when it is selected.</summary>
+		public void ImportFiles(string file, string datastore, string[] selectedFiles)
+		{
+			ArrayList overwrite = new ArrayList();
+			foreach (string selected in selectedFiles)
+				overwrite.Add(Normalized(selected));
+			using (ZipArchive archive = ZipFile(file))
+			{
+				foreach (ZipArchiveEntry entry in archive.Entries)
+				{
+					string target = Target(datastore, entry.FullName);
+					if (target == null || entry.FullName.EndsWith("/") || (File.Exists(target) && !overwrite.Contains(Normalized(target))))
+						continue;
+					Directory.CreateDirectory(Path.GetDirectoryName(target));
+					using (Stream from = entry.Open())
+					using (Stream to = new FileStream(target, FileMode.Create))
+						from.CopyTo(to);
+				}
+			}
+		}
+
+		private static ZipArchive ZipFile(string file)
+		{
+			return new ZipArchive(new FileStream(file, FileMode.Open, FileAccess.Read), ZipArchiveMode.Read);
+		}
+
+		private static ArrayList ReadEntries(string file)
+		{
+			ArrayList entries = new ArrayList();
+			using (ZipArchive archive = ZipFile(file))
+			{
+				foreach (ZipArchiveEntry entry in archive.Entries)
+					entries.Add(entry.FullName);
+			}
+			return entries;
+		}
+
+		/// <summary>Where an archive entry goes in the datastore or its log store; null for an entry of neither.</summary>
+		private static string Target(string datastore, string entry)
+		{
+			string store = datastore.TrimEnd('\\', '/');
+			string relative;
+			if (entry.StartsWith(DATASTORE_ENTRIES))
+				relative = entry.Substring(DATASTORE_ENTRIES.Length);
+			else if (entry.StartsWith(LOG_ENTRIES))
+			{
+				relative = entry.Substring(LOG_ENTRIES.Length);
+				store = store + "_logs";
+			}
+			else
+				return null;
+			return Path.Combine(store, relative.Replace('/', Path.DirectorySeparatorChar));
+		}
+
+		private static string Normalized(string path)
+		{
+			return Path.GetFullPath(path).TrimEnd('\\', '/').ToLower();
+		}
+
 		/// <summary>
 		/// A tool window: shown, it stays open until the client closes when the call does not
 		/// wait for it, and is closed by the user before the call returns when it does.
 		/// </summary>
 		private void ShowTool(string tool, bool async, string what)
 		{
-			Say("would show " + what);
 			if (async && !openTools.Contains(tool))
 				openTools.Add(tool);
+			ShowWindow(what);
+		}
+
+		/// <summary>Says what the window would show, then tells the IDE it is up.</summary>
+		private void ShowWindow(string what)
+		{
+			Say("would show " + what);
 			WindowShown();
 		}
 
