@@ -1,0 +1,74 @@
+using System;
+using System.Windows.Forms;
+using Privaro.Test.Ft.Cm;
+using Privaro.Test.Ft.Tests.Ui;
+using Privaro.Test.Ft.VisualStudio.Dialogs;
+using Xunit;
+
+namespace Privaro.Test.Ft.Tests
+{
+	[Collection("UI")]
+	public class DialogsTests
+	{
+		[Fact]
+		public void QuestionsGiveTheAnswerTheUserClicked()
+		{
+			UIMessage message = new UIMessage();
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => ModalDriver.Click(box, "Cancel"))
+					.Answer(box => ModalDriver.Click(box, "Yes"))
+					.Answer(box => ModalDriver.Click(box, "No"))
+					.Answer(box => ModalDriver.Click(box, "Yes"));
+				Assert.Equal(message.CANCEL(), message.AskYesNoCancelQuestion("Include subfolders?"));
+				Assert.Equal(message.YES(), message.AskYesNoCancelQuestion("Include subfolders?"));
+				Assert.False(message.AskYesNoQuestion("Delete?"));
+				Assert.True(message.AskYesNoQuestion("Replace the datapool of these scripts?", new object[] { "a.Test--dp1", "b.Test--dp2" }));
+			}
+		}
+
+		[Fact]
+		public void ProgressShowsNothingBeforeBeginTaskAndDoneClosesItOnce()
+		{
+			UIFeedback feedback = new UIFeedback();
+			feedback.SetItemCount(4, 3);
+			feedback.Verbose("Looking up a.rftdef");
+			Assert.Null(ProgressWindow());
+			feedback.BeginTask("Please wait", -1);
+			Assert.NotNull(ProgressWindow());
+			feedback.Done();
+			Assert.Null(ProgressWindow());
+			feedback.Done();
+			Assert.False(feedback.IsCanceled());
+		}
+
+		[Fact]
+		public void CheckCancelThrowsOnceTheUserPressedCancel()
+		{
+			UIFeedback feedback = new UIFeedback();
+			try
+			{
+				feedback.BeginTask("", 100, true);
+				feedback.Worked(30);
+				feedback.CheckCancel();
+				ModalDriver.Click(ProgressWindow(), "cancelButton");
+				Assert.Throws<RationalCMInterruptedException>(() => feedback.CheckCancel());
+				Assert.True(feedback.IsCanceled());
+			}
+			finally
+			{
+				feedback.Done();
+			}
+		}
+
+		private static Form ProgressWindow()
+		{
+			foreach (Form form in System.Windows.Forms.Application.OpenForms)
+			{
+				if (form.Name == "UIFeedback" && form.Visible)
+					return form;
+			}
+			return null;
+		}
+	}
+}
