@@ -42,8 +42,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 			// Trailing backslashes are removed so Substring(datastore.Length) later cuts exactly
 			// at the separator.
 			this.datastore = datastore.TrimEnd(new char [] {'\\'});
-			// Built from the raw argument, so a trailing backslash stays before "_logs".
-			this.logstore = datastore + "_logs";
+			this.logstore = this.datastore + "_logs";
 			this.pageControl = new ExportPageControl (this);
 			base.SetControl (pageControl);
 			this.dd = DatastoreDefinition.Get (datastore);
@@ -278,7 +277,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 			// A leading backslash in a filename makes navigation inside the
 			// exported archive fail. Trim the filename now, prior to adding it
 			// to the archive.
-			filename = filename.TrimStart(new char[] {'\\'});
+			filename = filename.TrimStart(new char[] {'\\', '/'});
 			// Paths are deduplicated on the file name alone; the first store recorded for a name
 			// is kept, so both lists stay the same length and aligned by index.
 			if(!fileNameList.Contains(filename)) 
@@ -308,7 +307,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				Add (datastore, scriptDef.GetMapName() );
 			}
 
-			if (scriptDef.GetDatapoolName() != null) {
+			if (scriptDef.GetDatapoolName() != null && scriptDef.GetDatapoolName().Length > 0) {
 				if (scriptDef.IsPrivateDatapool() == false) { 
 					Add(datastore, scriptDef.GetDatapoolName());
 				}
@@ -355,22 +354,26 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				// Only absolute paths are accepted; IsPathRooted throws on invalid path
 				// characters, which the catch reports as the same error.
 				if (!Path.IsPathRooted (destinationText)) {
+					SetPageComplete (false);
 					this.SetErrorMessage (Message.Fmt ("exportpage.export_destination_invalid_path"));
 					pageControl.exportNameField.Focus();
 					return;
 				}
 			}
 			catch {
+				SetPageComplete (false);
 				this.SetErrorMessage (Message.Fmt ("exportpage.export_destination_invalid_path"));
 				pageControl.exportNameField.Focus();
 				return;
 			}
 
 			if (!EnsureTargetFileIsValid (destinationText)) {
+				SetPageComplete (false);
 				this.SetErrorMessage (Message.Fmt ("exportpage.export_destination_cannot_write"));
 				pageControl.exportNameField.Focus();
 				return;
 			}
+			SetPageComplete (true);
 			pageControl.exportNameField.Focus();
 		}
 

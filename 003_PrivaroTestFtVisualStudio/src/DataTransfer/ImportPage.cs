@@ -101,8 +101,10 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 
 		protected bool IsImportFileValid(string importFile)
 		{
-			// Cleared first so an error from an earlier check does not remain.
+			// Cleared first so an error from an earlier check does not remain; the page is
+			// complete again only once the file has passed every check.
 			SetErrorMessage(null);
+			SetPageComplete(false);
 			// An empty field marks the page incomplete but shows no error message.
 			if (importFile.Equals("")) 
 			{
@@ -167,6 +169,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				new UIMessage(). ShowThrowableAsErrorDetail(Message.Fmt("importpage.import_file_open_failed"), e);
 				isValid = false;
 			}
+			SetPageComplete(isValid);
 			return isValid;
 		}
 

@@ -42,7 +42,6 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		/// </summary>
 		public override bool PerformFinish()
 		{			
-			rational_ide.GetIDE().SetOperationStarted();
 			mainPage.SavePersistentValues();
 			string importFileName = mainPage.GetImportFileName();
 			string[] selectedFiles = importOverwritePage.GetSelectedFilesArray();			
@@ -53,6 +52,8 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				//Check if files to be modified are under version control and checkout files before import				
 				CheckOutSelectedAssets(selectionList);
 			}
+			// Started only here, where every way out of the import completes it.
+			rational_ide.GetIDE().SetOperationStarted();
 			try
 			{
 				FtClientManager.GetClient(datastore, false).ImportFiles(importFileName, datastore, selectedFiles);

@@ -13,9 +13,6 @@ using Privaro.Test.Ft.Util;
 using Message = Privaro.Test.Ft.Util.Message;
 
 using EnvDTE;
-using Eclipse.Hyades.Edit;
-using Eclipse.Hyades.Edit.Datapool;
-using Eclipse.Hyades.Execution.Runtime;
 using Object = System.Object;
 
 namespace Privaro.Test.Ft.VisualStudio.Launcher
@@ -310,6 +307,7 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 		{
 			SetErrorMessage(null);
 			String name = pageControl.textBoxLogName.Text;			
+			SetPageComplete(IsValidName(name));
 			if (!IsValidName(name))
 			{
 				SetErrorMessage(Message.Fmt("vs.selectlogpage.invalidname"));

@@ -85,12 +85,11 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 
 				}
 				pageControl.labelIterationCount.Text = Message.Fmt("vs.specifyiterationcount_label");
-				// AddRange runs on every show without clearing first, so the count list grows each
-				// time the page reappears.
+				pageControl.comboBoxIterationCount.Items.Clear();
 				pageControl.comboBoxIterationCount.Items.AddRange(DEFAULT_DP_COUNTS);
 				pageControl.comboBoxIterationCount.SelectedIndex = 0;
 				pageControl.chkInteractive.Text = Message.Fmt("vs.specifyrunarguments.interactive_label");
-				pageControl.chkInteractiveDesc.Text=Message.Fmt("vs.runmode.interactivedesc");
+				pageControl.chkInteractiveDesc.Text=Message.Fmt(pageControl.chkInteractive.Checked ? "vs.runmode.interactivedesc" : "vs.runmode.non_interactivedesc");
 				bool dpEnabled = false;
 				// Iteration count only matters when the script names a datapool file that exists
 				// in the datastore; otherwise both controls are disabled.

@@ -220,9 +220,8 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 						}
 						else
 						{
-							// Continuing here lets the check run to the end of a partial prefix
-							// without counting it as invalid.
-							continue;
+							// A partial prefix keeps the last valid count.
+							invalid = true;
 						}
 					}
 					else

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Windows.Forms;
+using Privaro.Test.Ft.Script.Impl;
+using Privaro.Test.Ft.Script.Services;
+using Privaro.Test.Ft.Services;
+using Privaro.Test.Ft.Services.Ide;
+using Privaro.Test.Ft.Tests.Ui;
+using Privaro.Test.Ft.VisualStudio;
+using Privaro.Test.Ft.VisualStudio.DataTransfer;
+using Privaro.Test.Ft.VisualStudio.Dialogs;
+using StandIn.VisualStudio;
+using Xunit;
+
+namespace Privaro.Test.Ft.Tests.DataTransfer
+{
+	/// <summary>
+	/// Moving a datastore's assets to another through a data transfer file, with the export and
+	/// import wizards as the IDE runs them.
+	/// </summary>
+	[Collection("UI")]
+	public class DataTransferTests
+	{
+		private static string NewDatastore(string name)
+		{
+			string datastore = Path.Combine(Path.GetTempPath(), "ft-" + name + "-" + Guid.NewGuid().ToString("N"));
+			new CreateDatastoreService(new UIMessage(), new NullActionMonitor()).register(datastore, name, false, true);
+			File.WriteAllText(Path.Combine(datastore, "Orders.rftmap"), "<TestObjectMap>" + name + "</TestObjectMap>");
+			new rational_ide(new DevEnv(datastore).Dte);
+			return datastore;
+		}
+
+		private static TreeNode Node(TreeNodeCollection nodes, string text)
+		{
+			foreach (TreeNode node in nodes)
+				if (node.Text == text)
+					return node;
+			throw new InvalidOperationException("No node " + text);
+		}
+
+		/// <summary>Checks a node as the user does: selects it and presses the space bar on the tree.</summary>
+		private static void Check(TreeView tree, TreeNode node)
+		{
+			tree.SelectedNode = node;
+			typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(tree, new object[] { new KeyEventArgs(Keys.Space) });
+			Assert.True(node.Checked);
+		}
+
+		private static string[] Entries(string archive)
+		{
+			List<string> entries = new List<string>();
+			using (ZipArchive zip = new ZipArchive(File.OpenRead(archive)))
+				foreach (ZipArchiveEntry entry in zip.Entries)
+					entries.Add(entry.FullName);
+			entries.Sort(StringComparer.Ordinal);
+			return entries.ToArray();
+		}
+
+		[Fact]
+		public void AScriptAMapAndALogGoToAnotherDatastoreOverwritingTheChosenFile()
+		{
+			string source = NewDatastore("source");
+			new NewScriptService(new UIMessage(), new NullActionMonitor()).Create(source, "Sale", "Orders.rftmap", "", "", "vb",
+				false, false, false, "", false);
+			string log = Path.Combine(source + "_logs", "run1");
+			Directory.CreateDirectory(log);
+			File.WriteAllText(LogManager.GetLogFile(log), "INFO\tScript start Sale\n");
+			File.WriteAllText(Path.Combine(log, "Sale.Total.actual.rftvp"), "<VP/>");
+			string transfer = Path.Combine(Path.GetTempPath(), "ft-" + Guid.NewGuid().ToString("N") + ".rftvdtr");
+
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewFiles");
+					Assert.True(Node(tree.Nodes, "Sale").Checked);
+					Assert.True(Node(tree.Nodes, "Orders").Checked);
+					Check(tree, Node(Node(tree.Nodes, "Logs").Nodes, "run1"));
+					ModalDriver.Find(wizard, "exportNameField").Text = transfer.Substring(0, transfer.Length - ".rftvdtr".Length);
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				new ExportAction(source).Run();
+			}
+			Assert.Equal(new string[] { "datastore/Orders.rftmap", "datastore/Sale.vb", "datastore/resources/Sale.rftdef",
+				"datastore/resources/SaleHelper.vb", "logs/run1/Sale.Total.actual.rftvp", "logs/run1/rational_ft_log.txt" }, Entries(transfer));
+		}
+	}
+}
