@@ -391,7 +391,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// Returns the error message of the detail with the worst problem.
 		/// </summary>
 		/// <returns></returns>
-		public String GetErrorMessage()
+		public virtual String GetErrorMessage()
 		{
 			CMItemStatus worstStatus = CMItemStatus.ALLOWED;
 			IEnumerator detailEnum = m_detailList.GetEnumerator();
@@ -516,7 +516,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// can be done to the object.
 		/// </summary>
 		/// <returns></returns>
-		public CMItemStatus GetPermission()
+		public virtual CMItemStatus GetPermission()
 		{
 			// An empty detail list yields ALLOWED.
 			CMItemStatus worstStatus = CMItemStatus.ALLOWED;

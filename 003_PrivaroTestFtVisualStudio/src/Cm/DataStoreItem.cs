@@ -81,7 +81,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// We always return true to enable operating on the datastore.
 		/// </summary>
 		/// <returns></returns>
-		public virtual bool GetDoesHaveDetails()
+		public override bool GetDoesHaveDetails()
 		{
 			if(m_eOperation == CMOperation.UPDATE_OPERATION)
 			{
@@ -98,7 +98,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// Returns the datastore name.
 		/// </summary>
 		/// <returns></returns>
-		public virtual String GetElementName()
+		public override String GetElementName()
 		{
 			return GetDatastore();
 		}
@@ -113,7 +113,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// the selection details viewer.
 		/// </summary>
 		/// <returns></returns>
-		public virtual String GetErrorMessage()
+		public override String GetErrorMessage()
 		{
 			String errorMessage = base.GetErrorMessage();
 			// For an update, a datastore outside the view overrides any detail message, because
@@ -131,7 +131,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// This function returns the most restrictive permission value.
 		/// </summary>
 		/// <returns></returns>
-		public virtual CMItemStatus GetPermission()
+		public override CMItemStatus GetPermission()
 		{
 			CMItemStatus cmItemStatus = base.GetPermission();
 			if(
@@ -181,7 +181,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// </summary>
 		/// <since>6.1</since>
 		/// <version>$Revision: $ $Date:$</version>
-		public virtual void Run()
+		public override void Run()
 		{
             UIFeedback feedback = new UIFeedback();
 			ShowCancelIfAppropriate(feedback, m_eOperation);

@@ -27,20 +27,20 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
         /// Returns null when the script path is shorter than the datastore path.
         /// </summary>
         private string GetScriptDefinitionFromScript(string sDatastore, string sScriptLocation){
-            string sBase = sDatastore + FileManager.GetFileDataStoreLocation(3);
+            string sBase = sDatastore + System.IO.Path.DirectorySeparatorChar + FileManager.GetFileDataStoreLocation(3);
             int iCount = sScriptLocation.Length - sDatastore.Length;
             if (iCount < 0) return null;
             sBase += sScriptLocation.Substring(sDatastore.Length, iCount);
             int iVbIndex = sBase.LastIndexOf('.');
             if (iVbIndex != -1) sBase = sBase.Substring(0, iVbIndex);
-            sBase += FileManager.GetFileSuffix(3);
+            sBase += "." + FileManager.GetFileSuffix(3);
             return sBase;
         }
 
         /// <summary>
         /// Returns null when the file lies in no datastore. Helper files are checked first.
-        /// Existing files then get the script handlers, and files not on disk get the plain VB
-        /// handlers, each with or without the editor.
+        /// Scripts, whose definition exists, then get the script handlers, and other VB files get
+        /// the plain VB handlers, each with or without the editor.
         /// </summary>
         public IFileContent Instantiate(string sLocation, bool bUseEditor){
 
@@ -53,7 +53,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
                     return new FileHelper(sLocation);
                 }
                 string sScriptContainer = GetScriptDefinitionFromScript(sDataStore, sLocation);
-                if (file.Exists()) {
+                if (new DiskObj(sScriptContainer).Exists()) {
                     if (m_bUseEditor) {
                         return new FileScript(dte);
                     } else {

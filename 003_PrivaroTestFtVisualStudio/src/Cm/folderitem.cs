@@ -32,7 +32,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
         /// Constructs and runs a CMFolderTransaction
         /// </summary>
 
-        public void Run() {
+        public override void Run() {
             UIFeedback uifb = null;
 
             try {

@@ -377,30 +377,29 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 
 		public void MastershipStateChangedEventHandler(object sender, EventArgs e)
 		{
-			// This runs on the UI thread through Invoke. It refreshes the lists and problem text
-			// before re-enabling the mastership button.
+			// This runs on the UI thread. It refreshes the lists and problem text, then enables the
+			// mastership button only while some file still needs mastership.
 			this.m_selectionItemMgr.RefreshViewer (this.SelectionListView, this.DetailsListView, this.ProblemLabel);
-			this.EnableRequestMastershipButton();
+			if (this.m_bShouldEnableRequestMastership)
+				this.EnableRequestMastershipButton();
+			else
+				this.GrayRequestMastershipButton();
 		}
 
 		public void MastershipStateChanged(bool bShouldEnableRequestMastership)
 		{
-			// This can be called off the UI thread, so the refresh is marshalled to the thread
+			// The flag is stored first, so the handler reads it on either path.
+			this.m_bShouldEnableRequestMastership = bShouldEnableRequestMastership;
+			// This can be called off the UI thread, so the refresh is then marshalled to the thread
 			// that owns the controls. Invoke blocks the caller until the handler has run on that
 			// thread.
 			if(this.InvokeRequired == true)
 			{
-				// The flag is stored before Invoke, so it is already set when the UI-thread
-				// handler runs.
-				this.m_bShouldEnableRequestMastership = bShouldEnableRequestMastership;
 				Invoke(new EventHandler(this.MastershipStateChangedEventHandler));
 			}
 			else
 			{
-				// This is the same refresh done directly, since the caller is already on the UI
-				// thread.
-				this.m_selectionItemMgr.RefreshViewer (this.DetailsListView, this.SelectionListView, this.ProblemLabel);
-				this.EnableRequestMastershipButton();
+				this.MastershipStateChangedEventHandler(this, EventArgs.Empty);
 			}
 		}
 

@@ -152,6 +152,18 @@ namespace Privaro.Test.Ft.Script.Impl
 			return GetVersionPart(version, 1).CompareTo(GetVersionPart(VERSION, 1));
 		}
 
+		/// <summary>True when the datastore's folder is an element under source control.</summary>
+		public bool IsUnderCM()
+		{
+			return Cm.ClearCase.GetInstance().GetState(location).IsUnderCM();
+		}
+
+		/// <summary>True when the view holds the latest version of the datastore's folder, as always outside CM.</summary>
+		public bool IsLatestVersion()
+		{
+			return Cm.ClearCase.GetInstance().IsLatest(location);
+		}
+
 		/// <summary>The dotted names of the datastore's scripts.</summary>
 		public IEnumerator GetScripts()
 		{

@@ -1,0 +1,32 @@
+using System.IO;
+using Privaro.Test.Ft.Cm;
+using Privaro.Test.Ft.Script.Impl;
+using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.VisualStudio.Cm;
+using Xunit;
+
+namespace Privaro.Test.Ft.Tests.Cm
+{
+	/// <summary>A script renamed as the IDE renames it, with the IDE's content fixer registered.</summary>
+	[Collection("UI")]
+	public class ScriptRenameTests : SnapshotView
+	{
+		[Fact]
+		public void ARenamedScriptsSourceTakesTheNewClassName()
+		{
+			FileFactory.GetInstance().Register("vb", new FileVBMaker());
+			string oldSource = script.GetScriptFile().FullName;
+			new CMScriptTransaction(script).RenameTo("Script2");
+
+			ScriptDefinition renamed = ScriptDefinition.Load(datastore, "Script2");
+			string source = renamed.GetScriptFile().FullName;
+			Assert.Contains("Public Class Script2\n\tInherits Script2Helper\n", File.ReadAllText(source));
+			Assert.Equal(@"resources\Script2.rftxmap", renamed.GetMapName());
+			Assert.True(File.Exists(FileManager.ToPath(datastore, renamed.GetMapName())));
+			Assert.False(File.Exists(oldSource));
+			Assert.False(State(oldSource).IsUnderCM());
+			Assert.True(State(source).IsCheckedOutSelf());
+			Assert.True(State(renamed.GetScriptDefinitionFile().FullName).IsCheckedOutSelf());
+		}
+	}
+}
