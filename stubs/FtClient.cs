@@ -3,15 +3,22 @@
 // enabler, object library and inspector tools, the map and VP editors, the comparator, the
 // recorder and the object picker) are not rebuilt: a call opens nothing the add-in could read
 // back, keeps the tool open until its client is closed, says on standard output what it would
-// have shown, and tells the IDE that the operation is under way, as the client does once its
+// have shown, and tells the IDE that its operation is complete, as the client does once its
 // window is up. The environments it enables are listed in environments.txt in its install
-// folder and recorded in enabled.txt there. What it writes into a datastore is real work done
-// through the model's classes.
+// folder and recorded in enabled.txt there. What the user does in the recorder, the object
+// picker and the VP wizard is read from user.txt there, one act a line: the test object's name,
+// its test-object class, its role, its recognition properties (name=value;name=value) and, for
+// the recorder, the action (such as Click()), separated by tabs. What it writes into a datastore
+// is real work done through the model's classes.
 using System;
 using System.Collections;
 using System.IO;
 using System.IO.Compression;
+using System.Text;
+using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Sys;
+using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.Vp.Impl;
 
 namespace Privaro.Test.Ft.Application
 {
@@ -192,6 +199,261 @@ namespace Privaro.Test.Ft.Application
 			if (!File.Exists(actual))
 				throw new FileNotFoundException("The actual result " + actual + " is not there.", actual);
 			ShowWindow("the comparator: the actual result " + actual + " against its baseline in " + Described(datastore));
+		}
+
+		/// <summary>Writes a helper superclass: a class of the datastore, by its dotted name, that derives from the built-in script class.</summary>
+		public void CreateHelperSuperclass(string className, string language)
+		{
+			WriteClass(className, language, true);
+		}
+
+		/// <summary>Writes an empty class of the datastore, by its dotted name, for the scripts' own code.</summary>
+		public void CreateUtilityClass(string className, string language)
+		{
+			WriteClass(className, language, false);
+		}
+
+		private void WriteClass(string className, string language, bool superclass)
+		{
+			CheckDatastore();
+			foreach (string part in className.Split('.'))
+				ScriptDefinition.VerifyScriptName(part, language);
+			int dot = className.LastIndexOf('.');
+			string ns = dot < 0 ? "" : className.Substring(0, dot);
+			string kind = superclass ? "Helper Superclass" : "Utility Class";
+			string text;
+			if (FileManager.GetScriptLanguageSuffix(language) == "cs")
+				text = String.Format("using System;\nusing Privaro.Test.Ft;\nusing Privaro.Test.Ft.Script;\n\n{0}"
+					+ "/// <summary>\n/// Description   : Functional Test {1}\n/// </summary>\npublic {2}class {3}{4}\n{{\n}}\n{5}",
+					ns.Length == 0 ? "" : "namespace " + ns + "\n{\n", kind, superclass ? "abstract " : "",
+					FileManager.GetBaseName(className), superclass ? " : " + HelperWriter.BUILT_IN_SUPERCLASS : "", ns.Length == 0 ? "" : "}\n");
+			else
+				text = String.Format("Imports System\nImports Privaro.Test.Ft\nImports Privaro.Test.Ft.Script\n\n{0}"
+					+ "''' <summary>\n''' Description   : Functional Test {1}\n''' </summary>\nPublic {2}Class {3}\n{4}End Class\n{5}",
+					ns.Length == 0 ? "" : "Namespace " + ns + "\n", kind, superclass ? "MustInherit " : "",
+					FileManager.GetBaseName(className), superclass ? "\tInherits " + HelperWriter.BUILT_IN_SUPERCLASS + "\n" : "",
+					ns.Length == 0 ? "" : "End Namespace\n");
+			FileInfo file = new FileInfo(FileManager.GetScriptFile(datastore, className, language));
+			Directory.CreateDirectory(file.DirectoryName);
+			File.WriteAllText(file.FullName, text);
+		}
+
+		/// <summary>Writes the script's helper again from its definition and its map.</summary>
+		public void RecreateHelper(string script)
+		{
+			HelperWriter.Write(ScriptDefinition.Load(datastore, script));
+		}
+
+		/// <summary>Writes a new map (a datastore-relative name or a full path), with the test objects of the base map or none.</summary>
+		public void CreateMap(string baseMap, string map)
+		{
+			CheckDatastore();
+			TestObjectMap created = baseMap == null ? new TestObjectMap() : TestObjectMap.Load(new FileInfo(ToPath(baseMap)));
+			TestObjectMap.Store(created, new FileInfo(ToPath(map)));
+		}
+
+		/// <summary>
+		/// Copies into the map the test objects of each source: every one of a map, and the ones a
+		/// script uses of a script's definition. Reconnected, the scripts among the sources use
+		/// the map from then on, and their helpers are written again.
+		/// </summary>
+		public void CombineMaps(string map, string[] sources, bool reconnectScripts)
+		{
+			CheckDatastore();
+			FileInfo target = new FileInfo(ToPath(map));
+			TestObjectMap combined = target.Exists ? TestObjectMap.Load(target) : new TestObjectMap();
+			ArrayList reconnected = new ArrayList();
+			foreach (string source in sources)
+			{
+				FileInfo file = new FileInfo(ToPath(source));
+				if (FileManager.GetFileType(FileManager.GetFileSuffix(file.Name)) == FileManager.SCRIPT_DEFINITION)
+				{
+					ScriptDefinition definition = ScriptDefinition.Load(file);
+					IEnumerator names = definition.GetTestObjectNames();
+					while (names.MoveNext())
+					{
+						MappedTestObject testObject = definition.GetMappedTestObject((string) names.Current);
+						if (testObject != null)
+							combined.Add(testObject);
+					}
+					if (reconnectScripts)
+						reconnected.Add(definition);
+				}
+				else
+				{
+					TestObjectMap from = TestObjectMap.Load(file);
+					IEnumerator ids = from.GetIds();
+					while (ids.MoveNext())
+						combined.Add(from.Get((string) ids.Current));
+				}
+			}
+			TestObjectMap.Store(combined, target);
+			foreach (ScriptDefinition definition in reconnected)
+			{
+				definition.SetMapName(FileManager.GetRelativeName(datastore, target.FullName));
+				ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
+				HelperWriter.Write(definition);
+			}
+		}
+
+		/// <summary>Saves what the client's editors hold of the files; the stand-in's editors hold nothing unsaved.</summary>
+		public void SaveDisplays(string[] files)
+		{
+			Say("has no unsaved editor of " + String.Join(", ", files));
+		}
+
+		/// <summary>Opens a map or VP baseline in the client's editor, a map at one of its test objects when an id is given.</summary>
+		public void EditFile(string file, string mapId, string script)
+		{
+			string path = ToPath(file);
+			if (!File.Exists(path))
+				throw new FileNotFoundException("The file " + path + " is not there.", path);
+			bool vp = FileManager.GetFileType(FileManager.GetFileSuffix(path)) == FileManager.VP;
+			ShowWindow((vp ? "the verification point editor on " : "the map editor on ") + path
+				+ (mapId == null ? "" : ", at the test object " + mapId) + (script == null ? "" : ", for the script " + script));
+		}
+
+		/// <summary>Flashes a border around the script's test object, as its map recognizes it, in the application under test.</summary>
+		public void HighlightTestObject(string script, string testObject)
+		{
+			MappedTestObject mapped = ScriptDefinition.Load(datastore, script).GetMappedTestObject(testObject);
+			if (mapped == null)
+				throw new RationalTestException("The map of the script " + script + " holds no test object " + testObject + ".");
+			ShowWindow("a border flashing around the test object " + testObject + " (" + mapped.GetTestObjectClass() + ", "
+				+ DescribeProperties(mapped) + ") in the application under test");
+		}
+
+		/// <summary>
+		/// Records the user's acts into the script at the start line: each act's test object goes
+		/// into the script's map and definition, its action into the script, and the helper is
+		/// written again.
+		/// </summary>
+		public void RecordInto(string script, int startLine)
+		{
+			ScriptDefinition definition = ScriptDefinition.Load(datastore, script);
+			ArrayList acts = ReadActs();
+			ShowWindow("the recorder's monitor while the user makes " + acts.Count + " recorded step(s) in the application under test");
+			ArrayList steps = new ArrayList();
+			string end = definition.GetLanguage() == "cs" ? ";" : "";
+			foreach (string[] act in acts)
+				steps.Add("\t\t" + AddTestObject(definition, act) + "()." + act[4] + end);
+			StoreWithHelper(definition);
+			if (steps.Count == 0)
+				return;
+			FileInfo source = definition.GetScriptFile();
+			string text = File.ReadAllText(source.FullName);
+			string newline = text.Contains("\r\n") ? "\r\n" : "\n";
+			ArrayList lines = new ArrayList(text.Split(new string[] { newline }, StringSplitOptions.None));
+			lines.InsertRange(Math.Min(Math.Max(startLine - 1, 0), lines.Count), steps);
+			File.WriteAllText(source.FullName, String.Join(newline, (string[]) lines.ToArray(typeof(string))));
+		}
+
+		/// <summary>The object picker: the test object the user picks goes into the script's map and definition; its name, or null when the user picks none.</summary>
+		public string InsertTestObject(ScriptDefinition definition)
+		{
+			ArrayList acts = ReadActs();
+			ShowWindow("the object picker over the application under test");
+			if (acts.Count == 0)
+				return null;
+			string name = AddTestObject(definition, (string[]) acts[0]);
+			StoreWithHelper(definition);
+			return name;
+		}
+
+		/// <summary>
+		/// The VP wizard: a properties verification point on the test object the user picks, its
+		/// baseline the object's recognition properties. Gives "VP=" and "TestObjectName=" with
+		/// the names, or null when the user picks none.
+		/// </summary>
+		public string[] InsertVP(ScriptDefinition definition)
+		{
+			ArrayList acts = ReadActs();
+			ShowWindow("the verification point wizard over the application under test");
+			if (acts.Count == 0)
+				return null;
+			string[] act = (string[]) acts[0];
+			string name = AddTestObject(definition, act);
+			ArrayList vps = new ArrayList();
+			IEnumerator names = definition.GetVpNames();
+			while (names.MoveNext())
+				vps.Add(names.Current);
+			string vp = name + "_standard";
+			for (int i = 2; vps.Contains(vp); i++)
+				vp = name + "_standard" + i;
+			FtVerificationPointData baseline = new FtVerificationPointData();
+			baseline.SetVPMetaData("FTVerificationPointType", "Properties");
+			baseline.SetVPMetaData("TestObject", name);
+			baseline.SetData(act[3]);
+			FtVerificationPointData.Store(baseline, definition.GetVpFileName(vp));
+			definition.AddVpName(vp);
+			StoreWithHelper(definition);
+			return new string[] { "VP=" + vp, "TestObjectName=" + name };
+		}
+
+		/// <summary>Puts the act's test object into the script's map, under the id the script knows it by or a new one, and gives its name.</summary>
+		private string AddTestObject(ScriptDefinition definition, string[] act)
+		{
+			FileInfo mapFile = new FileInfo(ToPath(definition.GetMapName()));
+			TestObjectMap map = mapFile.Exists ? TestObjectMap.Load(mapFile) : new TestObjectMap();
+			string id = definition.GetMapId(act[0]);
+			if (id == null)
+				id = act[0] + "." + Guid.NewGuid().ToString("N");
+			MappedTestObject testObject = new MappedTestObject(id, act[1], act[2]);
+			foreach (string property in act[3].Split(';'))
+			{
+				int equals = property.IndexOf('=');
+				if (equals > 0)
+					testObject.GetProperties()[property.Substring(0, equals)] = property.Substring(equals + 1);
+			}
+			map.Add(testObject);
+			TestObjectMap.Store(map, mapFile);
+			definition.AddTestObject(act[0], id);
+			return act[0];
+		}
+
+		/// <summary>Stores the definition and writes the helper from the map as it now is.</summary>
+		private static void StoreWithHelper(ScriptDefinition definition)
+		{
+			definition.SetMapName(definition.GetMapName());
+			ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
+			HelperWriter.Write(definition);
+		}
+
+		/// <summary>The user's acts, each as name, class, role, properties and action.</summary>
+		private ArrayList ReadActs()
+		{
+			ArrayList acts = new ArrayList();
+			foreach (string line in ReadLines("user.txt"))
+			{
+				string[] fields = line.Split('\t');
+				string[] act = new string[5];
+				for (int i = 0; i < act.Length; i++)
+					act[i] = i < fields.Length ? fields[i].Trim() : "";
+				acts.Add(act);
+			}
+			return acts;
+		}
+
+		private static string DescribeProperties(MappedTestObject testObject)
+		{
+			ArrayList names = new ArrayList(testObject.GetProperties().Keys);
+			names.Sort(StringComparer.Ordinal);
+			StringBuilder text = new StringBuilder();
+			foreach (string name in names)
+				text.Append(text.Length == 0 ? "" : ";").Append(name).Append('=').Append(testObject.GetProperties()[name]);
+			return text.ToString();
+		}
+
+		private void CheckDatastore()
+		{
+			if (!DatastoreDefinition.IsValidDatastore(datastore))
+				throw new RationalTestException("The folder " + datastore + " holds no datastore.");
+		}
+
+		/// <summary>The path of a file given by its full path or its name relative to the datastore.</summary>
+		private string ToPath(string file)
+		{
+			return FileManager.GetRelativeName(datastore, file) != null ? file : FileManager.ToPath(datastore, file);
 		}
 
 		// A data transfer file (.rftvdtr) is a zip archive: the datastore's files under

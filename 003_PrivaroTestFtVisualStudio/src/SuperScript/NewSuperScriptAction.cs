@@ -6,7 +6,6 @@ namespace Privaro.Test.Ft.VisualStudio.SuperScript
 	using Privaro.Test.Ft.VisualStudio.Dialogs;
 
 	using System.IO;
-	using Privaro.Test.Ft.VisualStudio.Map;
 
 	/// <summary>
 	/// This class is responsible for creating a new helper superclass in a Test Datastore.

@@ -276,6 +276,20 @@ namespace Privaro.Test.Ft.Script.Impl
 			return ((ArrayList) vpNames.Clone()).GetEnumerator();
 		}
 
+		/// <summary>Adds a test object the script uses, by its id in the map, or points the name at another id.</summary>
+		internal void AddTestObject(string name, string mapId)
+		{
+			if (!testObjectNames.Contains(name))
+				testObjectNames.Add(name);
+			mapIds[name] = mapId;
+		}
+
+		internal void AddVpName(string name)
+		{
+			if (!vpNames.Contains(name))
+				vpNames.Add(name);
+		}
+
 		/// <summary>The baseline file of a verification point: beside the definition, Script1.name.base.rftvp.</summary>
 		public string GetVpFileName(string vp)
 		{

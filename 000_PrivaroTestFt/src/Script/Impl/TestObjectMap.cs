@@ -59,6 +59,12 @@ namespace Privaro.Test.Ft.Script.Impl
 			return id == null ? null : (MappedTestObject) testObjects[id];
 		}
 
+		/// <summary>The ids of the map's test objects, in the order they were added.</summary>
+		internal IEnumerator GetIds()
+		{
+			return ((ArrayList) ids.Clone()).GetEnumerator();
+		}
+
 		/// <summary>Adds the test object, or replaces the one with its id.</summary>
 		public void Add(MappedTestObject testObject)
 		{
