@@ -21,6 +21,7 @@ namespace Privaro.Test.Ft.Tests.Cm
 			ScriptDefinition renamed = ScriptDefinition.Load(datastore, "Script2");
 			string source = renamed.GetScriptFile().FullName;
 			Assert.Contains("Public Class Script2\n\tInherits Script2Helper\n", File.ReadAllText(source));
+			Assert.Contains("Script2Helper", File.ReadAllText(renamed.GetHelperFile().FullName));
 			Assert.Equal(@"resources\Script2.rftxmap", renamed.GetMapName());
 			Assert.True(File.Exists(FileManager.ToPath(datastore, renamed.GetMapName())));
 			Assert.False(File.Exists(oldSource));
