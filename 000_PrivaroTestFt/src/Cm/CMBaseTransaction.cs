@@ -127,10 +127,14 @@ namespace Privaro.Test.Ft.Cm
 			CheckOut(comment, convertHijackToCheckout, reserved, preserveTime);
 		}
 
-		/// <summary>Loads the latest version of the files under CM that are not checked out.</summary>
+		/// <summary>
+		/// Loads the latest version of the files under CM that are not checked out. An update gives
+		/// a datastore no per-file details, so an empty filter stands for the whole set.
+		/// </summary>
 		public void Update()
 		{
-			foreach (DiskObj file in Steps(GetFiles()))
+			ArrayList files = GetFiles();
+			foreach (DiskObj file in Steps(files.Count > 0 ? files : MakeList()))
 			{
 				ClearCaseState state = GetState(file.GetPath());
 				if (state.IsInView() && state.IsUnderCM() && !state.IsCheckedOutSelf())
