@@ -1,0 +1,17 @@
+namespace Privaro.Test.Ft.Util
+{
+	/// <summary>
+	/// File-type codes of FileManager's table that have a name of their own.
+	/// </summary>
+	public sealed class ITypes
+	{
+		/// <summary>
+		/// A script's private datapool (.rftxdp).
+		/// </summary>
+		public const int SDS = 22;
+
+		private ITypes()
+		{
+		}
+	}
+}
