@@ -49,10 +49,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
             // leaves the separator at the front, which callers then trim.
             this.datastore = datastore.TrimEnd('\\');
             
-            // The datapool path is made relative by cutting off the untrimmed datastore prefix, so
-            // it must start with that exact string; a path outside the datastore throws or gives a
-            // wrong name.
-            this.datapoolFile = datapoolFile.Substring(datastore.Length);
+            // The datapool path is made relative by cutting off the datastore and its separator, so
+            // it must start with the datastore; a path outside it throws or gives a wrong name.
+            this.datapoolFile = datapoolFile.Substring(this.datastore.Length + 1);
             dd = DatastoreDefinition.Get(datastore);
         }
 
@@ -200,8 +199,6 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
         /// </summary>
         public void ValidatePage()
         {
-            // The page is only ever marked incomplete here; a non-empty selection does not set it
-            // complete again.
             SetErrorMessage(null);
             ArrayList cnodes = pageControl.GetCheckedNodes();
             if (cnodes == null) {
@@ -212,6 +209,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
                 SetPageComplete(false);
                 return;
             }
+            SetPageComplete(true);
 
             // Leave focus on the script tree.
             pageControl.treeViewScripts.Focus();
@@ -239,7 +237,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
                 if (coda.IsCheckedOut()) {
                     FileInfo scriptFile = new FileInfo(fileName);
                     if (dd.IsScript(scriptFile)) {
-                        string scriptName = fileName.Substring(datastore.Length);
+                        string scriptName = fileName.Substring(datastore.Length + 1);
                         scriptName = FileManager.StripFileSuffix(scriptName);
                         ScriptDefinition sd = ScriptDefinition.Load(datastore, scriptName);
                         string dpFile = sd.GetDatapoolName();
@@ -251,7 +249,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
                                 string warn = scriptName + "--" + dpFile;
                                 wList.Add(warn);
                             } else {
-                                string dpPath = new FileInfo(dpFile).FullName;
+                                string dpPath = new FileInfo(datastore + Path.DirectorySeparatorChar + dpFile).FullName;
                                 if (!dpPath.Equals(newDpPath)) {
                                     string warn = scriptName + "--" + dpFile;
                                     wList.Add(warn);

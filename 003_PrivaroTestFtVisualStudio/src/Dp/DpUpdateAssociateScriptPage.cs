@@ -263,6 +263,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																SetPageComplete(false);
 																return;
 												}
+												SetPageComplete(true);
 
 												// Leave focus on the script tree.
 												pageControl.treeViewScripts.Focus();

@@ -81,8 +81,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
         SetPageComplete(bOk);
     }
     /// <summary>
-    /// A position at or past the variable count appends; for example, with 3 columns, position 3
-    /// appends instead of inserting.
+    /// A position of -1, or at or past the variable count, appends; for example, with 3 columns,
+    /// position 3 appends instead of inserting.
     /// </summary>
     public void Insert()
     {
@@ -90,7 +90,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       IDatapoolVariable variable = null;
       variable = datapool.ConstructVariable();      
       variable.SetName(GetColumnName());
-      if (position < datapool.GetVariableCount())
+      if (position != -1 && position < datapool.GetVariableCount())
       {
         datapool.InsertVariable(variable, position); 
       } 
@@ -112,7 +112,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       return columnType;
     }
     /// <summary>
-    /// An empty header gives -1, and Insert then passes -1 to InsertVariable. An unknown header
+    /// No header (a datapool with no columns) gives -1, which Insert appends. An unknown header
     /// gives 0, the front. "After" adds one to the header's index, so after column 2 the result is
     /// 3.
     /// </summary>
@@ -120,7 +120,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
     {
       string headerName = pageControl.GetHeaderName();
       int index = -1;
-      if (headerName.Length != 0)
+      if (headerName != null && headerName.Length != 0)
       {
         index =  datapool.GetVariableIndex(headerName);
         if (index == -1)

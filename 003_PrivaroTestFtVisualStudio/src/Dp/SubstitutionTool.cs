@@ -437,8 +437,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 		/// <summary>
 		/// Replaces text in the active script with a lookup on columnName. When addToDatapool is
-		/// set, the value is also written to that column and the datapool is saved. The datapool
-		/// file is reloaded only when its path differs from the last one used.
+		/// set, the value is also written to that column and the datapool is saved and unloaded. The
+		/// datapool file is loaded again when its path differs from the last one used or after that
+		/// unload.
 		/// </summary>
 		public void Replace (String datapoolFile, String text, String columnName, bool addToDatapool)
 		{
@@ -472,10 +473,10 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			if (text.StartsWith("\"") && text.EndsWith("\"")) {
 				text = text.Trim (new char[] {'"'});
 			}
-			// An index of -1 means the column does not exist yet.
-			nVarCheck = ((IDatapool)ftData).GetVariableIndex (columnName);
 			if (addToDatapool) {
 				if (ftData != null) {       
+					// An index of -1 means the column does not exist yet.
+					nVarCheck = ((IDatapool)ftData).GetVariableIndex (columnName);
 					int nVarCount = ftData.GetVariableCount ();   
 					// Records need an equivalence class, so one is created for an empty datapool.
 					if (ftData.GetEquivalenceClassCount () == 0) {
@@ -528,8 +529,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 				}
 				if (dpFactory != null)
 				{
-					dpFactory.Unload (ftData);
 					dpFactory.Save (ftData);
+					dpFactory.Unload (ftData);
+					datapool = null;
 				}
 			}	
 		}
