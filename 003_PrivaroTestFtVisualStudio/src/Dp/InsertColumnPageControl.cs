@@ -5,6 +5,7 @@ using System.Drawing ;
 using System.Windows.Forms ;
 
 using Privaro.Test.Ft.Util ;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.Datapool.Access ;
 
 using Eclipse.Hyades.Execution.Runtime.Datapool ;

@@ -5,6 +5,7 @@ using Eclipse.Hyades.Edit.Datapool ;
 using Eclipse.Hyades.Execution.Runtime.Datapool ;
 
 using Privaro.Test.Ft.Util ;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio.Dialogs ;
 using Privaro.Test.Ft.Ui.WizardDialog ;
 

@@ -9,6 +9,7 @@ using Privaro.Test.Ft.VisualStudio.Dialogs ;
 
 using Privaro.Test.Ft.Ui.WizardDialog ;
 using Privaro.Test.Ft.Util ;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.Datapool.Access;
 using Privaro.Test.Ft.Script.Impl ;
 

@@ -441,7 +441,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			return bPageComplete;
 		}
 
-        private void comboBoxDatapoolName_LostFocus(Object sender, EventArgs e)
+        private void comboBoxDatapoolName_LostFocus(object sender, EventArgs e)
         {
             importFile = comboBoxDatapoolName.Text;
         }
@@ -465,7 +465,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
             }
 		}
 
-        private void comboBoxDatapoolName_KeyPress(Object sender, KeyPressEventArgs e)
+        private void comboBoxDatapoolName_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Consumed and cleared by the next TextChanged.
             bKeyPress = true;
