@@ -381,16 +381,19 @@ namespace Privaro.Test.Ft.Application
 			for (int i = 2; vps.Contains(vp); i++)
 				vp = name + "_standard" + i;
 			FtVerificationPointData baseline = new FtVerificationPointData();
-			baseline.SetVPMetaData("FTVerificationPointType", "Properties");
-			baseline.SetVPMetaData("TestObject", name);
-			baseline.SetData(act[3]);
+			baseline.SetVPMetaData(FtVerificationPoint.TYPE, FtVerificationPoint.VerificationPointType[1]);
+			baseline.SetVPMetaData(FtVerificationPoint.TEST_OBJECT, name);
+			baseline.SetData(FtVerificationPoint.Format(definition.GetMappedTestObject(name).GetProperties()));
 			FtVerificationPointData.Store(baseline, definition.GetVpFileName(vp));
 			definition.AddVpName(vp);
 			StoreWithHelper(definition);
 			return new string[] { "VP=" + vp, "TestObjectName=" + name };
 		}
 
-		/// <summary>Puts the act's test object into the script's map, under the id the script knows it by or a new one, and gives its name.</summary>
+		/// <summary>
+		/// Puts the act's test object into the script's map, under the id the script knows it by
+		/// or a new one, and gives its name; the definition reads the map again.
+		/// </summary>
 		private string AddTestObject(ScriptDefinition definition, string[] act)
 		{
 			FileInfo mapFile = new FileInfo(ToPath(definition.GetMapName()));
@@ -407,14 +410,14 @@ namespace Privaro.Test.Ft.Application
 			}
 			map.Add(testObject);
 			TestObjectMap.Store(map, mapFile);
+			definition.SetMapName(definition.GetMapName());
 			definition.AddTestObject(act[0], id);
 			return act[0];
 		}
 
-		/// <summary>Stores the definition and writes the helper from the map as it now is.</summary>
+		/// <summary>Stores the definition and writes its helper.</summary>
 		private static void StoreWithHelper(ScriptDefinition definition)
 		{
-			definition.SetMapName(definition.GetMapName());
 			ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
 			HelperWriter.Write(definition);
 		}
