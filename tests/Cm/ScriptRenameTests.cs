@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using Privaro.Test.Ft.Cm;
+using Privaro.Test.Ft.Script.Impl;
+using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.VisualStudio.Cm;
+using Xunit;
+
+namespace Privaro.Test.Ft.Tests.Cm
+{
+	/// <summary>A script renamed as the IDE renames it, with the IDE's content fixer registered.</summary>
+	[Collection("UI")]
+	public class ScriptRenameTests : SnapshotView
+	{
+		[Fact]
+		public void ARenamedScriptsSourceTakesTheNewClassName()
+		{
+			FileFactory.GetInstance().Register("vb", new FileVBMaker());
+			string oldSource = script.GetScriptFile().FullName;
+			new CMScriptTransaction(script).RenameTo("Script2");
+
+			ScriptDefinition renamed = ScriptDefinition.Load(datastore, "Script2");
+			string source = renamed.GetScriptFile().FullName;
+			Assert.Contains("Public Class Script2\n\tInherits Script2Helper\n", File.ReadAllText(source));
+			Assert.Contains("Script2Helper", File.ReadAllText(renamed.GetHelperFile().FullName));
+			Assert.Equal(@"resources\Script2.rftxmap", renamed.GetMapName());
+			Assert.True(File.Exists(FileManager.ToPath(datastore, renamed.GetMapName())));
+			Assert.False(File.Exists(oldSource));
+			Assert.False(State(oldSource).IsUnderCM());
+			Assert.True(State(source).IsCheckedOutSelf());
+			Assert.True(State(renamed.GetScriptDefinitionFile().FullName).IsCheckedOutSelf());
+		}
+
+		[Fact]
+		public void WithoutClearCaseTheScriptIsRenamedOnDisk()
+		{
+			FileFactory.GetInstance().Register("vb", new FileVBMaker());
+			Environment.SetEnvironmentVariable(ClearCase.SETTING, "installed");
+			new CMScriptTransaction(script).RenameTo("Script3");
+
+			ScriptDefinition renamed = ScriptDefinition.Load(datastore, "Script3");
+			Assert.Contains("Public Class Script3\n\tInherits Script3Helper\n", File.ReadAllText(renamed.GetScriptFile().FullName));
+			Assert.False(File.Exists(script.GetScriptFile().FullName));
+			Environment.SetEnvironmentVariable(ClearCase.SETTING, "running");
+			Assert.True(State(script.GetScriptFile().FullName).IsUnderCM());
+			Assert.False(State(renamed.GetScriptFile().FullName).IsUnderCM());
+		}
+	}
+}
