@@ -28,7 +28,7 @@ namespace Privaro.Test.Ft.Tests
 
 		private ScriptDefinition CreateScript(string name, string map)
 		{
-			return new NewScriptService(null, new NullActionMonitor()).Create(datastore, name, map, "", "", "vb",
+			return new NewScriptService(null, new NullActionMonitor(), null, null).Create(datastore, name, map, "", "", "vb",
 				true, false, false, "", false);
 		}
 
@@ -53,13 +53,13 @@ namespace Privaro.Test.Ft.Tests
 			Assert.Null(DatastoreDefinition.Get(Path.GetTempPath()));
 			DatastoreDefinition definition = DatastoreDefinition.Get(datastore);
 			Assert.Same(definition, DatastoreDefinition.Get(datastore + Path.DirectorySeparatorChar));
-			Assert.Null(definition.GetScriptSourceUID());
+			Assert.Equal(0, definition.CompareMajorVersion());
 
 			string file = InDatastore(DatastoreDefinition.DEFINITION_FILE);
-			File.WriteAllText(file, File.ReadAllText(file).Replace("/>", "><ScriptSource uid=\"S1\" project=\"P\" path=\"\\\\server\\p\" /></DatastoreDefinition>"));
+			File.WriteAllText(file, File.ReadAllText(file).Replace("DatastoreDefinition version=\"1.0\"", "DatastoreDefinition version=\"2.0\""));
 			DatastoreDefinition.Refresh(datastore);
-			Assert.Equal("S1", definition.GetScriptSourceUID());
-			Assert.Equal("P", DatastorePropertyPageService.GetProjectName(datastore));
+			Assert.True(definition.CompareMajorVersion() > 0);
+			Assert.Equal("2.0", new DatastorePropertyPageService(datastore).GetDatastoreVersion());
 		}
 
 		[Fact]

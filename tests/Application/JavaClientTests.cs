@@ -94,7 +94,7 @@ namespace Privaro.Test.Ft.Tests.Application
 		[Fact]
 		public void UpdateHelperWritesTheHelperFromTheMapAndReopensTheScript()
 		{
-			ScriptDefinition script = new NewScriptService(null, new NullActionMonitor()).Create(datastore, "a.Login", "", "", "", "vb",
+			ScriptDefinition script = new NewScriptService(null, new NullActionMonitor(), null, null).Create(datastore, "a.Login", "", "", "", "vb",
 				true, false, false, "", false);
 			string helper = Path.Combine(datastore, "resources", "a", "LoginHelper.vb");
 			Assert.DoesNotContain("OK()", File.ReadAllText(helper));

@@ -60,6 +60,9 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 			listViewMaps.FullRowSelect  = true;
 			listViewMaps.GridLines  = false;
 			listViewMaps.Clear();
+			// Details view shows only the items of its columns, and Clear drops the columns too.
+			listViewMaps.Columns.Add("", listViewMaps.ClientSize.Width, HorizontalAlignment.Left);
+			listViewMaps.HeaderStyle = ColumnHeaderStyle.None;
 			
 			// add the local maps
 			ListViewItem local = new ListViewItem(LOCAL_MAP, 0);

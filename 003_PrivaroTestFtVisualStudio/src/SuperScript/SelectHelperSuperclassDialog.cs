@@ -53,8 +53,8 @@ namespace Privaro.Test.Ft.VisualStudio.SuperScript
 
 			// The built-in base is always listed first, so the list is never empty, even when the
 			// datastore returns no superclasses.
-			ListViewItem item = new ListViewItem("RationalTestScript", 0);
-			if (currentBaseClass.Equals("RationalTestScript"))
+			ListViewItem item = new ListViewItem("PrivaroTestScript", 0);
+			if (currentBaseClass.Equals("PrivaroTestScript"))
 				item.Selected = true;
 			this.listViewClasses.Items.Add(item);
 

@@ -3,15 +3,16 @@ using System.Collections;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
+using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Util;
 
 namespace Privaro.Test.Ft.Script.Impl
 {
 	/// <summary>
 	/// A datastore: the folder of a test project, told by its definition file
-	/// (resources\datastore.rftds: the datastore's version and the test-management script source it
-	/// is registered with). One instance is kept per folder; the datastore's scripts, maps and
-	/// datapools are read from its files each time they are asked for.
+	/// (resources\datastore.rftds, which holds the datastore's version). One instance is kept per
+	/// folder; the datastore's scripts, maps and datapools are read from its files, and its
+	/// registration from the test-management server, each time they are asked for.
 	/// </summary>
 	public class DatastoreDefinition
 	{
@@ -23,9 +24,6 @@ namespace Privaro.Test.Ft.Script.Impl
 
 		private readonly string location;
 		private string version;
-		private string scriptSourceUID;
-		private string projectName;
-		private string projectPath;
 
 		private DatastoreDefinition(string location)
 		{
@@ -138,7 +136,8 @@ namespace Privaro.Test.Ft.Script.Impl
 		/// <summary>The test-management script source the datastore is registered with; null when none.</summary>
 		public string GetScriptSourceUID()
 		{
-			return scriptSourceUID;
+			TestManager testManager = TestManager.GetInstance();
+			return testManager == null ? null : testManager.GetScriptSourceUID(location);
 		}
 
 		/// <summary>0 when the datastore's major version is the tool's; less or more when older or newer.</summary>
@@ -220,27 +219,23 @@ namespace Privaro.Test.Ft.Script.Impl
 			return version;
 		}
 
+		/// <summary>The name of the script source the datastore is registered as; "" when none.</summary>
 		internal string GetProjectName()
 		{
-			return projectName;
+			string uid = GetScriptSourceUID();
+			return uid == null ? "" : TestManager.GetInstance().GetScriptSourceNameByUID(uid);
 		}
 
 		internal string GetProjectPath()
 		{
-			return projectPath;
+			string uid = GetScriptSourceUID();
+			return uid == null ? "" : TestManager.GetInstance().GetScriptSourcePathByUID(uid);
 		}
 
 		internal void Store()
 		{
 			XmlElement root = DefinitionFile.Create(ROOT);
 			root.SetAttribute("version", version);
-			if (scriptSourceUID != null)
-			{
-				XmlElement source = DefinitionFile.Add(root, "ScriptSource");
-				source.SetAttribute("uid", scriptSourceUID);
-				source.SetAttribute("project", projectName);
-				source.SetAttribute("path", projectPath);
-			}
 			DefinitionFile.Write(root, new FileInfo(FileManager.ToPath(location, DEFINITION_FILE)));
 		}
 
@@ -248,10 +243,6 @@ namespace Privaro.Test.Ft.Script.Impl
 		{
 			XmlElement root = DefinitionFile.Read(new FileInfo(FileManager.ToPath(location, DEFINITION_FILE)), ROOT);
 			version = root.GetAttribute("version");
-			XmlElement source = (XmlElement) root.SelectSingleNode("ScriptSource");
-			scriptSourceUID = source == null ? null : source.GetAttribute("uid");
-			projectName = source == null ? "" : source.GetAttribute("project");
-			projectPath = source == null ? "" : source.GetAttribute("path");
 		}
 
 		private ArrayList ListScripts()

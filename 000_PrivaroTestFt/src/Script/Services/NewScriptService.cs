@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
@@ -9,17 +10,22 @@ namespace Privaro.Test.Ft.Script.Services
 {
 	/// <summary>
 	/// Creates a script in a datastore: its definition, its own map when it shares none, its
-	/// helper and its source, written from the datastore's script template.
+	/// helper and its source, written from the datastore's script template; then, unless it is to
+	/// stay empty, the recording of its body.
 	/// </summary>
 	public class NewScriptService
 	{
 		private readonly IMessageDialog messageDialog;
 		private readonly IActionMonitor monitor;
+		private readonly IIDEModes ideModes;
+		private readonly IRational_ide ide;
 
-		public NewScriptService(IMessageDialog messageDialog, IActionMonitor monitor)
+		public NewScriptService(IMessageDialog messageDialog, IActionMonitor monitor, IIDEModes ideModes, IRational_ide ide)
 		{
 			this.messageDialog = messageDialog;
 			this.monitor = monitor;
+			this.ideModes = ideModes;
+			this.ide = ide;
 		}
 
 		/// <summary>
@@ -56,7 +62,27 @@ namespace Privaro.Test.Ft.Script.Services
 			FileInfo source = definition.GetScriptFile();
 			Directory.CreateDirectory(source.DirectoryName);
 			File.WriteAllText(source.FullName, text);
-			return definition;
+			if (!createEmpty)
+				new RecordIntoService(ideModes, messageDialog, ide).Run(datastore, scriptName, GetBodyLine(text));
+			return ScriptDefinition.Load(datastore, scriptName);
+		}
+
+		/// <summary>The line (from 1) where TestMain's body starts: the one after its header, or after its opening brace.</summary>
+		private static int GetBodyLine(string text)
+		{
+			string[] lines = text.Split('\n');
+			int line = 0;
+			while (line < lines.Length && lines[line].IndexOf("TestMain") < 0)
+				line++;
+			if (line < lines.Length && lines[line].IndexOf('{') < 0)
+			{
+				int brace = line + 1;
+				while (brace < lines.Length && lines[brace].Trim().Length == 0)
+					brace++;
+				if (brace < lines.Length && lines[brace].Trim() == "{")
+					line = brace;
+			}
+			return Math.Min(line + 2, lines.Length);
 		}
 	}
 }

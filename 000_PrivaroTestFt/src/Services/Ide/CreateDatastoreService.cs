@@ -7,8 +7,9 @@ namespace Privaro.Test.Ft.Services.Ide
 {
 	/// <summary>
 	/// Makes a folder a datastore the IDE can open: a new one gets its definition and its project
-	/// (name.rftvs, a Visual Basic project of the datastore kind that compiles every script); an
-	/// existing one is checked to be a datastore.
+	/// (name.rftvs, a Visual Basic project of the datastore kind that compiles every script), and is
+	/// registered with the test-management server as a script source when asked; an existing one
+	/// is checked to be a datastore.
 	/// </summary>
 	public class CreateDatastoreService
 	{
@@ -57,6 +58,8 @@ namespace Privaro.Test.Ft.Services.Ide
 					File.WriteAllText(project, String.Format(PROJECT, Guid.NewGuid().ToString().ToUpper(),
 						name.Replace(" ", "_"), FtInstallOptions.GetFtNetReference()));
 				}
+				if (associateWithTM)
+					TestManager.GetInstance().RegisterDatastore(location, name);
 			}
 			else if (DatastoreDefinition.Get(location, true, true) == null)
 			{
