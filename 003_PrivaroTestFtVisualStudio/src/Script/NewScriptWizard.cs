@@ -215,7 +215,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                     if (mapFileSize > 600)
                     {
                         OpenMapAfterRecordingService openMapSrv = new OpenMapAfterRecordingService(msg);
-                        openMapSrv.run(datastore, targetFile.FullName, definition, mapFileSize);
+                        openMapSrv.run(datastore, fileName, definition, mapFileSize);
                     }
                     return true;
                 }
