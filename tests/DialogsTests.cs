@@ -7,7 +7,6 @@ using Xunit;
 
 namespace Privaro.Test.Ft.Tests
 {
-	[Collection("UI")]
 	public class DialogsTests
 	{
 		[Fact]

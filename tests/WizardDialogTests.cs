@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.Ui.WizardDialog;
+using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Xunit;
 
 namespace Privaro.Test.Ft.Tests
@@ -11,7 +12,6 @@ namespace Privaro.Test.Ft.Tests
 	/// The rules the add-in's wizards rest on, through a two-page wizard whose first page, like the
 	/// export and import pages, is complete only once its field is filled.
 	/// </summary>
-	[Collection("UI")]
 	public class WizardDialogTests
 	{
 		private class NamePage : WizardPage
@@ -20,7 +20,7 @@ namespace Privaro.Test.Ft.Tests
 			private readonly List<string> log;
 			private readonly UserControl control = new UserControl();
 			public readonly TextBox field = new TextBox();
-			public bool acceptFinish = true;
+			public bool askOnFinish;
 
 			public NamePage(string name, List<string> log)
 			{
@@ -55,7 +55,7 @@ namespace Privaro.Test.Ft.Tests
 			public override bool PreProcessFinish()
 			{
 				log.Add(name + ".PreProcessFinish");
-				return acceptFinish;
+				return !askOnFinish || new UIMessage().AskYesNoQuestion(field.Text + " exists. Replace it?");
 			}
 		}
 
@@ -133,7 +133,7 @@ namespace Privaro.Test.Ft.Tests
 			List<string> log = new List<string>();
 			NameWizard wizard = new NameWizard(log);
 			WizardDialog dialog = new WizardDialog(wizard);
-			wizard.first.acceptFinish = false;
+			wizard.first.askOnFinish = true;
 
 			using (ModalDriver driver = new ModalDriver())
 			{
@@ -142,16 +142,21 @@ namespace Privaro.Test.Ft.Tests
 					ModalDriver.Find(d, "scriptField").Text = "Script1";
 					ModalDriver.Click(d, "finishButton");
 				});
+				driver.Answer(box => ModalDriver.Click(box, "No"));
 				driver.Answer(d =>
 				{
 					Assert.Equal("Script1", ModalDriver.Find(d, "scriptField").Text);
-					ModalDriver.Click(d, "Cancel");
+					ModalDriver.Click(d, "finishButton");
 				});
+				driver.Answer(box => ModalDriver.Click(box, "Yes"));
+				driver.Answer(d => ModalDriver.Click(d, "Cancel"));
 				Assert.Equal(DialogResult.OK, dialog.ShowDialog());
 				Assert.False(dialog.GetFinish());
+				Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+				Assert.True(dialog.GetFinish());
 				Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
 			}
-			Assert.Equal(new string[] { "AddPages", "script.SetVisible(True) in WizardDialog", "script.PreProcessFinish" }, log);
+			Assert.Equal(new string[] { "AddPages", "script.SetVisible(True) in WizardDialog", "script.PreProcessFinish", "script.PreProcessFinish" }, log);
 		}
 	}
 }

@@ -3,20 +3,24 @@ using System.Collections;
 using System.Windows.Forms;
 using Xunit;
 
+// Windows of two tests open at once on two threads can bring the test host down under Mono, so the
+// tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Privaro.Test.Ft.Tests.Ui
 {
 	/// <summary>
 	/// Answers the modal dialogs, message boxes or forms, that the code under test opens on the
 	/// test's thread, as a user would: each queued answer waits for the next dialog to open, then
-	/// sets its controls and clicks its buttons. Dispose fails the test when a dialog opened with no
+	/// sets its controls and clicks its buttons. A dialog opened from within an answer (a question
+	/// asked on Finish) takes the next answer; a dialog shown again takes another one. Dispose fails the test when a dialog opened with no
 	/// answer left (the dialog is closed), when an answer threw, or when an answer found no dialog.
-	/// Tests that open windows belong to the "UI" collection, so that no two run at once.
 	/// </summary>
 	internal sealed class ModalDriver : IDisposable
 	{
 		private readonly Queue answers = new Queue();
 		private readonly Timer timer = new Timer();
-		private Form answering;
+		private readonly ArrayList answered = new ArrayList();
 		private Exception failure;
 
 		public ModalDriver()
@@ -84,15 +88,23 @@ namespace Privaro.Test.Ft.Tests.Ui
 				if (form.Modal && form.Visible && !form.InvokeRequired)
 					dialog = form;
 			}
-			if (dialog == null || dialog == answering)
+			if (dialog == null || answered.Contains(dialog))
 				return;
-			answering = dialog;
+			answered.Add(dialog);
 			dialog.VisibleChanged += new EventHandler(Closed);
+			Action<Form> answer = answers.Count == 0 ? null : (Action<Form>) answers.Dequeue();
+			// Answered from the dialog's queue rather than from within this tick, so that the timer
+			// ticks on for a dialog the answer opens in turn.
+			dialog.BeginInvoke(new MethodInvoker(delegate { Run(dialog, answer); }));
+		}
+
+		private void Run(Form dialog, Action<Form> answer)
+		{
 			try
 			{
-				if (answers.Count == 0)
+				if (answer == null)
 					throw new InvalidOperationException("A dialog opened with no answer: " + dialog.Text);
-				((Action<Form>) answers.Dequeue())(dialog);
+				answer(dialog);
 			}
 			catch (Exception ex)
 			{
@@ -105,16 +117,11 @@ namespace Privaro.Test.Ft.Tests.Ui
 		private void Closed(object sender, EventArgs e)
 		{
 			Form dialog = (Form) sender;
-			if (!dialog.Visible && dialog == answering)
+			if (!dialog.Visible)
 			{
 				dialog.VisibleChanged -= new EventHandler(Closed);
-				answering = null;
+				answered.Remove(dialog);
 			}
 		}
-	}
-
-	[CollectionDefinition("UI", DisableParallelization = true)]
-	public class UiCollection
-	{
 	}
 }
