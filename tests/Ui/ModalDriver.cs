@@ -1,11 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Xunit;
-
-// Windows of two tests open at once on two threads can bring the test host down under Mono, so the
-// tests run one at a time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Privaro.Test.Ft.Tests.Ui
 {
@@ -13,8 +8,10 @@ namespace Privaro.Test.Ft.Tests.Ui
 	/// Answers the modal dialogs, message boxes or forms, that the code under test opens on the
 	/// test's thread, as a user would: each queued answer waits for the next dialog to open, then
 	/// sets its controls and clicks its buttons. A dialog opened from within an answer (a question
-	/// asked on Finish) takes the next answer; a dialog shown again takes another one. Dispose fails the test when a dialog opened with no
-	/// answer left (the dialog is closed), when an answer threw, or when an answer found no dialog.
+	/// asked on Finish) takes the next answer; a dialog shown again takes another one. Dispose fails
+	/// the test when a dialog opened with no answer left (the dialog is closed), when an answer
+	/// threw, or when an answer found no dialog. Windows of two tests open at once on two threads
+	/// can bring the test host down under Mono; the tests run one at a time (Runtime/Playback.cs).
 	/// </summary>
 	internal sealed class ModalDriver : IDisposable
 	{
