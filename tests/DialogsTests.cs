@@ -1,8 +1,10 @@
 using System;
+using System.IO;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
+using Privaro.Test.Ft.VisualStudio.Project;
 using Xunit;
 
 namespace Privaro.Test.Ft.Tests
@@ -23,6 +25,31 @@ namespace Privaro.Test.Ft.Tests
 				Assert.Equal(message.YES(), message.AskYesNoCancelQuestion("Include subfolders?"));
 				Assert.False(message.AskYesNoQuestion("Delete?"));
 				Assert.True(message.AskYesNoQuestion("Replace the datapool of these scripts?", new object[] { "a.Test--dp1", "b.Test--dp2" }));
+			}
+		}
+
+		[Fact]
+		public void CreatingADatastoreTwiceShowsTheErrorOverTheProgressAndClosesBoth()
+		{
+			string location = Path.Combine(Path.GetTempPath(), "ds" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				Assert.True(new NewDatastoreAction(null, location, "Demo.rftvs").Run());
+				Assert.Null(ProgressWindow());
+				using (ModalDriver driver = new ModalDriver())
+				{
+					driver.Answer(box =>
+					{
+						Assert.NotNull(ProgressWindow());
+						ModalDriver.Click(box, "OK");
+					});
+					Assert.False(new NewDatastoreAction(null, location, "Demo").Run());
+				}
+				Assert.Null(ProgressWindow());
+			}
+			finally
+			{
+				Directory.Delete(location, true);
 			}
 		}
 
