@@ -118,15 +118,20 @@ namespace Privaro.Test.Ft.VisualStudio.Project {
                                 break;
                             }
                         }
-                        else
+                        else {
+                            int count = projects.Count;
                             InvokeOperation(vsProject, uiMessage, progressMonitor);
+                            // A project removed from the solution moves the next one into its place.
+                            if (projects.Count < count)
+                                i--;
+                        }
                     } catch (Exception) {
                         // Ignore
                     }
-                    // Cancelling closes the monitor but the loop keeps going over the remaining
-                    // projects.
+                    // Cancelling closes the monitor and leaves the remaining projects as they are.
                     if (progressMonitor.IsCanceled()) {
                         progressMonitor.Done();
+                        break;
                     }
                 }
             } finally {
