@@ -1,16 +1,20 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Windows.Forms;
+using Privaro.Test.Ft.Application;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.Ui.WizardDialog;
-using Privaro.Test.Ft.VisualStudio.Dialogs;
+using Privaro.Test.Ft.VisualStudio.Dp;
 using Xunit;
 
 namespace Privaro.Test.Ft.Tests
 {
 	/// <summary>
-	/// The rules the add-in's wizards rest on, through a two-page wizard whose first page, like the
-	/// export and import pages, is complete only once its field is filled.
+	/// The wizard dialog as the datapool export drives it, and the rules of page order, banner and
+	/// buttons, which no wizard of the add-in with two pages in the build yet shows, through a
+	/// two-page wizard whose first page, like the export and import pages, is complete only once
+	/// its field is filled.
 	/// </summary>
 	public class WizardDialogTests
 	{
@@ -20,7 +24,6 @@ namespace Privaro.Test.Ft.Tests
 			private readonly List<string> log;
 			private readonly UserControl control = new UserControl();
 			public readonly TextBox field = new TextBox();
-			public bool askOnFinish;
 
 			public NamePage(string name, List<string> log)
 			{
@@ -55,7 +58,7 @@ namespace Privaro.Test.Ft.Tests
 			public override bool PreProcessFinish()
 			{
 				log.Add(name + ".PreProcessFinish");
-				return !askOnFinish || new UIMessage().AskYesNoQuestion(field.Text + " exists. Replace it?");
+				return true;
 			}
 		}
 
@@ -128,35 +131,42 @@ namespace Privaro.Test.Ft.Tests
 		}
 
 		[Fact]
-		public void ARefusedFinishClosesTheDialogToBeShownAgainAsItWas()
+		public void ExportingADatapoolOverAFileAsksFirstAndAFinishRefusedShowsTheWizardAgain()
 		{
-			List<string> log = new List<string>();
-			NameWizard wizard = new NameWizard(log);
-			WizardDialog dialog = new WizardDialog(wizard);
-			wizard.first.askOnFinish = true;
-
-			using (ModalDriver driver = new ModalDriver())
+			string datastore = Path.Combine(Path.GetTempPath(), "ds" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(datastore);
+			try
 			{
-				driver.Answer(d =>
+				string csv = Path.Combine(datastore, "people.csv");
+				File.WriteAllText(csv, "Name,Age\r\nAnn,42\r\n");
+				new DatapoolCreate(datastore, "people.rftdp", csv, ",", true, false, false).Run();
+				string target = Path.Combine(datastore, "out.csv");
+				File.WriteAllText(target, "old");
+
+				using (ModalDriver driver = new ModalDriver())
 				{
-					ModalDriver.Find(d, "scriptField").Text = "Script1";
-					ModalDriver.Click(d, "finishButton");
-				});
-				driver.Answer(box => ModalDriver.Click(box, "No"));
-				driver.Answer(d =>
-				{
-					Assert.Equal("Script1", ModalDriver.Find(d, "scriptField").Text);
-					ModalDriver.Click(d, "finishButton");
-				});
-				driver.Answer(box => ModalDriver.Click(box, "Yes"));
-				driver.Answer(d => ModalDriver.Click(d, "Cancel"));
-				Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-				Assert.False(dialog.GetFinish());
-				Assert.Equal(DialogResult.OK, dialog.ShowDialog());
-				Assert.True(dialog.GetFinish());
-				Assert.Equal(DialogResult.Cancel, dialog.ShowDialog());
+					driver.Answer(d =>
+					{
+						Assert.False(ModalDriver.Find(d, "finishButton").Enabled);
+						ModalDriver.Find(d, "textBoxCSVFile").Text = target;
+						ModalDriver.Click(d, "finishButton");
+					});
+					driver.Answer(box => ModalDriver.Click(box, "No"));
+					driver.Answer(d =>
+					{
+						Assert.Equal("old", File.ReadAllText(target));
+						Assert.Equal(target, ModalDriver.Find(d, "textBoxCSVFile").Text);
+						ModalDriver.Click(d, "finishButton");
+					});
+					driver.Answer(box => ModalDriver.Click(box, "Yes"));
+					Assert.True(new ExportDatapoolAction(null, datastore, "people.rftdp").Run());
+				}
+				Assert.Equal("Name,Age\r\nAnn,42\r\n", File.ReadAllText(target));
 			}
-			Assert.Equal(new string[] { "AddPages", "script.SetVisible(True) in WizardDialog", "script.PreProcessFinish", "script.PreProcessFinish" }, log);
+			finally
+			{
+				Directory.Delete(datastore, true);
+			}
 		}
 	}
 }
