@@ -500,10 +500,12 @@ namespace Privaro.Test.Ft.Application
 			}
 		}
 
-		/// <summary>The full paths of the datastore's files that importing the archive would overwrite.</summary>
+		/// <summary>The full paths of the datastore's files that importing the archive would overwrite; none for a file that is no archive.</summary>
 		public string[] GetMatchingDataTransferFiles(string datastore, string file)
 		{
 			ArrayList matching = new ArrayList();
+			if (!File.Exists(file) || !ValidateDataTransferFile(file))
+				return new string[0];
 			foreach (string entry in ReadEntries(file))
 			{
 				string target = Target(datastore, entry);

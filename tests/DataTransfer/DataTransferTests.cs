@@ -27,7 +27,8 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 		{
 			string datastore = Path.Combine(Path.GetTempPath(), "ft-" + name + "-" + Guid.NewGuid().ToString("N"));
 			new CreateDatastoreService(new UIMessage(), new NullActionMonitor()).register(datastore, name, false, true);
-			File.WriteAllText(Path.Combine(datastore, "Orders.rftmap"), "<TestObjectMap>" + name + "</TestObjectMap>");
+			foreach (string map in new string[] { "Orders.rftmap", "Customers.rftmap" })
+				File.WriteAllText(Path.Combine(datastore, map), "<TestObjectMap>" + name + "</TestObjectMap>");
 			new rational_ide(new DevEnv(datastore).Dte);
 			return datastore;
 		}
@@ -40,7 +41,11 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 			throw new InvalidOperationException("No node " + text);
 		}
 
-		/// <summary>Checks a node as the user does: selects it and presses the space bar on the tree.</summary>
+		/// <summary>
+		/// Checks a node as the user does: selects it and presses the space bar on the tree, which
+		/// takes the key as from the keyboard (a checkbox set by code is not the user's choice to
+		/// the page).
+		/// </summary>
 		private static void Check(TreeView tree, TreeNode node)
 		{
 			tree.SelectedNode = node;
@@ -63,8 +68,8 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 		public void AScriptAMapAndALogGoToAnotherDatastoreOverwritingTheChosenFile()
 		{
 			string source = NewDatastore("source");
-			new NewScriptService(new UIMessage(), new NullActionMonitor()).Create(source, "Sale", "Orders.rftmap", "", "", "vb",
-				false, false, false, "", false);
+			new NewScriptService(null, new NullActionMonitor(), null, null).Create(source, "Sale", "Orders.rftmap", "", "", "vb",
+				true, false, false, "", false);
 			string log = Path.Combine(source + "_logs", "run1");
 			Directory.CreateDirectory(log);
 			File.WriteAllText(LogManager.GetLogFile(log), "INFO\tScript start Sale\n");
@@ -79,13 +84,49 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 					Assert.True(Node(tree.Nodes, "Sale").Checked);
 					Assert.True(Node(tree.Nodes, "Orders").Checked);
 					Check(tree, Node(Node(tree.Nodes, "Logs").Nodes, "run1"));
+					ModalDriver.Find(wizard, "exportNameField").Text = "transfer.rftvdtr";
+					Assert.False(ModalDriver.Find(wizard, "finishButton").Enabled);
+					// a folder that is not there: the export fails, and the wizard is shown again
+					ModalDriver.Find(wizard, "exportNameField").Text = Path.Combine(transfer + ".missing", "transfer");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				driver.Answer(error => ModalDriver.Click(error, "OK"));
+				driver.Answer(wizard =>
+				{
+					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewFiles");
+					Assert.True(Node(Node(tree.Nodes, "Logs").Nodes, "run1").Checked);
 					ModalDriver.Find(wizard, "exportNameField").Text = transfer.Substring(0, transfer.Length - ".rftvdtr".Length);
 					ModalDriver.Click(wizard, "finishButton");
 				});
 				new ExportAction(source).Run();
 			}
-			Assert.Equal(new string[] { "datastore/Orders.rftmap", "datastore/Sale.vb", "datastore/resources/Sale.rftdef",
+			Assert.Equal(new string[] { "datastore/Customers.rftmap", "datastore/Orders.rftmap", "datastore/Sale.vb", "datastore/resources/Sale.rftdef",
 				"datastore/resources/SaleHelper.vb", "logs/run1/Sale.Total.actual.rftvp", "logs/run1/rational_ft_log.txt" }, Entries(transfer));
+
+			// Both maps are in the other datastore already: the user replaces one of them.
+			string target = NewDatastore("target");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "importNameField").Text = transfer + ".missing";
+					Assert.False(ModalDriver.Find(wizard, "finishButton").Enabled);
+					ModalDriver.Find(wizard, "importNameField").Text = transfer;
+					ModalDriver.Click(wizard, "nextButton");
+					ListView files = (ListView) ModalDriver.Find(wizard, "listViewFiles");
+					Assert.Equal(2, files.Items.Count);
+					foreach (ListViewItem file in files.Items)
+						file.Checked = file.Text.EndsWith("Orders.rftmap");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				new ImportAction(target).Run();
+			}
+			Assert.Equal("<TestObjectMap>source</TestObjectMap>", File.ReadAllText(Path.Combine(target, "Orders.rftmap")));
+			Assert.Equal("<TestObjectMap>target</TestObjectMap>", File.ReadAllText(Path.Combine(target, "Customers.rftmap")));
+			Assert.Equal(File.ReadAllText(Path.Combine(source, "Sale.vb")), File.ReadAllText(Path.Combine(target, "Sale.vb")));
+			Assert.True(ScriptDefinition.GetFile(target, "Sale").Exists);
+			Assert.True(LogManager.HasLog(Path.Combine(target + "_logs", "run1")));
+			Assert.True(File.Exists(Path.Combine(target + "_logs", "run1", "Sale.Total.actual.rftvp")));
 		}
 	}
 }
