@@ -89,7 +89,7 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 				pageControl.comboBoxIterationCount.Items.AddRange(DEFAULT_DP_COUNTS);
 				pageControl.comboBoxIterationCount.SelectedIndex = 0;
 				pageControl.chkInteractive.Text = Message.Fmt("vs.specifyrunarguments.interactive_label");
-				pageControl.chkInteractiveDesc.Text=Message.Fmt(pageControl.chkInteractive.Checked ? "vs.runmode.interactivedesc" : "vs.runmode.non_interactivedesc");
+				pageControl.chkInteractiveDesc.Text=pageControl.chkInteractive.Checked ? Message.Fmt("vs.runmode.interactivedesc") : Message.Fmt("vs.runmode.non_interactivedesc");
 				bool dpEnabled = false;
 				// Iteration count only matters when the script names a datapool file that exists
 				// in the datastore; otherwise both controls are disabled.
