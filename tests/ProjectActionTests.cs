@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Script.Services;
@@ -12,6 +11,7 @@ using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Project;
+using Privaro.Test.Ft.VisualStudio.Tm;
 using StandIn.VisualStudio;
 using Xunit;
 
@@ -87,7 +87,7 @@ namespace Privaro.Test.Ft.Tests
 			string question = null;
 			using (ModalDriver driver = new ModalDriver())
 			{
-				driver.Answer(box => { question = Text(box); ModalDriver.Click(box, "No"); });
+				driver.Answer(box => { question = ModalDriver.Text(box); ModalDriver.Click(box, "No"); });
 				Assert.False(new DeleteAction(map, RationalType.UNKNOWN, DeleteHow.DELETE_FROM_FILE_SYSTEM).Run());
 			}
 			Assert.Contains("Script2", question);
@@ -212,7 +212,7 @@ namespace Privaro.Test.Ft.Tests
 			string warning = null;
 			using (ModalDriver driver = new ModalDriver())
 			{
-				driver.Answer(box => { warning = Text(box); ModalDriver.Click(box, "OK"); });
+				driver.Answer(box => { warning = ModalDriver.Text(box); ModalDriver.Click(box, "OK"); });
 				new RefreshDatastoreAction(solution.Dte, "", 0).Run();
 			}
 			Assert.Equal(Message.Fmt("vs.cantfind_datastore", "Orders"), warning);
@@ -222,10 +222,48 @@ namespace Privaro.Test.Ft.Tests
 			Assert.Equal("Sales", tm.GetScriptSourceNameByUID(tm.GetScriptSourceUID(sales)));
 		}
 
-		// The text a message box shows (Mono paints it rather than putting it in a label).
-		private static string Text(System.Windows.Forms.Form box)
+		[Fact]
+		public void ADatastoreRegisteredWithTheTestManagerIsAScriptSourceUntilItIsUnregistered()
 		{
-			return (string) box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+			Environment.SetEnvironmentVariable(TestManager.REPOSITORY_SETTING, Path.Combine(root, "tm"));
+			Environment.SetEnvironmentVariable(TestManager.USER_SETTING, "tester");
+			Assert.True(TestManager.CanDatastoreBeRegistered(datastore));
+			new RegisterDatastoreAction(datastore, "Orders").Run();
+			Assert.False(TestManager.CanDatastoreBeRegistered(datastore));
+			Assert.True(TestManager.CanDatastoreBeUnRegistered(datastore));
+			Assert.Equal("Orders", DatastorePropertyPageService.GetProjectName(datastore));
+			Assert.Equal(datastore, DatastorePropertyPageService.GetProjectPath(datastore));
+
+			string question = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => ModalDriver.Click(box, "No"))
+					.Answer(box => { question = ModalDriver.Text(box); ModalDriver.Click(box, "Yes"); });
+				new UnRegisterDatastoreAction(datastore).Run();
+				Assert.True(TestManager.CanDatastoreBeUnRegistered(datastore));
+				new UnRegisterDatastoreAction(datastore).Run();
+			}
+			Assert.Equal(Message.Fmt("wsw.unregisterdatastoreaction.warning"), question);
+			Assert.True(TestManager.CanDatastoreBeRegistered(datastore));
+			Assert.Null(DatastorePropertyPageService.GetScriptSourceUID(datastore));
+		}
+
+		[Fact]
+		public void ADatastoreIsNotRegisteredUnderANameAnotherAlreadyHas()
+		{
+			string sales = Path.Combine(root, "Sales");
+			new CreateDatastoreService(null, new NullActionMonitor()).register(sales, "Sales", false, true);
+			Environment.SetEnvironmentVariable(TestManager.REPOSITORY_SETTING, Path.Combine(root, "tm"));
+			Environment.SetEnvironmentVariable(TestManager.USER_SETTING, "tester");
+			new RegisterDatastoreAction(sales, "Orders").Run();
+			string kind = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => { kind = ModalDriver.Kind(box); ModalDriver.Click(box, "OK"); });
+				new RegisterDatastoreAction(datastore, "Orders").Run();
+			}
+			Assert.Equal("Warning", kind);
+			Assert.True(TestManager.CanDatastoreBeRegistered(datastore));
 		}
 	}
 }

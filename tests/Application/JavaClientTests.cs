@@ -7,6 +7,7 @@ using Privaro.Test.Ft.Script.Services;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Tests.Ui;
+using Message = Privaro.Test.Ft.Util.Message;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Assets;
 using Privaro.Test.Ft.VisualStudio.SuperScript;
@@ -128,6 +129,38 @@ namespace Privaro.Test.Ft.Tests.Application
 			}
 			Assert.Equal(file, ide.Dte.ActiveDocument.FullName);
 			Assert.False(File.Exists(Path.Combine(datastore, "resources", "StringsHelper.vb")));
+		}
+
+		[Fact]
+		public void WhileTheObjectLibraryIsOpenTheApplicationsToolAndTheEnablerAreRefusedUntilItsClientCloses()
+		{
+			new rational_ide(new DevEnv(datastore).Dte);
+			new ObjectLibraryAction().Run();
+			rational_ft_client client = FtClientManager.GetClient("", false);
+			Assert.True(client.IsToolOpen(rational_ft_client.OBJECT_LIBRARY));
+			Assert.Null(ProgressWindow());
+
+			System.Collections.ArrayList shown = new System.Collections.ArrayList();
+			Action<Form> answer = box => { shown.Add(ModalDriver.Kind(box) + ": " + ModalDriver.Text(box)); ModalDriver.Click(box, "OK"); };
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(answer).Answer(answer);
+				new ConfigEditAction().Run();
+				new EnablerAction().Run();
+			}
+			string open = Message.Fmt("vs.objecttoolservice.open");
+			Assert.Equal(new string[] { "Warning: " + open, "Error: " + open }, shown.ToArray());
+			Assert.False(client.IsToolOpen(rational_ft_client.APPLICATIONS));
+			Assert.False(client.IsToolOpen(rational_ft_client.ENABLER));
+			Assert.Null(ProgressWindow());
+
+			// The inspector asks no service; closing the client closes the object library with it.
+			new InspectorAction().Run();
+			Assert.True(client.IsToolOpen(rational_ft_client.INSPECTOR));
+			FtClientManager.CloseClient("");
+			new EnablerAction().Run();
+			Assert.True(FtClientManager.GetClient("", false).IsToolOpen(rational_ft_client.ENABLER));
+			Assert.Null(ProgressWindow());
 		}
 
 		private static Form ProgressWindow()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace Privaro.Test.Ft.Tests.Ui
@@ -52,6 +53,18 @@ namespace Privaro.Test.Ft.Tests.Ui
 			if (!button.Enabled || !button.Visible)
 				throw new InvalidOperationException("Button '" + nameOrText + "' cannot be clicked");
 			button.PerformClick();
+		}
+
+		/// <summary>The text a message box shows (Mono paints it rather than putting it in a label).</summary>
+		public static string Text(Form box)
+		{
+			return (string) box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+		}
+
+		/// <summary>The kind of message box, by its icon: Error, Warning, Question or Information.</summary>
+		public static string Kind(Form box)
+		{
+			return box.GetType().GetField("alert_type", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box).ToString();
 		}
 
 		public void Dispose()
