@@ -1,12 +1,13 @@
 // Stand-in for the Windows user32 library, which Mono does not have: it keeps the state of each
 // top-level window handle (visible, minimized, maximized) and the system's foreground lock
-// timeout, and changes them as the real calls would.
+// timeout, and changes them as the real calls would. Its windows are all top-level, own no pop-ups
+// and have no z-order. The add-in's IDEModes calls it in place of its own user32 imports.
 using System;
 using System.Collections;
 
 namespace Privaro.Test.Ft.Sys.Graphical
 {
-	internal sealed class User32
+	public sealed class User32
 	{
 		private const int SW_HIDE = 0;
 		private const int SW_SHOWNORMAL = 1;
@@ -88,6 +89,31 @@ namespace Privaro.Test.Ft.Sys.Graphical
 					break;
 			}
 			return wasVisible;
+		}
+
+		/// <summary>As ShowWindow; the stand-in's windows change at once.</summary>
+		public static bool ShowWindowAsync(IntPtr hwnd, int command)
+		{
+			ShowWindow(hwnd, command);
+			return true;
+		}
+
+		/// <summary>No window owns pop-ups: nothing to show or hide.</summary>
+		public static bool ShowOwnedPopups(IntPtr hwnd, bool show)
+		{
+			return true;
+		}
+
+		/// <summary>Windows have no z-order: the window is already in front.</summary>
+		public static bool SetForegroundWindow(IntPtr hwnd)
+		{
+			return true;
+		}
+
+		/// <summary>Windows are all top-level.</summary>
+		public static IntPtr GetParent(IntPtr hwnd)
+		{
+			return IntPtr.Zero;
 		}
 
 		public static bool IsIconic(IntPtr hwnd)

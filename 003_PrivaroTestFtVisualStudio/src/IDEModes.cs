@@ -16,22 +16,18 @@ namespace Privaro.Test.Ft.VisualStudio {
 		EnvDTE.DTE dte;
 		bool isDebug = false;
 
-		[DllImport("user32.dll")] 
-		static extern IntPtr SetForegroundWindow(IntPtr hwnd);
+		static bool SetForegroundWindow(IntPtr hwnd) { return User32.SetForegroundWindow(hwnd); }
 
 		[DllImport("user32.dll")]
 		static extern IntPtr GetLastActivePopup(IntPtr hwnd);
-		[DllImport("user32.dll")]
-		static extern bool ShowOwnedPopups(IntPtr hwnd,bool bShow);
+		static bool ShowOwnedPopups(IntPtr hwnd,bool bShow) { return User32.ShowOwnedPopups(hwnd, bShow); }
 
 		/// <summary>
 		/// Retrieves the handle to the specified window's parent window, if any.
 		/// </summary>
-		[DllImport("user32.dll", SetLastError = true)]
-		static extern IntPtr GetParent(IntPtr hWnd);
+		static IntPtr GetParent(IntPtr hWnd) { return User32.GetParent(hWnd); }
 
-		[DllImport("user32.dll")]
-		private static extern bool ShowWindowAsync(IntPtr hWnd, int nCmdShow);
+		private static bool ShowWindowAsync(IntPtr hWnd, int nCmdShow) { return User32.ShowWindowAsync(hWnd, nCmdShow); }
 
 		private bool maximized = false;
 

@@ -14,6 +14,8 @@ using Privaro.Test.Ft.VisualStudio.Cm;
 
 namespace Privaro.Test.Ft.VisualStudio
 {
+	using Object = System.Object;
+
 	[GuidAttribute("7fa69577-5cf6-4689-8b9c-cc0ae4ddece0")]
 	public class RftNet : IRftNet, IRftOptions, IRftProperties, IRftDatapool
 	{
@@ -1072,7 +1074,6 @@ namespace Privaro.Test.Ft.VisualStudio
 
 		public void GetAutomaticEnablement(out bool automaticEnablement)
 		{
-			// Reads the same stored value as GetDefaultAutomaticEnablement.
 			automaticEnablement = (bool) OptionDefaults.Get(
 				"rt.automatic_enablement");
 		}
@@ -1086,8 +1087,8 @@ namespace Privaro.Test.Ft.VisualStudio
 
 		public void GetDefaultAutomaticEnablement(out bool automaticEnablement)
 		{
-			automaticEnablement = (bool) OptionDefaults.Get(
-				"rt.automatic_enablement");
+			automaticEnablement = (bool) MergedOptions.GetOption(
+				"rt.automatic_enablement").GetDefault();
 		}
 
 		public void SetIDEStateValues(int run, int record, int debug)

@@ -277,8 +277,10 @@ namespace Privaro.Test.Ft.VisualStudio {
 			{
 				if (System.String.Compare (id[i], localeidString) == 0)
 				{ // match !
-					// Matching locales map to a dot-prefixed code, e.g. LocaleID 1036 gives ".fr".
-					languageCode = "." + collection[i];
+					// Matching locales map to a dot-prefixed code, e.g. LocaleID 1036 gives ".fr"; those
+					// with no collection of their own keep "".
+					if (collection[i].Length > 0)
+						languageCode = "." + collection[i];
 					return;
 				}
 			}

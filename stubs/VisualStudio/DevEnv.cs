@@ -1,14 +1,19 @@
 // Stand-in for Visual Studio, which hosts the add-in and cannot run here. DevEnv is the IDE over a
 // solution folder: its projects are the datastores' projects (.rftvs files) in that folder, it
 // keeps windows, open text documents, the text editor's font settings, and records every command
-// it is asked to run (but file.openproject, which adds the project to the solution). A test makes
-// one with new DevEnv(folder) and hands its Dte to the add-in's code. Only the members the add-in
-// calls are here; ComProxy puts them behind the EnvDTE and VSLangProj interfaces.
+// it is asked to run (but file.openproject, which adds the project to the solution, File.OpenFile,
+// which opens the file in the editor; and
+// Debug.Start and Debug.StartWithoutDebugging, which run the active script as the IDE's package
+// does once Package is set). A test makes one with new DevEnv(folder) and hands its Dte to the
+// add-in's code. Only the members the add-in calls are here; ComProxy puts them behind the EnvDTE
+// and VSLangProj interfaces.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using Privaro.Test.Ft.VisualStudio;
 
 namespace StandIn.VisualStudio
 {
@@ -29,6 +34,8 @@ namespace StandIn.VisualStudio
 		public readonly EnvDTE.DTE Dte;
 		/// <summary>The commands run, in order: the name, then a space and the arguments if any.</summary>
 		public readonly List<string> Commands = new List<string>();
+		/// <summary>The add-in as the IDE's package holds it, once the package has made it.</summary>
+		public IRftNet Package;
 
 		public DevEnv(string solutionFolder)
 		{
@@ -73,6 +80,39 @@ namespace StandIn.VisualStudio
 		internal void Activate(Window window)
 		{
 			activeWindow = window;
+		}
+
+		/// <summary>
+		/// Runs the active document's script as the IDE's package does, under the debugger or not:
+		/// the add-in gives the script runner's arguments (null when the user cancelled), and sets
+		/// the IDE's window for the run and back after it. Nothing runs without a package, or when
+		/// the active document is no file of a datastore's project.
+		/// </summary>
+		internal void RunActiveScript(bool debug)
+		{
+			Document document = documents.Active;
+			Project project = document == null ? null : solution.ProjectOf(document.FullName);
+			if (Package == null || project == null)
+				return;
+			string source = document.FullName.Substring(project.Folder.Length + 1);
+			string script = Path.ChangeExtension(source, null).Replace('\\', '.').Replace('/', '.');
+			Package.SetDebug(debug);
+			string arguments = Package.GetRationalFtArguments(project.Folder, script);
+			if (arguments == null)
+				return;
+			Package.SetToPlaybackMode();
+			try
+			{
+				ProcessStartInfo runner = new ProcessStartInfo(Path.Combine(
+					Path.GetDirectoryName(typeof(DevEnv).Assembly.Location), "Privaro.Test.Ft.Runner.exe"), arguments);
+				runner.UseShellExecute = false;
+				using (Process process = Process.Start(runner))
+					process.WaitForExit();
+			}
+			finally
+			{
+				Package.SetToAfterPlaybackMode();
+			}
 		}
 
 		internal static string Normalize(string path)
@@ -179,7 +219,14 @@ namespace StandIn.VisualStudio
 				ide.solution.Open(commandArgs.Trim().Trim('"'));
 				return;
 			}
+			if (String.Equals(commandName, "File.OpenFile", StringComparison.OrdinalIgnoreCase))
+			{
+				new ItemOperations(ide.documents).OpenFile(commandArgs.Trim().Trim('"'), null);
+				return;
+			}
 			ide.Commands.Add(String.IsNullOrEmpty(commandArgs) ? commandName : commandName + " " + commandArgs);
+			if (commandName == "Debug.Start" || commandName == "Debug.StartWithoutDebugging")
+				ide.RunActiveScript(commandName == "Debug.Start");
 		}
 	}
 
