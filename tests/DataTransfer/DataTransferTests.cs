@@ -90,7 +90,11 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 					ModalDriver.Find(wizard, "exportNameField").Text = Path.Combine(transfer + ".missing", "transfer");
 					ModalDriver.Click(wizard, "finishButton");
 				});
-				driver.Answer(error => ModalDriver.Click(error, "OK"));
+				driver.Answer(error =>
+				{
+					Assert.StartsWith("The export failed.", ModalDriver.Text(error));
+					ModalDriver.Click(error, "OK");
+				});
 				driver.Answer(wizard =>
 				{
 					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewFiles");
