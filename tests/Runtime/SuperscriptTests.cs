@@ -31,7 +31,7 @@ namespace Privaro.Test.Ft.Tests.Runtime
 		{
 			string datastore = Playback.CopySamples();
 			Define(datastore, EXTENSION, @"resources\GetTreeDataExample.rftxmap", "ClassicsJava", "Tree2");
-			FtVerificationPointData baseline = (FtVerificationPointData) FtVerificationPointData.Load(
+			TestData baseline = (TestData) FtVerificationPointData.Load(
 				Path.Combine(datastore, "resources", "Classics.Classics_tree.base.rftvp"));
 			baseline.SetData("Composers\n");
 			FtVerificationPointData.Store(baseline, Path.Combine(datastore, "resources", EXTENSION.Replace('.', Path.DirectorySeparatorChar) + ".Tree.base.rftvp"));

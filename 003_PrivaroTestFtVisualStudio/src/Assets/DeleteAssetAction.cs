@@ -31,7 +31,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 			if (confirm) {
 				String script= service.GetScriptName() ;
 				debug.Verbose("In Delete asset action, scipt name is " + script);
-				CheckoutOnDemandAction cod= new CheckoutOnDemandAction(script);
+				CheckoutOnDemandAction cod= new CheckoutOnDemandAction(FileManager.GetScriptFile(scriptAssets.GetDatastore(), script, "vb"));
 				// If the script cannot be checked out, nothing is deleted and false is returned
 				// even though the user confirmed.
 				bool isCheckedOut = cod.run();

@@ -4,6 +4,7 @@ using EnvDTE;
 
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
+using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.VisualStudio.Cm;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 

@@ -511,9 +511,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 								oldSType = (IDatapoolSuggestedType) getVar.GetSuggestedType();
 							}
 
-							// The new variable is read at the same index i, not at newNamePos, so
-							// reordered variables are compared by position.
-							getVar = (IDatapoolVariable)newDatapool.GetVariable(i);
+							getVar = (IDatapoolVariable)newDatapool.GetVariable(newNamePos);
 							if (getVar != null) {
 								newSType = (IDatapoolSuggestedType) getVar.GetSuggestedType();
 							}

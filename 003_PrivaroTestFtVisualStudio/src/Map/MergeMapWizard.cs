@@ -36,7 +36,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 		/// </summary>
 		private static bool SetWizardOpenFlag()
 		{
-			lock ( Type.GetType( "Rational.Test.Ft.VisualStudio.Map.MergeMapWizard" ) )
+			lock (typeof(MergeMapWizard))
 			{
 				if( bWizardOpen == true )
 				{
@@ -48,7 +48,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		private static void UnsetWizardOpenFlag()
 		{
-			lock ( Type.GetType( "Rational.Test.Ft.VisualStudio.Map.MergeMapWizard" ) )
+			lock (typeof(MergeMapWizard))
 			{
 				bWizardOpen = false;
 			}
@@ -56,7 +56,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		public static bool IsMergeMapWizardOpen()
 		{
-			lock (Type.GetType("Rational.Test.Ft.VisualStudio.Map.MergeMapWizard"))
+			lock (typeof(MergeMapWizard))
 			{
 				return bWizardOpen;
 			}

@@ -129,6 +129,8 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 		private void radioCreateEmptyMap_CheckedChanged(object sender, System.EventArgs e)
 		{
 			listAssets.Enabled = ! radioCreateEmptyMap.Checked;
+			if (radioCreateEmptyMap.Checked)
+				listAssets.SelectedItems.Clear();
 		}
 
 		private void checkReconnect_CheckedChanged(object sender, System.EventArgs e)

@@ -33,7 +33,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		private static bool SetWizardOpenFlag()
 		{
-			lock ( Type.GetType( "Rational.Test.Ft.VisualStudio.Map.NewMapWizard" ) )
+			lock (typeof(NewMapWizard))
 			{
 				if( bWizardOpen == true )
 				{
@@ -45,7 +45,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		private static void UnsetWizardOpenFlag()
 		{
-			lock ( Type.GetType( "Rational.Test.Ft.VisualStudio.Map.NewMapWizard" ) )
+			lock (typeof(NewMapWizard))
 			{
 				bWizardOpen = false;
 			}
@@ -53,7 +53,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		public static bool IsNewMapWizardOpen()
 		{
-			lock (Type.GetType("Rational.Test.Ft.VisualStudio.Map.NewMapWizard"))
+			lock (typeof(NewMapWizard))
 			{
 				return bWizardOpen;
 			}

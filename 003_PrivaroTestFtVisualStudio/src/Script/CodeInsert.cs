@@ -8,6 +8,8 @@ using System;
 using System.Text;
 
 namespace Privaro.Test.Ft.VisualStudio.Script {
+    using Object = System.Object;
+
     /// <summary>
     /// Inserts generated verification point or test object calls into the active VB script at the
     /// caret. Insertion happens only when the caret is inside a Sub or Function body.
@@ -153,11 +155,10 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
                 }
                 else if (lineText.StartsWith(END_FUNCTION_SYNTAX)) {
                     string txt = ep.GetText(ep.LineLength).Trim();
-                    // txt never changes inside this loop, so a line ending in " _" here would
-                    // never leave it.
                     while (txt.EndsWith(" _")) // search for line continuation
                     {
                         ep.LineUp(1); 
+                        txt = ep.GetText(ep.LineLength).Trim();
                     }
                     funcEndLine = ep.Line;
                     // A matching end closes the block, so both markers reset to "no open block".
@@ -174,6 +175,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
                     while (txt.EndsWith(" _")) // search for line continuation
                     {
                         ep.LineUp(1); 
+                        txt = ep.GetText(ep.LineLength).Trim();
                     }
                     subEndLine = ep.Line;
                     if (subStartLine != -1) {

@@ -80,8 +80,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 rational_ide ide = rational_ide.GetIDE();
 
                 // 267 Get the map size in case it's too big and takes long time to open
-                ScriptDefinition definition = ScriptDefinition.GetFile(datastore, fileName);
-                definition = ScriptDefinition.Load(definition);
+                ScriptDefinition definition = ScriptDefinition.Load(ScriptDefinition.GetFile(datastore, fileName));
                 string map = definition.GetMapName();
                 FileInfo mapFile = null;
                 long mapFileSize = -1;

@@ -290,6 +290,19 @@ namespace Privaro.Test.Ft.Script.Impl
 				vpNames.Add(name);
 		}
 
+		/// <summary>Drops a test object from those the script uses; the map keeps it.</summary>
+		internal void RemoveTestObject(string name)
+		{
+			testObjectNames.Remove(name);
+			mapIds.Remove(name);
+		}
+
+		/// <summary>Drops a verification point from the script's; its baseline file stays.</summary>
+		internal void RemoveVpName(string name)
+		{
+			vpNames.Remove(name);
+		}
+
 		/// <summary>The baseline file of a verification point: beside the definition, Script1.name.base.rftvp.</summary>
 		public string GetVpFileName(string vp)
 		{

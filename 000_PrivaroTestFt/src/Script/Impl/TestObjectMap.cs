@@ -72,6 +72,12 @@ namespace Privaro.Test.Ft.Script.Impl
 				ids.Add(testObject.GetId());
 			testObjects[testObject.GetId()] = testObject;
 		}
+
+		internal void Remove(string id)
+		{
+			ids.Remove(id);
+			testObjects.Remove(id);
+		}
 	}
 
 	/// <summary>One test object of a map.</summary>

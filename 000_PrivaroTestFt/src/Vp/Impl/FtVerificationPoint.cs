@@ -30,7 +30,7 @@ namespace Privaro.Test.Ft.Vp.Impl
 		private readonly RationalTestScript script;
 		private readonly string name;
 		private readonly string baselineFile;
-		private readonly FtVerificationPointData baseline;
+		private readonly TestData baseline;
 		private readonly bool manual;
 		private TestObject testObject;
 		private string actual;
@@ -42,7 +42,7 @@ namespace Privaro.Test.Ft.Vp.Impl
 			baselineFile = script.GetDefinition().GetVpFileName(name);
 			if (!File.Exists(baselineFile))
 				throw new RationalTestException(Message.Fmt("vp.no_baseline", name, ((IScriptInternal) script).GetScriptName()));
-			baseline = (FtVerificationPointData) FtVerificationPointData.Load(baselineFile);
+			baseline = (TestData) FtVerificationPointData.Load(baselineFile);
 		}
 
 		/// <summary>A manual verification point; without a baseline, the first actual value becomes it.</summary>
@@ -54,7 +54,7 @@ namespace Privaro.Test.Ft.Vp.Impl
 			this.actual = Format(actual);
 			baselineFile = script.GetDefinition().GetVpFileName(name);
 			if (File.Exists(baselineFile))
-				baseline = (FtVerificationPointData) FtVerificationPointData.Load(baselineFile);
+				baseline = (TestData) FtVerificationPointData.Load(baselineFile);
 		}
 
 		/// <summary>The baseline file of a script's verification point.</summary>

@@ -9,60 +9,40 @@ namespace Privaro.Test.Ft.Vp.Impl
 	/// <summary>
 	/// The baseline of a verification point, in the file its script's definition gives it
 	/// (resources\a\b\Script1.name.base.rftvp): its metadata by key (such as
-	/// FTVerificationPointType) and the expected data, as text.
+	/// FTVerificationPointType) and the expected data, as text. The baseline of a data VP, on the
+	/// data a test object returns, loads as a TestData; every other kind as an FtVerificationPointData.
 	/// </summary>
-	public class FtVerificationPointData
+	public class FtVerificationPointData : TestData
 	{
 		private const string ROOT = "VerificationPoint";
 
-		private readonly Hashtable metaData = new Hashtable();
-		private string data = "";
-
+		/// <summary>A TestData for a data VP's baseline, an FtVerificationPointData for any other.</summary>
 		public static object Load(string file)
 		{
-			FtVerificationPointData baseline = new FtVerificationPointData();
 			XmlElement root = DefinitionFile.Read(new FileInfo(file), ROOT);
+			XmlElement type = (XmlElement) root.SelectSingleNode("MetaData[@key='" + FtVerificationPoint.TYPE + "']");
+			TestData baseline = type != null && type.GetAttribute("value") == FtVerificationPoint.VerificationPointType[0]
+				? new TestData() : new FtVerificationPointData();
 			foreach (XmlElement entry in root.SelectNodes("MetaData"))
-				baseline.metaData[entry.GetAttribute("key")] = entry.GetAttribute("value");
+				baseline.SetVPMetaData(entry.GetAttribute("key"), entry.GetAttribute("value"));
 			XmlNode data = root.SelectSingleNode("Data");
-			baseline.data = data == null ? "" : data.InnerText;
+			baseline.SetData(data == null ? "" : data.InnerText);
 			return baseline;
 		}
 
-		public static void Store(FtVerificationPointData baseline, string file)
+		public static void Store(TestData baseline, string file)
 		{
 			XmlElement root = DefinitionFile.Create(ROOT);
-			ArrayList keys = new ArrayList(baseline.metaData.Keys);
+			ArrayList keys = new ArrayList(baseline.GetVPMetaDataKeys());
 			keys.Sort(StringComparer.Ordinal);
 			foreach (string key in keys)
 			{
 				XmlElement entry = DefinitionFile.Add(root, "MetaData");
 				entry.SetAttribute("key", key);
-				entry.SetAttribute("value", (string) baseline.metaData[key]);
+				entry.SetAttribute("value", (string) baseline.GetVPMetaData(key));
 			}
-			DefinitionFile.Add(root, "Data").InnerText = baseline.data;
+			DefinitionFile.Add(root, "Data").InnerText = baseline.GetData();
 			DefinitionFile.Write(root, new FileInfo(file));
-		}
-
-		/// <summary>The metadata value of the key; null when the baseline has none.</summary>
-		public object GetVPMetaData(string key)
-		{
-			return metaData[key];
-		}
-
-		public void SetVPMetaData(string key, string value)
-		{
-			metaData[key] = value;
-		}
-
-		public string GetData()
-		{
-			return data;
-		}
-
-		public void SetData(string data)
-		{
-			this.data = data == null ? "" : data;
 		}
 	}
 }

@@ -3,6 +3,43 @@ using System.Collections;
 
 namespace Privaro.Test.Ft.Vp.Impl
 {
+	/// <summary>
+	/// The baseline of a data VP, on the data a test object returns (a table, a tree, a list):
+	/// its metadata by key and the expected data, as text. A script performs it through the test
+	/// object, which gives the data.
+	/// </summary>
+	public class TestData
+	{
+		private readonly Hashtable metaData = new Hashtable();
+		private string data = "";
+
+		/// <summary>The metadata value of the key; null when the baseline has none.</summary>
+		public object GetVPMetaData(string key)
+		{
+			return metaData[key];
+		}
+
+		public void SetVPMetaData(string key, string value)
+		{
+			metaData[key] = value;
+		}
+
+		internal ICollection GetVPMetaDataKeys()
+		{
+			return metaData.Keys;
+		}
+
+		public string GetData()
+		{
+			return data;
+		}
+
+		public void SetData(string data)
+		{
+			this.data = data == null ? "" : data;
+		}
+	}
+
 	/// <summary>A table's data: headers, then rows of cells.</summary>
 	public class TestDataTable : ITestDataTable
 	{
