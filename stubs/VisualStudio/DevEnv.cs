@@ -1,12 +1,11 @@
 // Stand-in for Visual Studio, which hosts the add-in and cannot run here. DevEnv is the IDE over a
 // solution folder: its projects are the datastores' projects (.rftvs files) in that folder, it
 // keeps windows, open text documents, the text editor's font settings, and records every command
-// it is asked to run (but file.openproject, which adds the project to the solution, File.OpenFile,
-// which opens the file in the editor; and
-// Debug.Start and Debug.StartWithoutDebugging, which run the active script as the IDE's package
-// does once Package is set). A test makes one with new DevEnv(folder) and hands its Dte to the
-// add-in's code. Only the members the add-in calls are here; ComProxy puts them behind the EnvDTE
-// and VSLangProj interfaces.
+// it is asked to run (but file.openproject, which adds the project to the solution, and
+// File.OpenFile, which opens the file in the editor); once Package is set, Debug.Start and
+// Debug.StartWithoutDebugging also run the active script as the IDE's package does. A test makes
+// one with new DevEnv(folder) and hands its Dte to the add-in's code. Only the members the add-in
+// calls are here; ComProxy puts them behind the EnvDTE and VSLangProj interfaces.
 using System;
 using System.Collections;
 using System.Collections.Generic;
