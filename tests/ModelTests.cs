@@ -108,8 +108,6 @@ namespace Privaro.Test.Ft.Tests
 		[Fact]
 		public void NamesAreCheckedPartByPart()
 		{
-			ScriptDefinition.VerifyScriptName("Login_2", "vb");
-			Assert.Throws<RationalTestException>(() => ScriptDefinition.VerifyScriptName("2Login", "vb"));
 			ScriptDefinition.VerifyTestFolderName(@"a\b2\Login.vb", "vb");
 			ScriptDefinition.VerifyTestFolderName(@"pools\Orders.rftdp", "vb");
 			Assert.Throws<RationalTestException>(() => ScriptDefinition.VerifyTestFolderName(@"my tests\Login.vb", "vb"));

@@ -29,7 +29,7 @@ namespace Privaro.Test.Ft.Tests.Cm
 			SetRecord(root, "view=snapshot");
 			datastore = Path.Combine(root, "Tests");
 			new CreateDatastoreService(null, new NullActionMonitor()).register(datastore, "Tests", false, true);
-			script = new NewScriptService(null, new NullActionMonitor()).Create(datastore, "Script1", "", "", "", "vb", true, false, false, "", false);
+			script = new NewScriptService(null, new NullActionMonitor(), null, null).Create(datastore, "Script1", "", "", "", "vb", true, false, false, "", false);
 			notes = Path.Combine(datastore, "notes.txt");
 			File.WriteAllText(notes, "first");
 			CMDatastoreTransaction add = new CMDatastoreTransaction(datastore, Path.Combine(datastore, "Tests.rftvs"));
