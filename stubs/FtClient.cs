@@ -8,7 +8,8 @@
 // folder and recorded in enabled.txt there. What the user does in the recorder, the object
 // picker and the VP wizard is read from user.txt there, one act a line: the test object's name,
 // its test-object class, its role, its recognition properties (name=value;name=value) and, for
-// the recorder, the action (such as Click()), separated by tabs. What it writes into a datastore
+// the recorder, the action (such as Click()), or for the data-driven commands the value the object
+// holds, separated by tabs. What it writes into a datastore
 // is real work done through the model's classes.
 using System;
 using System.Collections;
@@ -388,6 +389,24 @@ namespace Privaro.Test.Ft.Application
 			definition.AddVpName(vp);
 			StoreWithHelper(definition);
 			return new string[] { "VP=" + vp, "TestObjectName=" + name };
+		}
+
+		/// <summary>
+		/// The data-driven commands' object picker: the test objects the user picks go into the
+		/// script's map and definition. Gives each one's name and the value it holds, or null when
+		/// the user picks none.
+		/// </summary>
+		public string[][] CaptureDataDriven(ScriptDefinition definition)
+		{
+			ArrayList acts = ReadActs();
+			ShowWindow("the data-driven commands' object picker over the application under test");
+			if (acts.Count == 0)
+				return null;
+			string[][] captured = new string[acts.Count][];
+			for (int i = 0; i < acts.Count; i++)
+				captured[i] = new string[] { AddTestObject(definition, (string[]) acts[i]), ((string[]) acts[i])[4] };
+			StoreWithHelper(definition);
+			return captured;
 		}
 
 		/// <summary>

@@ -12,9 +12,9 @@ using Privaro.Test.Ft.Script.Impl;
 namespace Privaro.Test.Ft.VisualStudio.Dp
 {
 	/// <summary>
-	/// Inserts data-driven commands at the caret of the active script: the client's recorder
-	/// captures test objects, gives each a column of the script's datapool and returns the code
-	/// that sets the objects from those columns.
+	/// Inserts data-driven commands at the caret of the active script: the client captures test
+	/// objects, each gets a column of the script's datapool, and the code that sets the objects
+	/// from those columns is added to the script.
 	/// </summary>
 	internal class DatapoolDriverAction
 	{
@@ -29,24 +29,30 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		{
 			Document document = dte.ActiveDocument;
 			FileInfo currentScriptFile = new FileInfo(document.FullName);
+
+			CheckoutOnDemandAction cod = new CheckoutOnDemandAction(currentScriptFile.FullName);
 			// Nothing is changed unless the script file could be checked out first.
-			if (!new CheckoutOnDemandAction(currentScriptFile.FullName).run())
+			bool isCheckedOut = cod.run();
+			if (!isCheckedOut)
 			{
 				return;
 			}
-			string projFile = new FileInfo(document.ProjectItem.ContainingProject.FileName).Directory.FullName;
+
+			// Get the project file
+			String projFile = dte.ActiveDocument.ProjectItem.ContainingProject.FileName;
+			// Get the project root dir
+			projFile = new FileInfo(projFile).Directory.FullName;
 			// Dotted script name relative to the project folder, e.g. "Tests\Login.vb" becomes
 			// "Tests.Login".
-			string script = currentScriptFile.FullName.Substring(projFile.Length,
-				currentScriptFile.FullName.Length - projFile.Length - currentScriptFile.Extension.Length)
-				.Replace(Path.DirectorySeparatorChar, '.').Trim('.');
+			String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (int)((currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length)).Replace(Path.DirectorySeparatorChar.ToString(), ".").Trim(new Char[] {'.'});
 
+			IDEModes modes = IDEModes.GetInstance();
 			UIFeedback feedback = new UIFeedback();
 			try
 			{
-				InsertIntoService service = new InsertIntoService(feedback, IDEModes.GetInstance());
+				InsertIntoService service = new InsertIntoService(feedback, modes);
 				ScriptDefinition def = ScriptDefinition.Load(projFile, script);
-				string code = service.InsertDataDrivenCommands(def, projFile, script);
+				String code = service.InsertDataDrivenCommands(def, projFile, script);
 				feedback.Done();
 				if (code != null)
 				{
@@ -55,6 +61,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			}
 			catch (Exception e)
 			{
+				// Done runs on both paths so the feedback UI is closed even after a failure.
 				feedback.Done();
 				new UIMessage().ShowThrowableAsError(e);
 			}

@@ -2,19 +2,22 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using Eclipse.Hyades.Edit.Datapool;
+using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Util;
 
 namespace Privaro.Test.Ft.Script.Impl
 {
 	/// <summary>
-	/// Plays a script back: -datastore folder -log name -script dotted.name [-iterations count]
-	/// [-args arguments...]. Loads the script's class from the assemblies the datastore's project
-	/// compiled (under its bin folder, the newest first), calls its TestMain with the arguments
-	/// as many times as asked, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
+	/// Plays a script back: -datastore folder -log name -script dotted.name [-iterations count|All]
+	/// [-interactive true|false] [-args arguments...]. Loads the script's class from the assemblies
+	/// the datastore's project compiled (under its bin folder, the newest first), calls its
+	/// TestMain with the arguments as many times as asked (All: once a record of the script's
+	/// datapool, once when it has none), and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
 	/// </summary>
 	public sealed class ScriptRunner
 	{
-		private const string USAGE = "-datastore <folder> -log <name> -script <dotted name> [-iterations <count>] [-args <arguments>...]";
+		private const string USAGE = "-datastore <folder> -log <name> -script <dotted name> [-iterations <count>|All] [-interactive true|false] [-args <arguments>...]";
 
 		private ScriptRunner()
 		{
@@ -39,8 +42,9 @@ namespace Privaro.Test.Ft.Script.Impl
 			string datastore = (string) named["-datastore"];
 			string log = (string) named["-log"];
 			string scriptName = (string) named["-script"];
-			int iterations;
-			if (datastore == null || log == null || scriptName == null || !Int32.TryParse(named["-iterations"] == null ? "1" : (string) named["-iterations"], out iterations))
+			string count = named["-iterations"] == null ? "1" : (string) named["-iterations"];
+			int iterations = 0;
+			if (datastore == null || log == null || scriptName == null || (count != "All" && !Int32.TryParse(count, out iterations)))
 			{
 				Console.Error.WriteLine(USAGE);
 				return 2;
@@ -50,7 +54,9 @@ namespace Privaro.Test.Ft.Script.Impl
 			MethodInfo testMain;
 			try
 			{
-				ScriptDefinition.Load(datastore, scriptName);
+				ScriptDefinition definition = ScriptDefinition.Load(datastore, scriptName);
+				if (count == "All")
+					iterations = definition.GetDatapoolName().Length == 0 ? 1 : GetRecordCount(FileManager.ToPath(datastore, definition.GetDatapoolName()));
 				script = Load(datastore, scriptName);
 				testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
 				if (testMain == null)
@@ -64,6 +70,8 @@ namespace Privaro.Test.Ft.Script.Impl
 			MergedOptions.GetOption("rt.datastore").OverrideDefaultValue(datastore);
 			((IScriptInternal) script).SetScriptName(scriptName);
 			script.Start();
+			if (named["-interactive"] != null)
+				RationalTestScript.SetOption("rt.perform_playback_in_interactive_mode", Boolean.Parse((string) named["-interactive"]));
 			RunLog runLog = RunLog.Open(Path.Combine(datastore + "_logs", log));
 			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
 			for (int i = 0; i < iterations; i++)
@@ -93,6 +101,14 @@ namespace Privaro.Test.Ft.Script.Impl
 				}
 			}
 			return result == RunLog.FAIL || result == RunLog.ERROR ? 1 : 0;
+		}
+
+		/// <summary>The number of records in the datapool file.</summary>
+		private static int GetRecordCount(string datapoolFile)
+		{
+			IDatapool datapool = DatapoolFactory.Get().Load(new FileInfo(datapoolFile), false);
+			int ec = datapool.GetDefaultEquivalenceClassIndex();
+			return ec == -1 ? 0 : datapool.GetEquivalenceClass(ec).GetRecordCount();
 		}
 
 		/// <summary>A new instance of the script's class, from the datastore's compiled assemblies.</summary>

@@ -1,4 +1,8 @@
+using System.IO;
+using System.Text;
+using Eclipse.Hyades.Edit.Datapool;
 using Privaro.Test.Ft.Application;
+using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Util;
 
@@ -6,8 +10,9 @@ namespace Privaro.Test.Ft.Services.Ide
 {
 	/// <summary>
 	/// Inserts into a script what the user picks in the application under test (a test object,
-	/// or a verification point on one) through the client, while the IDE's window steps aside
-	/// as its record setting says; and gives the code text that calls what was inserted.
+	/// a verification point on one, or data-driven commands) through the client, while the IDE's
+	/// window steps aside as its record setting says; and gives the code text that calls what was
+	/// inserted.
 	/// </summary>
 	public class InsertIntoService
 	{
@@ -46,6 +51,57 @@ namespace Privaro.Test.Ft.Services.Ide
 			{
 				End();
 			}
+		}
+
+		/// <summary>
+		/// The data-driven commands: the client captures test objects into the script's map; each
+		/// new one gets a column of the script's datapool (its private one, made when it has none)
+		/// holding the value the object shows, in every record or in a first one. Gives the lines
+		/// that set the objects from their columns, or null when none was captured.
+		/// </summary>
+		public string InsertDataDrivenCommands(ScriptDefinition definition, string datastore, string script)
+		{
+			string[][] captured;
+			Begin();
+			try
+			{
+				captured = FtClientManager.GetClient(datastore, false).CaptureDataDriven(definition);
+			}
+			finally
+			{
+				End();
+			}
+			if (captured == null)
+				return null;
+			if (definition.GetDatapoolName().Length == 0)
+			{
+				definition.SetDatapoolName(FileManager.GetDataStoreRelativeName(script, ITypes.SDS));
+				ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
+			}
+			FileInfo file = new FileInfo(FileManager.ToPath(datastore, definition.GetDatapoolName()));
+			IDatapool datapool = file.Exists ? DatapoolFactory.Get().Load(file, true) : DatapoolFactory.Get().ConstructDatapool();
+			if (datapool.GetEquivalenceClassCount() == 0)
+				datapool.AppendEquivalenceClass(datapool.ConstructEquivalenceClass());
+			IDatapoolEquivalenceClass records = datapool.GetEquivalenceClass(datapool.GetDefaultEquivalenceClassIndex());
+			if (records.GetRecordCount() == 0)
+				records.AppendRecord(records.ConstructRecord(null));
+			StringBuilder code = new StringBuilder();
+			foreach (string[] testObject in captured)
+			{
+				if (datapool.GetVariableIndex(testObject[0]) == -1)
+				{
+					IDatapoolVariable column = datapool.ConstructVariable();
+					column.SetName(testObject[0]);
+					datapool.AppendVariable(column);
+					for (int i = 0; i < records.GetRecordCount(); i++)
+						records.GetRecord(i).GetCell(datapool.GetVariableCount() - 1).SetCellValue(testObject[1]);
+				}
+				code.Append(code.Length == 0 ? "" : "\n\t\t").Append(testObject[0]).Append("().SetText(DpString(\"")
+					.Append(testObject[0]).Append("\"))").Append(definition.GetLanguage() == "cs" ? ";" : "");
+			}
+			DatapoolFactory.Get().SaveAs(datapool, file);
+			DatapoolFactory.Get().Unload(datapool);
+			return code.ToString();
 		}
 
 		private void Begin()
