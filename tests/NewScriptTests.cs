@@ -56,12 +56,14 @@ namespace Privaro.Test.Ft.Tests
 			TestObjectMap.Store(new TestObjectMap(), new FileInfo(InDatastore(@"maps\Shared.rftmap")));
 			using (ModalDriver driver = new ModalDriver())
 			{
-				// each browse click waits for its answer to return, so that the dialog it opens is answered next
-				driver.Answer(wizard => wizard.BeginInvoke((MethodInvoker) (() => ModalDriver.Click(wizard, "browseForMapButton"))))
+				driver.Answer(wizard =>
+					{
+						ModalDriver.Click(wizard, "browseForMapButton");
+						ModalDriver.Click(wizard, "browseForSuperClassButton");
+						ModalDriver.Click(wizard, "finishButton");
+					})
 					.Answer(dialog => Pick(dialog, "listViewMaps", "textBoxMapName", 1))
-					.Answer(wizard => wizard.BeginInvoke((MethodInvoker) (() => ModalDriver.Click(wizard, "browseForSuperClassButton"))))
-					.Answer(dialog => Pick(dialog, "listViewClasses", "textBoxClassName", 0))
-					.Answer(wizard => ModalDriver.Click(wizard, "finishButton"));
+					.Answer(dialog => Pick(dialog, "listViewClasses", "textBoxClassName", 0));
 				Assert.True(new NewScriptAction(datastore, InDatastore("Login.vb"), "vb", true, false).Run());
 			}
 			ScriptDefinition definition = ScriptDefinition.Load(datastore, "Login");
