@@ -16,10 +16,15 @@ namespace Privaro.Test.Ft.Tests.Assets
 	{
 		private readonly Workspace workspace = new Workspace();
 
+		/// <summary>Picks the items as the user does: where the list shows them.</summary>
 		private static void Select(Form wizard, params string[] items)
 		{
-			foreach (ListViewItem item in ((ListView) ModalDriver.Find(wizard, "listAssets")).Items)
+			ListView list = (ListView) ModalDriver.Find(wizard, "listAssets");
+			foreach (ListViewItem item in list.Items)
+			{
+				Assert.Same(item, list.GetItemAt(item.Bounds.X + 2, item.Bounds.Y + 2));
 				item.Selected = Array.IndexOf(items, item.Text) >= 0;
+			}
 		}
 
 		/// <summary>A click on a radio button checks it; on a check box it turns it over.</summary>

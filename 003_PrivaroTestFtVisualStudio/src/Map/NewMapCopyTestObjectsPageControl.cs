@@ -104,6 +104,9 @@ namespace Privaro.Test.Ft.VisualStudio.Map
             this.listAssets.SmallImageList = this.imageAssets;
             this.listAssets.TabIndex = 5;
             this.listAssets.View = System.Windows.Forms.View.Details;
+            // Details view shows only the items of its columns.
+            this.listAssets.Columns.Add("", 508, System.Windows.Forms.HorizontalAlignment.Left);
+            this.listAssets.HeaderStyle = System.Windows.Forms.ColumnHeaderStyle.None;
             this.listAssets.SelectedIndexChanged += new System.EventHandler(this.listAssets_SelectedIndexChanged);
             // 
             // imageAssets
