@@ -21,11 +21,6 @@ namespace Privaro.Test.Ft.Tests.Launcher
 	[Collection("UI")]
 	public class LauncherTests
 	{
-		// The wizard restores the IDE's window first (IDEModes.Restore), whose user32
-		// SetForegroundWindow Mono does not have; these run once IDEModes reaches it through the
-		// user32 stand-in.
-		private const string NO_FOREGROUND_WINDOW = "IDEModes.Restore: user32 SetForegroundWindow under Mono";
-
 		private const string SCRIPT = "Privaro.Test.Ft.Tests.Log.ManualVerificationPoints";
 		private static readonly string profile = Path.Combine(Path.GetTempPath(), "ft-profile-" + Guid.NewGuid().ToString("N"));
 
@@ -64,7 +59,7 @@ namespace Privaro.Test.Ft.Tests.Launcher
 			return File.ReadAllText(Path.Combine(datastore + "_logs", log, RunLog.LOG_FILE));
 		}
 
-		[Fact(Skip = NO_FOREGROUND_WINDOW)]
+		[Fact]
 		public void ANewLogWithIterationsAndScriptArguments()
 		{
 			string datastore = Datastore();
@@ -87,7 +82,7 @@ namespace Privaro.Test.Ft.Tests.Launcher
 			Assert.Contains("Verification point Total passed", log);
 		}
 
-		[Fact(Skip = NO_FOREGROUND_WINDOW)]
+		[Fact]
 		public void AnExistingLogIsPickedFromTheList()
 		{
 			string datastore = Datastore();
