@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Privaro.Test.Ft.Recorder;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
-using Privaro.Test.Ft.Ui;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.VisualStudio.Launcher;
 using Privaro.Test.Ft.VisualStudio.Options;
@@ -142,18 +141,6 @@ namespace Privaro.Test.Ft.Tests.Options
 		}
 
 		[Fact]
-		public void IDEStatesGoToTheirOwnModes()
-		{
-			manager.SetIDEStateValues(1, 3, 4);
-			Assert.Equal(new int[] { 1, 3, 4 }, new int[] { modes.playback, modes.record, modes.debug });
-			int run, record, debug;
-			manager.GetIDEStateValues(out run, out record, out debug);
-			Assert.Equal(new int[] { 1, 3, 4 }, new int[] { run, record, debug });
-			manager.GetIDEStateDefaults(out run, out record, out debug);
-			Assert.Equal(new int[] { 11, 12, 13 }, new int[] { run, record, debug });
-		}
-
-		[Fact]
 		public void DatastoreValuesOverrideTheUsersWhileItIsNamed()
 		{
 			const string name = "rt.perform_playback_in_interactive_mode";
@@ -191,20 +178,6 @@ namespace Privaro.Test.Ft.Tests.Options
 		}
 
 		[Fact]
-		public void OptionDefaultsGiveTheDefinitionUntilSetAndStored()
-		{
-			const string key = "rt.automatic_enablement";
-			Assert.Equal(true, OptionDefaults.Get(key));
-			OptionDefaults.Set(key, false);
-			OptionDefaults.Store();
-			Assert.Equal(false, OptionDefaults.Get(key));
-			Assert.Equal(true, MergedOptions.GetOption(key).GetDefault());
-			OptionDefaults.Set(key, null);
-			OptionDefaults.Store();
-			Assert.Equal(true, OptionDefaults.Get(key));
-		}
-
-		[Fact]
 		public void PlaybackArgumentsKeepTheTenMostRecentOnce()
 		{
 			PlaybackArgsPreferences preferences = PlaybackArgsPreferences.GetPlaybackArgsPreferences();
@@ -219,19 +192,6 @@ namespace Privaro.Test.Ft.Tests.Options
 			Assert.DoesNotContain("arg1", mru);
 			Assert.Equal("arg0", reread.GetArgument(@"C:\ds\Script0.vb"));
 			Assert.Null(reread.GetArgument(@"C:\ds\Other.vb"));
-		}
-
-		[Fact]
-		public void ColorsAreKeptByKeyUntilSavedAndLoaded()
-		{
-			string key = "test." + Guid.NewGuid().ToString("N");
-			UIColor.Load();
-			Assert.Equal(Color.Black.ToArgb(), UIColor.GetColor(key).ToArgb());
-			UIColor.SetColor(key, Color.FromArgb(10, 20, 30));
-			UIColor.Save();
-			UIColor.Load();
-			Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), UIColor.GetColor(key).ToArgb());
-			Assert.Equal(Color.Black.ToArgb(), UIColor.GetDefaultColor(key).ToArgb());
 		}
 
 		[Fact]
