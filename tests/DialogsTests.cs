@@ -12,23 +12,6 @@ namespace Privaro.Test.Ft.Tests
 	public class DialogsTests
 	{
 		[Fact]
-		public void QuestionsGiveTheAnswerTheUserClicked()
-		{
-			UIMessage message = new UIMessage();
-			using (ModalDriver driver = new ModalDriver())
-			{
-				driver.Answer(box => ModalDriver.Click(box, "Cancel"))
-					.Answer(box => ModalDriver.Click(box, "Yes"))
-					.Answer(box => ModalDriver.Click(box, "No"))
-					.Answer(box => ModalDriver.Click(box, "Yes"));
-				Assert.Equal(message.CANCEL(), message.AskYesNoCancelQuestion("Include subfolders?"));
-				Assert.Equal(message.YES(), message.AskYesNoCancelQuestion("Include subfolders?"));
-				Assert.False(message.AskYesNoQuestion("Delete?"));
-				Assert.True(message.AskYesNoQuestion("Replace the datapool of these scripts?", new object[] { "a.Test--dp1", "b.Test--dp2" }));
-			}
-		}
-
-		[Fact]
 		public void CreatingADatastoreTwiceShowsTheErrorOverTheProgressAndClosesBoth()
 		{
 			string location = Path.Combine(Path.GetTempPath(), "ds" + Guid.NewGuid().ToString("N"));

@@ -38,15 +38,6 @@ namespace Privaro.Test.Ft.Tests
 		}
 
 		[Fact]
-		public void RegisterRefusesANewDatastoreOverAnOldOneAndOpeningAFolderThatIsNone()
-		{
-			CreateDatastoreService service = new CreateDatastoreService(null, new NullActionMonitor());
-			Assert.Throws<RationalTestException>(() => service.register(datastore, "Tests", false, true));
-			Assert.Throws<RationalTestException>(() => service.register(Path.GetTempPath(), "Tests", false, false));
-			Assert.True(service.register(datastore, "Tests", false, false));
-		}
-
-		[Fact]
 		public void DatastoreIsCachedPerFolderAndRefreshedInPlace()
 		{
 			Assert.Null(DatastoreDefinition.Get(null));

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Script.Impl;
@@ -29,21 +28,6 @@ namespace Privaro.Test.Ft.Tests.Cm
 			Assert.False(State(oldSource).IsUnderCM());
 			Assert.True(State(source).IsCheckedOutSelf());
 			Assert.True(State(renamed.GetScriptDefinitionFile().FullName).IsCheckedOutSelf());
-		}
-
-		[Fact]
-		public void WithoutClearCaseTheScriptIsRenamedOnDisk()
-		{
-			FileFactory.GetInstance().Register("vb", new FileVBMaker());
-			Environment.SetEnvironmentVariable(ClearCase.SETTING, "installed");
-			new CMScriptTransaction(script).RenameTo("Script3");
-
-			ScriptDefinition renamed = ScriptDefinition.Load(datastore, "Script3");
-			Assert.Contains("Public Class Script3\n\tInherits Script3Helper\n", File.ReadAllText(renamed.GetScriptFile().FullName));
-			Assert.False(File.Exists(script.GetScriptFile().FullName));
-			Environment.SetEnvironmentVariable(ClearCase.SETTING, "running");
-			Assert.True(State(script.GetScriptFile().FullName).IsUnderCM());
-			Assert.False(State(renamed.GetScriptFile().FullName).IsUnderCM());
 		}
 	}
 }

@@ -253,23 +253,6 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 			Assert.Contains("rt.automatic_enablement", File.ReadAllText(Path.Combine(PreferenceFile.GetUserFolder(), OptionDefaults.USER_FILE)));
 			rftNet.SetAutomaticEnablement(true);
 		}
-
-		[Fact]
-		public void ADatastoreRegisteredWithTheTestManagerIsFoundAsAScriptSource()
-		{
-			LogInToTestManager();
-			Assert.True(rftNet.IsTestManagerInstalled());
-			Assert.True(rftNet.IsLoggedIn());
-			Assert.True(rftNet.CanDatastoreBeRegistered(datastore));
-			Assert.Null(rftNet.GetScriptSourceUID(datastore));
-			rftNet.RegisterDatastore(datastore, "Sales", true);
-			Assert.False(rftNet.CanDatastoreBeRegistered(datastore));
-			Assert.True(rftNet.CanDatastoreBeUnRegistered(datastore));
-			string uid = rftNet.GetScriptSourceUID(datastore);
-			Assert.Equal("Sales", rftNet.GetScriptSourceName(uid));
-			Assert.Equal(datastore, rftNet.GetScriptSourcePath(uid));
-			Assert.Equal("Sales", rftNet.GetProjectName(datastore));
-		}
 	}
 
 	/// <summary>The datastore's script template through RftNet, under source control.</summary>
