@@ -28,11 +28,6 @@ namespace Privaro.Test.Ft.Datapool.Impl
 			return file;
 		}
 
-		public void SetFile(FileInfo file)
-		{
-			this.file = file;
-		}
-
 		/// <summary>
 		/// True once anything has changed since the datapool was last read or written.
 		/// </summary>
