@@ -11,13 +11,11 @@ namespace Privaro.Test.Ft.Services.Ide
 	{
 		private readonly IIDEModes modes;
 		private readonly IMessageDialog messages;
-		private readonly IRational_ide ide;
 
 		public RecordIntoService(IIDEModes modes, IMessageDialog messages, IRational_ide ide)
 		{
 			this.modes = modes;
 			this.messages = messages;
-			this.ide = ide;
 		}
 
 		/// <summary>A failed recording is shown through the messages.</summary>
