@@ -10,8 +10,7 @@ namespace Privaro.Test.Ft.Util
 	/// </summary>
 	public class OptionDefinitionJava : MergedOption
 	{
-		/// <summary>Type codes, as GetOptionType gives them.</summary>
-		public const int TEXT = 0;
+		/// <summary>Type codes, as GetOptionType gives them (0 is text).</summary>
 		public const int BOOLEAN = 1;
 		public const int NUMBER = 2;
 
