@@ -281,15 +281,8 @@ namespace Privaro.Test.Ft.Tests.Options
 			public void SetRecordValue(int actionMode) { record = actionMode; }
 			public void SetPlaybackValue(int actionMode) { playback = actionMode; }
 			public void SetDebugValue(int actionMode) { debug = actionMode; }
-			public void SetDebug(bool debugmode) { }
-			public bool IsDebug() { return false; }
 			public void SetToRecord() { }
 			public void SetToAfterRecord() { }
-			public void SetToPlayback() { }
-			public void SetToAfterPlayback() { }
-			public void Activate() { }
-			public void Restore() { }
-			public void SetVisible(bool visible) { }
 		}
 	}
 }

@@ -21,19 +21,8 @@ namespace Privaro.Test.Ft.Services.Ide
 		void SetPlaybackValue(int actionMode);
 		void SetDebugValue(int actionMode);
 
-		void SetDebug(bool debugmode);
-		bool IsDebug();
-
 		/// <summary>Applies the stored action as a recording starts, and undoes it after.</summary>
 		void SetToRecord();
 		void SetToAfterRecord();
-
-		/// <summary>Applies the playback action (the debug one in debug mode), and undoes it after.</summary>
-		void SetToPlayback();
-		void SetToAfterPlayback();
-
-		void Activate();
-		void Restore();
-		void SetVisible(bool visible);
 	}
 }
