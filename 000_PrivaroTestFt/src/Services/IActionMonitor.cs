@@ -8,8 +8,6 @@ namespace Privaro.Test.Ft.Services
 		/// <summary>Starts the task; a total of -1 means its length is unknown.</summary>
 		void BeginTask(string name, int totalWork);
 
-		void BeginTask(string name, int totalWork, bool showCancel);
-
 		void SubTask(string name, int work);
 
 		/// <summary>Sets the progress to the work done so far (a running total).</summary>
@@ -23,8 +21,6 @@ namespace Privaro.Test.Ft.Services
 		/// <summary>Throws Cm.RationalCMInterruptedException once the user has cancelled.</summary>
 		void CheckCancel();
 
-		bool IsCanceled();
-
 		/// <summary>Ends the task; calling it again does nothing.</summary>
 		void Done();
 	}
@@ -35,10 +31,6 @@ namespace Privaro.Test.Ft.Services
 	public class NullActionMonitor : IActionMonitor
 	{
 		public void BeginTask(string name, int totalWork)
-		{
-		}
-
-		public void BeginTask(string name, int totalWork, bool showCancel)
 		{
 		}
 
@@ -60,11 +52,6 @@ namespace Privaro.Test.Ft.Services
 
 		public void CheckCancel()
 		{
-		}
-
-		public bool IsCanceled()
-		{
-			return false;
 		}
 
 		public void Done()
