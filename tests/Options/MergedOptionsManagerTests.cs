@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
-using System.Windows.Forms;
 using Privaro.Test.Ft.Recorder;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
@@ -261,10 +260,7 @@ namespace Privaro.Test.Ft.Tests.Options
 			public void ShowWarning(string message) { warnings.Add(message); }
 			public void ShowError(string message) { throw new NotSupportedException(message); }
 			public void ShowThrowableAsError(Exception e) { throw new NotSupportedException(e.Message); }
-			public void ShowThrowableAsErrorDetail(string message, Exception e) { throw new NotSupportedException(message); }
-			public bool AskYesNoQuestion(string question) { throw new NotSupportedException(question); }
 			public bool AskYesNoQuestion(string question, object[] items) { throw new NotSupportedException(question); }
-			public DialogResult AskYesNoCancelQuestion(string question) { throw new NotSupportedException(question); }
 		}
 
 		/// <summary>IDE modes that only keep their three values; the defaults are told apart by number.</summary>

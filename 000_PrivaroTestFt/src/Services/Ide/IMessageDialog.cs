@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 
 namespace Privaro.Test.Ft.Services.Ide
 {
@@ -14,17 +13,8 @@ namespace Privaro.Test.Ft.Services.Ide
 
 		void ShowThrowableAsError(Exception e);
 
-		/// <summary>The message, with the exception's text as its detail.</summary>
-		void ShowThrowableAsErrorDetail(string message, Exception e);
-
-		/// <summary>True when the user answers Yes.</summary>
-		bool AskYesNoQuestion(string question);
-
 		/// <summary>The question over a list of the items it is about; true when the user answers Yes.</summary>
 		bool AskYesNoQuestion(string question, object[] items);
-
-		/// <summary>DialogResult.Yes, No or Cancel, as the user answers.</summary>
-		DialogResult AskYesNoCancelQuestion(string question);
 	}
 
 	/// <summary>
