@@ -22,8 +22,5 @@ namespace Privaro.Test.Ft.Ui.WizardDialog
 		bool CanFinish();
 
 		void SetContainer(IWizardContainer container);
-
-		/// <summary>The dialog that shows the wizard, or null while none does.</summary>
-		IWizardContainer GetContainer();
 	}
 }
