@@ -10,9 +10,5 @@ namespace Privaro.Test.Ft.Cm
 		public RationalCMInterruptedException()
 		{
 		}
-
-		public RationalCMInterruptedException(string message) : base(message)
-		{
-		}
 	}
 }
