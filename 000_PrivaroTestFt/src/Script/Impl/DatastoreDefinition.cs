@@ -221,11 +221,6 @@ namespace Privaro.Test.Ft.Script.Impl
 			return classes.GetEnumerator();
 		}
 
-		internal string GetLocation()
-		{
-			return location;
-		}
-
 		internal string GetVersion()
 		{
 			return version;
