@@ -31,13 +31,8 @@ namespace Privaro.Test.Ft.Services.Ide
 			+ "\t<Import Project=\"$(MSBuildToolsPath)\\Microsoft.VisualBasic.targets\" />\n"
 			+ "</Project>\n";
 
-		private readonly IMessageDialog messageDialog;
-		private readonly IActionMonitor monitor;
-
 		public CreateDatastoreService(IMessageDialog messageDialog, IActionMonitor monitor)
 		{
-			this.messageDialog = messageDialog;
-			this.monitor = monitor;
 		}
 
 		/// <summary>
