@@ -16,14 +16,12 @@ namespace Privaro.Test.Ft.Script.Services
 	public class NewScriptService
 	{
 		private readonly IMessageDialog messageDialog;
-		private readonly IActionMonitor monitor;
 		private readonly IIDEModes ideModes;
 		private readonly IRational_ide ide;
 
 		public NewScriptService(IMessageDialog messageDialog, IActionMonitor monitor, IIDEModes ideModes, IRational_ide ide)
 		{
 			this.messageDialog = messageDialog;
-			this.monitor = monitor;
 			this.ideModes = ideModes;
 			this.ide = ide;
 		}
