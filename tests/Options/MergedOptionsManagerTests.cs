@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
-using System.Windows.Forms;
 using Privaro.Test.Ft.Recorder;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
@@ -221,10 +220,7 @@ namespace Privaro.Test.Ft.Tests.Options
 			public void ShowWarning(string message) { warnings.Add(message); }
 			public void ShowError(string message) { throw new NotSupportedException(message); }
 			public void ShowThrowableAsError(Exception e) { throw new NotSupportedException(e.Message); }
-			public void ShowThrowableAsErrorDetail(string message, Exception e) { throw new NotSupportedException(message); }
-			public bool AskYesNoQuestion(string question) { throw new NotSupportedException(question); }
 			public bool AskYesNoQuestion(string question, object[] items) { throw new NotSupportedException(question); }
-			public DialogResult AskYesNoCancelQuestion(string question) { throw new NotSupportedException(question); }
 		}
 
 		/// <summary>IDE modes that only keep their three values; the defaults are told apart by number.</summary>
@@ -241,15 +237,8 @@ namespace Privaro.Test.Ft.Tests.Options
 			public void SetRecordValue(int actionMode) { record = actionMode; }
 			public void SetPlaybackValue(int actionMode) { playback = actionMode; }
 			public void SetDebugValue(int actionMode) { debug = actionMode; }
-			public void SetDebug(bool debugmode) { }
-			public bool IsDebug() { return false; }
 			public void SetToRecord() { }
 			public void SetToAfterRecord() { }
-			public void SetToPlayback() { }
-			public void SetToAfterPlayback() { }
-			public void Activate() { }
-			public void Restore() { }
-			public void SetVisible(bool visible) { }
 		}
 	}
 }
