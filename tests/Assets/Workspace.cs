@@ -90,7 +90,10 @@ namespace Privaro.Test.Ft.Tests.Assets
 			return File.ReadAllText(Path.Combine(Datastore, "resources", script + "Helper.vb"));
 		}
 
-		/// <summary>What the client's stand-in said it would show while the action ran.</summary>
+		/// <summary>
+		/// What the client's stand-in said it would show while the action ran; a message box the
+		/// action opens fails the test instead of waiting for a user.
+		/// </summary>
 		internal static string Shown(Action action)
 		{
 			StringWriter output = new StringWriter();
@@ -98,7 +101,8 @@ namespace Privaro.Test.Ft.Tests.Assets
 			Console.SetOut(output);
 			try
 			{
-				action();
+				using (new Ui.ModalDriver())
+					action();
 			}
 			finally
 			{
