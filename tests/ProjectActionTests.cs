@@ -175,8 +175,6 @@ namespace Privaro.Test.Ft.Tests
 		[Fact]
 		public void ARenamedProjectTakesItsCompanionProjectAlong()
 		{
-			// the Visual Basic project kept beside the datastore's project, named after it
-			File.WriteAllText(InDatastore("Orders - Functional Test.vbproj"), "<Project />");
 			Assert.True(new RenameAction(InDatastore("Orders.rftvs"), InDatastore("Sales.rftvs"), RationalType.PROJECT).Run());
 			Assert.True(File.Exists(InDatastore("Sales.rftvs")));
 			Assert.True(File.Exists(InDatastore("Sales - Functional Test.vbproj")));

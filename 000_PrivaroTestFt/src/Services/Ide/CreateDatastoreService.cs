@@ -7,7 +7,8 @@ namespace Privaro.Test.Ft.Services.Ide
 {
 	/// <summary>
 	/// Makes a folder a datastore the IDE can open: a new one gets its definition and its project
-	/// (name.rftvs, a Visual Basic project of the datastore kind that compiles every script), and is
+	/// (name.rftvs, a Visual Basic project of the datastore kind that compiles every script, with
+	/// its Visual Basic companion beside it), and is
 	/// registered with the test-management server as a script source when asked; an existing one
 	/// is checked to be a datastore.
 	/// </summary>
@@ -47,12 +48,16 @@ namespace Privaro.Test.Ft.Services.Ide
 					throw new RationalTestException(Message.Fmt("createdatastoreservice.exists", location));
 				Directory.CreateDirectory(location);
 				DatastoreDefinition.Create(location);
+				string text = String.Format(PROJECT, Guid.NewGuid().ToString().ToUpper(),
+					name.Replace(" ", "_"), FtInstallOptions.GetFtNetReference());
+				// The project, and the Visual Basic project kept beside it under its name and the
+				// tool's title, which a rename of the project takes along.
 				string project = Path.Combine(location, name + "." + FileManager.GetProjectSuffix());
+				string companion = Path.Combine(location, name + " - " + Message.Fmt("ide.tool_title") + ".vbproj");
 				if (!File.Exists(project))
-				{
-					File.WriteAllText(project, String.Format(PROJECT, Guid.NewGuid().ToString().ToUpper(),
-						name.Replace(" ", "_"), FtInstallOptions.GetFtNetReference()));
-				}
+					File.WriteAllText(project, text);
+				if (!File.Exists(companion))
+					File.WriteAllText(companion, text);
 				if (associateWithTM)
 					TestManager.GetInstance().RegisterDatastore(location, name);
 			}
