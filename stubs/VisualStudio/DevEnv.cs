@@ -1,9 +1,12 @@
 // Stand-in for Visual Studio, which hosts the add-in and cannot run here. DevEnv is the IDE over a
 // solution folder: its projects are the datastores' projects (.rftvs files) in that folder, it
 // keeps windows, open text documents, the text editor's font settings, and records every command
-// it is asked to run (but file.openproject, which adds the project to the solution, and
-// File.OpenFile, which opens the file in the editor); once Package is set, Debug.Start and
-// Debug.StartWithoutDebugging also run the active script as the IDE's package does. A test makes
+// it is asked to run (but file.openproject, which adds the project to the solution, File.OpenFile,
+// which opens the file in the editor, and Edit.GoTo <line>, which puts the active document's caret
+// at the start of the line); once Package is set, Debug.Start and Debug.StartWithoutDebugging also
+// run the active script as the IDE's package does. Each other command it says on standard output:
+// what it would run and Solution Explorer's selection, or for Help.F1Help the topic it would show.
+// A test makes
 // one with new DevEnv(folder) and hands its Dte to the add-in's code. Only the members the add-in
 // calls are here; ComProxy puts them behind the EnvDTE and VSLangProj interfaces.
 using System;
@@ -25,6 +28,7 @@ namespace StandIn.VisualStudio
 		internal readonly Find find;
 		internal readonly Properties textEditorFonts = new Properties();
 		internal readonly Windows windows = new Windows();
+		internal readonly UIHierarchy tree;
 		internal readonly Documents documents;
 		internal Window activeWindow;
 		internal readonly DteObject dte;
@@ -49,8 +53,9 @@ namespace StandIn.VisualStudio
 			find = new Find(this);
 			mainWindow = new Window(this, "Microsoft Visual Studio", null, null);
 			mainWindow.Activate();
+			tree = new UIHierarchy(solution);
 			windows.Add(EnvDTE.Constants.vsWindowKindSolutionExplorer,
-				new Window(this, "Solution Explorer", ComProxy.Wrap<EnvDTE.UIHierarchy>(new UIHierarchy(solution)), null));
+				new Window(this, "Solution Explorer", ComProxy.Wrap<EnvDTE.UIHierarchy>(tree), null));
 			windows.Add("{53544C4D-5C18-11D3-AB71-0050040AE094}", new Window(this, "Pending Checkins", null, null));
 			windows.Add(EnvDTE.Constants.vsWindowKindObjectBrowser, new Window(this, "Object Browser", null, null));
 			textEditorFonts.Add("FontFamily", "Courier New");
@@ -223,6 +228,16 @@ namespace StandIn.VisualStudio
 				new ItemOperations(ide.documents).OpenFile(commandArgs.Trim().Trim('"'), null);
 				return;
 			}
+			if (String.Equals(commandName, "Edit.GoTo", StringComparison.OrdinalIgnoreCase))
+			{
+				ide.documents.Active.selection.GotoLine(Int32.Parse(commandArgs.Trim()), false);
+				return;
+			}
+			if (commandName == "Help.F1Help")
+				Console.WriteLine("[visual studio] would show the help topic " + commandArgs);
+			else if (!commandName.StartsWith("Debug.Start"))
+				Console.WriteLine("[visual studio] would run " + (commandName + " " + commandArgs).Trim()
+					+ (ide.tree.selected == null ? "" : ", with " + ide.tree.selected + " selected in Solution Explorer"));
 			ide.Commands.Add(String.IsNullOrEmpty(commandArgs) ? commandName : commandName + " " + commandArgs);
 			if (commandName == "Debug.Start" || commandName == "Debug.StartWithoutDebugging")
 				ide.RunActiveScript(commandName == "Debug.Start");

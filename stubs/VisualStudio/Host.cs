@@ -3,7 +3,10 @@
 // line, each an RftNet member and its arguments (split at blanks; "quoted" for blanks inside, null
 // for none), prints what each returns (its value, then its out values), and calls Terminate at the
 // end. A line whose first word has a dot is an IDE command, as its command window takes it
-// (File.OpenFile <file> opens the script that Run and Debug run).
+// (File.OpenFile <file> opens the script that Run and Debug run); a line client <member> makes an
+// IRational_ide call as the tool's client does. A datastore CreateDatastore makes or opens joins
+// the solution, as Visual Studio adds the project its New Project or Open Project dialog had the
+// package make or open. After each line the pending window messages run.
 // Usage: VisualStudio.Stub.exe <solution folder> [<command file>]; without a file the commands
 // come from standard input.
 using System;
@@ -11,6 +14,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Privaro.Test.Ft.Application;
+using Privaro.Test.Ft.Sys;
 using Privaro.Test.Ft.VisualStudio;
 
 namespace StandIn.VisualStudio
@@ -51,7 +56,11 @@ namespace StandIn.VisualStudio
 							ide.Dte.ExecuteCommand(name, line.Trim().Substring(name.Length).Trim());
 							continue;
 						}
-						string returned = Call(package, line);
+						List<string> words = Words(line);
+						string returned = name == "client" ? Call(Client(), typeof(IRational_ide), words.GetRange(1, words.Count - 1))
+							: Call(package, typeof(RftNet), words);
+						if (name == "CreateDatastore" && returned == "True")
+							rational_ide.GetIDE().AddDatastore(words[1], words[2]);
 						if (returned != null)
 							output.WriteLine(returned);
 					}
@@ -63,6 +72,10 @@ namespace StandIn.VisualStudio
 					{
 						output.WriteLine("error: " + e.Message);
 					}
+					finally
+					{
+						System.Windows.Forms.Application.DoEvents();
+					}
 				}
 			}
 			finally
@@ -71,13 +84,32 @@ namespace StandIn.VisualStudio
 			}
 		}
 
-		/// <summary>What the member returned, blank-separated; null when it returns nothing.</summary>
-		private static string Call(RftNet package, string line)
+		private static List<string> Words(string line)
 		{
 			List<string> words = new List<string>();
 			foreach (Match word in Regex.Matches(line, "\"([^\"]*)\"|(\\S+)"))
 				words.Add(word.Groups[1].Success ? word.Groups[1].Value : (word.Value == "null" ? null : word.Value));
-			foreach (MethodInfo method in typeof(RftNet).GetMethods())
+			return words;
+		}
+
+		/// <summary>The IDE as the tool's client finds it: the object registered in the test context.</summary>
+		private static IRational_ide Client()
+		{
+			foreach (object registered in TestContext.GetRunningTestContext().GetRegisteredObjects().GetObjects())
+			{
+				if (registered is IRational_ide)
+					return (IRational_ide)registered;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// What the member of the contract returned, blank-separated; null when it returns nothing. An
+		/// array takes its items separated by commas.
+		/// </summary>
+		private static string Call(object target, Type contract, List<string> words)
+		{
+			foreach (MethodInfo method in contract.GetMethods())
 			{
 				ParameterInfo[] parameters = method.GetParameters();
 				if (method.Name != words[0] || Array.FindAll(parameters, p => !p.IsOut).Length != words.Count - 1)
@@ -90,9 +122,10 @@ namespace StandIn.VisualStudio
 					Type type = parameter.ParameterType;
 					if (word != null)
 						arguments[parameter.Position] = type.IsEnum ? Enum.Parse(type, word)
+							: type == typeof(string[]) ? word.Split(',')
 							: type == typeof(object) ? word : Convert.ChangeType(word, type);
 				}
-				object result = method.Invoke(package, arguments);
+				object result = method.Invoke(target, arguments);
 				List<string> returned = new List<string>();
 				if (method.ReturnType != typeof(void))
 					returned.Add(result == null ? "null" : result.ToString());
@@ -103,7 +136,7 @@ namespace StandIn.VisualStudio
 				}
 				return returned.Count == 0 ? null : String.Join(" ", returned.ToArray());
 			}
-			throw new ArgumentException("no RftNet member " + words[0] + " takes " + (words.Count - 1) + " arguments");
+			throw new ArgumentException("no " + contract.Name + " member " + words[0] + " takes " + (words.Count - 1) + " arguments");
 		}
 	}
 }

@@ -88,6 +88,40 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 		}
 
 		[Fact]
+		public void TheDatastoreCreateDatastoreMakesJoinsTheSolutionAndClientLinesCallTheIDE()
+		{
+			string shop = Path.Combine(folder.Path, "Shop");
+			StringWriter output = new StringWriter();
+			Host.Run(folder.Path, new StringReader("CreateDatastore " + shop + " Shop true\nclient HasDatastore " + shop
+				+ "\nclient GetIDEType\nclient SaveFiles a,b\nclient NoSuchCall\n"), output);
+			Assert.Equal("True\nTrue\nvsnet\nerror: no IRational_ide member NoSuchCall takes 0 arguments\n", output.ToString().Replace("\r", ""));
+		}
+
+		[Fact]
+		public void GoToPutsTheCaretAtTheStartOfTheLine()
+		{
+			string script = folder.AddFile("Tests/Script1.vb", "one\ntwo\nthree\n");
+			ide.Dte.ExecuteCommand("File.OpenFile", script);
+			ide.Dte.ExecuteCommand("Edit.GoTo", "2");
+			TextSelection selection = (TextSelection) ide.Dte.ActiveDocument.Selection;
+			Assert.Equal(new int[] { 2, 1 }, new int[] { selection.ActivePoint.Line, selection.ActivePoint.LineCharOffset });
+		}
+
+		[Fact]
+		public void TheCommandsTheStandInDoesNotCarryOutAreSaidWithTheHelpTopicOrTheSelection()
+		{
+			string said = Privaro.Test.Ft.Tests.Assets.Workspace.Shown(() =>
+			{
+				rational_ide.GetIDE().OpenHelp("vpe_pg.hlp");
+				rational_ide.GetIDE().RecordNewScript(datastore, "Script3");
+				for (int wait = 0; wait < 200 && ide.Commands.Count < 2; wait++)
+					System.Threading.Thread.Sleep(50);
+			});
+			Assert.Equal("[visual studio] would show the help topic RFT.vpe_pg.hlp\n[visual studio] would run File.AddScriptUsingRecorder, with "
+				+ folder.Name + "\\Tests selected in Solution Explorer\n", said.Replace("\r", ""));
+		}
+
+		[Fact]
 		public void DebugAndRunPlayTheActiveScriptWithTheirOwnIDEModes()
 		{
 			const string script = "Privaro.Test.Ft.Tests.Log.ManualVerificationPoints";
