@@ -60,7 +60,10 @@ namespace StandIn.VisualStudio
 						string returned = name == "client" ? Call(Client(), typeof(IRational_ide), words.GetRange(1, words.Count - 1))
 							: Call(package, typeof(RftNet), words);
 						if (name == "CreateDatastore" && returned == "True")
-							rational_ide.GetIDE().AddDatastore(words[1], words[2]);
+						{
+							foreach (string project in Directory.GetFiles(words[1], "*.rftvs"))
+								ide.Dte.ExecuteCommand("file.openproject", project);
+						}
 						if (returned != null)
 							output.WriteLine(returned);
 					}
