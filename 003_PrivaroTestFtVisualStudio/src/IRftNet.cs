@@ -93,6 +93,8 @@ namespace Privaro.Test.Ft.VisualStudio
 		bool DeleteFile(String file, DeleteHow eHow);
 		bool RenameScript(String scriptFile, String newScriptFile);
 		bool CheckoutOnDemand(String filename);
+		bool SourceControl(Cm.CMOperation eOperation, String files, String comment);
+		void ShowSourceControlOptions(Cm.CShpSCCCOMMAND eCommand);
 		bool CopyScript(String scriptFile, String newScriptFile);
 		bool CopyFile(String filename, String newFileName);
 		void DisableClearCaseIntegration();

@@ -605,6 +605,35 @@ namespace Privaro.Test.Ft.VisualStudio
 			return action.IsCheckedOut();
 		}
 
+		/// <summary>
+		/// Runs the operation on the files (separated by '|') as the IDE's source-control commands
+		/// do: the details dialog when a problem needs one, then the operation; a check-out is
+		/// reserved or not as the check-out options say. Returns whether it ran without a problem.
+		/// </summary>
+		public bool SourceControl(CMOperation eOperation, String files, String comment)
+		{
+			if (eOperation == CMOperation.CHECKOUT_OPERATION)
+				eOperation = ClearCasePreferencesMgr.GetInstance().GetReserved()
+					? CMOperation.CHECKOUT_RESERVED_OPERATION : CMOperation.CHECKOUT_UNRESERVED_OPERATION;
+			SelectionItemMgr selectionItemMgr = new SelectionItemMgr();
+			foreach (String file in files.Split('|'))
+				selectionItemMgr.Append(file);
+			selectionItemMgr.BuildSelectionList(eOperation, comment);
+			bool bRan = !selectionItemMgr.DoesProblemCauseCancel();
+			if (bRan)
+			{
+				selectionItemMgr.Run();
+				bRan = !selectionItemMgr.IsProblemInOperation();
+			}
+			new Automation().SourceCodeControlRefreshStatus();
+			return bRan;
+		}
+
+		public void ShowSourceControlOptions(CShpSCCCOMMAND eCommand)
+		{
+			ClearCasePreferencesMgr.GetInstance().Show(eCommand);
+		}
+
 		public bool CopyScript(String scriptFile, String newScriptFile)
 		{
 			return new Project.CopyAction(scriptFile, newScriptFile, Project.RationalType.SCRIPT).Run();

@@ -190,5 +190,69 @@ namespace Privaro.Test.Ft.Tests.Cm
 				preferences.Reset();
 			}
 		}
+
+		[Fact]
+		public void ACheckOutIsReservedAsTheCheckOutOptionsSayAndACancelledProblemRunsNothing()
+		{
+			RftNet rftNet = new RftNet();
+			try
+			{
+				using (ModalDriver driver = new ModalDriver())
+				{
+					driver.Answer(dialog =>
+					{
+						((RadioButton) ModalDriver.Find(dialog, "ReservedButton")).PerformClick();
+						ModalDriver.Click(dialog, "CMOKButton1");
+					}).Answer(dialog => ModalDriver.Click(dialog, "CMCancelButton"));
+					rftNet.ShowSourceControlOptions(CShpSCCCOMMAND.SCC_COMMAND_CHECKOUT);
+					Assert.True(rftNet.SourceControl(CMOperation.CHECKOUT_OPERATION, script.GetScriptFile().FullName, "edit"));
+					SetRecord(notes, "checkouts=other:reserved");
+					Assert.False(rftNet.SourceControl(CMOperation.CHECKOUT_OPERATION, notes, ""));
+				}
+				Assert.True(State(script.GetScriptFile().FullName).IsCheckedOutSelfReserved());
+				Assert.False(State(notes).IsCheckedOutSelf());
+			}
+			finally
+			{
+				ClearCasePreferencesMgr.GetInstance().Reset();
+			}
+		}
+
+		[Fact]
+		public void TheCheckInOptionsKeepCheckedOutLeavesTheNextCheckInCheckedOut()
+		{
+			RftNet rftNet = new RftNet();
+			bool shownAgain = false;
+			try
+			{
+				using (ModalDriver driver = new ModalDriver())
+				{
+					driver.Answer(dialog =>
+					{
+						((CheckBox) ModalDriver.Find(dialog, "KeepCheckedOut")).Checked = true;
+						ModalDriver.Click(dialog, "CMOKButton1");
+					}).Answer(dialog =>
+					{
+						shownAgain = ((CheckBox) ModalDriver.Find(dialog, "KeepCheckedOut")).Checked;
+						ModalDriver.Click(dialog, "CMCancelButton1");
+					});
+					rftNet.ShowSourceControlOptions(CShpSCCCOMMAND.SCC_COMMAND_CHECKIN);
+					rftNet.ShowSourceControlOptions(CShpSCCCOMMAND.SCC_COMMAND_CHECKIN);
+					Assert.True(rftNet.SourceControl(CMOperation.CHECKOUT_UNRESERVED_OPERATION, notes, ""));
+					File.WriteAllText(notes, "second");
+					Assert.True(rftNet.SourceControl(CMOperation.CHECKIN_OPERATION, notes, "second"));
+					Assert.True(State(notes).IsCheckedOutSelf());
+					File.WriteAllText(notes, "third");
+					Assert.True(rftNet.SourceControl(CMOperation.UNCHECKOUT_OPERATION, notes, ""));
+				}
+				Assert.True(shownAgain);
+				Assert.False(State(notes).IsCheckedOutSelf());
+				Assert.Equal("second", File.ReadAllText(notes));
+			}
+			finally
+			{
+				ClearCasePreferencesMgr.GetInstance().SetKeepCheckedOut(false);
+			}
+		}
 	}
 }

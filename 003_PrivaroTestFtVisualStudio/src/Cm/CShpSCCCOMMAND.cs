@@ -4,6 +4,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 	public enum CShpSCCCOMMAND
 	{
 		SCC_COMMAND_CHECKOUT = 1,
+		SCC_COMMAND_CHECKIN = 2,
 		SCC_COMMAND_UNCHECKOUT = 3,
 		SCC_COMMAND_OPTIONS = 10
 	}

@@ -46,6 +46,17 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 					m_bCheckoutReserved = m_checkoutDialog.GetReserved();
 				}
 			}
+			else if (eCommand == CShpSCCCOMMAND.SCC_COMMAND_CHECKIN)
+			{
+				m_checkinDialog.SetKeepCheckedOut(m_bKeepCheckedOut);
+
+				System.Windows.Forms.DialogResult result = m_checkinDialog.ShowDialog();
+
+				if (result == System.Windows.Forms.DialogResult.OK)
+				{
+					SetKeepCheckedOut(m_checkinDialog.GetKeepCheckedOut());
+				}
+			}
 			else if (eCommand == CShpSCCCOMMAND.SCC_COMMAND_UNCHECKOUT)
 			{
 				m_undoCheckoutDialog.SetCreateKeep(m_bKeepFile);
