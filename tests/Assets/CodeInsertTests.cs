@@ -68,6 +68,18 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		[Fact]
+		public void TheVerificationPointOfAScriptInAFolderIsCalledAtTheCaret()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.ScriptWithAssets("pkg.Script1");
+			// its Namespace line puts the lines for code one further down
+			workspace.Open(script, 16);
+			new InsertAssetAction(workspace.Ide.Dte, "PlaceOrder_standard", false).Run();
+
+			Assert.Equal("\t\tPlaceOrder_standardVP().PerformTest()", workspace.EditorText().Split('\n')[15]);
+		}
+
+		[Fact]
 		public void ARecordingGoesIntoTheScriptAtTheCaretWhichTheReopenedScriptKeeps()
 		{
 			Workspace workspace = new Workspace();

@@ -44,18 +44,19 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		/// <summary>
-		/// Script1, with the test objects PlaceOrder (a push button) and Name (a text field) and a
-		/// properties VP on each (PlaceOrder_standard, Name_standard), as the VP wizard makes them.
+		/// Script1 (or the script named), with the test objects PlaceOrder (a push button) and Name
+		/// (a text field) and a properties VP on each (PlaceOrder_standard, Name_standard), as the
+		/// VP wizard makes them.
 		/// </summary>
-		internal ScriptDefinition ScriptWithAssets()
+		internal ScriptDefinition ScriptWithAssets(string name = "Script1")
 		{
-			ScriptDefinition script = NewScript("Script1");
+			ScriptDefinition script = NewScript(name);
 			foreach (string act in new string[] { "PlaceOrder\tGuiTestObject\tPushButton\ttext=Place Order", "Name\tTextGuiTestObject\tText\tname=name" })
 			{
 				UserDoes(act);
 				FtClientManager.GetClient(Datastore, false).InsertVP(script);
 			}
-			return Load("Script1");
+			return Load(name);
 		}
 
 		/// <summary>The script as the datastore now holds it.</summary>

@@ -1,4 +1,5 @@
 using EnvDTE;
+using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Vp;
@@ -57,17 +58,13 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
         }
 
         private string getVpNameToAddToCurrentScrip(string vpName, string testObjectName) {
-            // The script file name without suffix is used as the script name when finding the
-            // baseline.
-            string datastoreName = FileManager.StripFileSuffix(doc.Name);
+            // The datastore is the document's project folder, and the script's dotted name is
+            // its path there without suffix, as the other actions take them.
+            PathUtil util = new PathUtil();
             string docFullName = doc.FullName;
-            string datastorePath = OptionManager.GetString("rt.datastore");
+            string datastorePath = FileManager.GetDirectory(doc.ProjectItem.ContainingProject.FileName);
+            string datastoreName = util.ConvertSlashToDot(util.StripExtension(util.GetDatastoreRelativeFileName(datastorePath, docFullName)));
             String suffix = null;
-            // If the rt.datastore option is unset, the datastore is taken to be the script's
-            // folder.
-            if (datastorePath == null || datastorePath.Equals("")) {
-                datastorePath = FileManager.GetDirectory(doc.FullName);
-            }
             Boolean returnObject = true; //returned is either a TestData or an FtVerificationPointData
             try {
                 if (datastorePath != null && datastoreName != null && !datastoreName.Equals("") && vpName != null && !vpName.Equals("")) {
