@@ -98,6 +98,31 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		[Fact]
+		public void TheTestObjectsOfAScriptInAFolderAreCopiedIntoANewMapAndMergedIntoAnother()
+		{
+			ScriptDefinition script = workspace.ScriptWithAssets("pkg.Script1");
+			Map("Target.rftmap", "Close.1");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					Click(wizard, "radioCopyTestObjects");
+					Select(wizard, "pkg.Script1");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new NewMapAction(workspace.Ide.Dte, workspace.Datastore, Path.Combine(workspace.Datastore, "Orders.rftmap")).Run());
+				driver.Answer(wizard =>
+				{
+					Select(wizard, "pkg.Script1");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new MergeMapAction(workspace.Ide.Dte, workspace.Datastore, Path.Combine(workspace.Datastore, "Target.rftmap")).Run());
+			}
+			Assert.Equal(new object[] { script.GetMapId("PlaceOrder"), script.GetMapId("Name") }, Ids("Orders.rftmap").ToArray());
+			Assert.Equal(new object[] { "Close.1", script.GetMapId("PlaceOrder"), script.GetMapId("Name") }, Ids("Target.rftmap").ToArray());
+		}
+
+		[Fact]
 		public void TheChosenMapsAreMergedIntoTheMapUnlessTheUserCancels()
 		{
 			Map("Target.rftmap", "Close.1");

@@ -94,9 +94,8 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 					ScriptDefinition srcSd = ScriptDefinition.Load(datastore,testName);
 					CMScriptTransaction srcCMScript = new CMScriptTransaction(srcSd);
 					srcCMScript.CheckoutIfNecessary("",true,false);
-					// The file handed on is the data store relative name built from the script's
-					// base name, not the script name itself.
-					file = FileManager.GetDataStoreRelativeName(FileManager.GetBaseName(testName),3);
+					// The file passed on is the data store relative name of the script's definition.
+					file = FileManager.GetDataStoreRelativeName(testName,3);
 				}
 				else
 				{

@@ -109,9 +109,8 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 						CMScriptTransaction srcCMScript = new CMScriptTransaction(srcSd);
 						srcCMScript.CheckoutIfNecessary("",true,false);
 					}
-					// The file passed on is the data store relative name built from the script's
-					// base name, not the script name.
-					file = FileManager.GetDataStoreRelativeName(FileManager.GetBaseName(testName),3);
+					// The file passed on is the data store relative name of the script's definition.
+					file = FileManager.GetDataStoreRelativeName(testName,3);
 				}
 				else
 				{
