@@ -8,6 +8,7 @@ using Privaro.Test.Ft.Datapool.Access;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Tests.Assets;
 using Privaro.Test.Ft.Tests.Ui;
+using Privaro.Test.Ft.VisualStudio.Assets;
 using Privaro.Test.Ft.VisualStudio.Dp;
 using Xunit;
 
@@ -238,6 +239,22 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal(1, grid.GetRecordCount());
 			Assert.Equal(new object[] { "Ann", "42" }, new object[] { grid.GetCellValue(0, 0, 0), grid.GetCellValue(0, 1, 0) });
 			Assert.Contains("Protected Function Age() As TextGuiTestObject", workspace.Helper("Script1"));
+		}
+
+		[Fact]
+		public void TheDataDrivenCommandsOfAScriptInAFolderFillThePrivateDatapoolTheScriptAssetsName()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("pkg.Script1");
+			workspace.UserDoes("Name\tTextGuiTestObject\tText\tname=name\tAnn");
+			workspace.Open(script, 16);
+			new DatapoolDriverAction(workspace.Ide.Dte).Run();
+
+			// the script's private datapool exists already, so none is made
+			ScriptAssets assets = new ScriptAssets();
+			assets.Update(workspace.Ide.Dte, workspace.Datastore, "pkg.Script1");
+			assets.CreateLocalDatapool();
+			Assert.Equal(new string[] { "Name" }, Columns(Open(assets.GetDatapool())));
 		}
 	}
 }

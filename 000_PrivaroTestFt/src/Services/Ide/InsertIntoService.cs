@@ -75,7 +75,7 @@ namespace Privaro.Test.Ft.Services.Ide
 				return null;
 			if (definition.GetDatapoolName().Length == 0)
 			{
-				definition.SetDatapoolName(FileManager.GetDataStoreRelativeName(script, ITypes.SDS));
+				definition.SetDatapoolName(FileManager.GetDataStoreRelativeName(FileManager.GetBaseName(script), ITypes.SDS));
 				ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
 			}
 			FileInfo file = new FileInfo(FileManager.ToPath(datastore, definition.GetDatapoolName()));
