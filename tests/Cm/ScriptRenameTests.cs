@@ -29,5 +29,22 @@ namespace Privaro.Test.Ft.Tests.Cm
 			Assert.True(State(source).IsCheckedOutSelf());
 			Assert.True(State(renamed.GetScriptDefinitionFile().FullName).IsCheckedOutSelf());
 		}
+
+		[Fact]
+		public void AScriptMovedToAnotherFolderTakesItsNamespace()
+		{
+			FileFactory.GetInstance().Register("vb", new FileVBMaker());
+			new CMScriptTransaction(script).RenameTo("a.Moved");
+			string text = File.ReadAllText(ScriptDefinition.Load(datastore, "a.Moved").GetScriptFile().FullName);
+			Assert.Contains("\nNamespace a\nPublic Class Moved\n", text);
+			Assert.EndsWith("\nEnd Namespace", text);
+
+			new CMScriptTransaction(ScriptDefinition.Load(datastore, "a.Moved")).RenameTo("b.c.Moved");
+			text = File.ReadAllText(ScriptDefinition.Load(datastore, "b.c.Moved").GetScriptFile().FullName);
+			Assert.Contains("\nNamespace b.c\nPublic Class Moved\n", text);
+
+			new CMScriptTransaction(ScriptDefinition.Load(datastore, "b.c.Moved")).RenameTo("Moved");
+			Assert.DoesNotContain("Namespace", File.ReadAllText(ScriptDefinition.Load(datastore, "Moved").GetScriptFile().FullName));
+		}
 	}
 }

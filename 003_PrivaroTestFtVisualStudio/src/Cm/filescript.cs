@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using EnvDTE;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Util;
@@ -57,17 +59,37 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
         public FileScriptNoEditor(string sFileName) : base(sFileName) {}
 
         /// <summary>
-        /// Without the editor only the class and helper class names change. A namespace change is
-        /// not applied here.
+        /// Without the editor the class, helper class and namespace change as FileScript changes
+        /// them.
         /// </summary>
         public void Update(string sOldName, string sNewName) {
             string sOldClass = PackageName2ClassName(sOldName);
             string sNewClass = PackageName2ClassName(sNewName);
+            string sOldNamespace = PackageName2Namespace(sOldName);
+            string sNewNamespace = PackageName2Namespace(sNewName);
             string sHelperSuffix = FileManager.GetHelperClassNameSuffix();
 
             ReplaceNoEditor(sOldClass, sNewClass);
             ReplaceNoEditor(sOldClass + sHelperSuffix, sNewClass + sHelperSuffix);
+
+            if (sOldNamespace != sNewNamespace) {
+                if (sOldNamespace == "") {
+                    ReplaceLineStart("Public Class", "Namespace " + sNewNamespace + "\nPublic Class");
+                    AppendNoEditor("\nEnd Namespace");
+                } else if (sNewNamespace == "") {
+                    ReplaceLineStart("Namespace " + sOldNamespace, "");
+                    ReplaceLineStart("End Namespace", "");
+                } else {
+                    ReplaceNoEditor(sOldNamespace, sNewNamespace);
+                }
+            }
             Save();
+        }
+
+        // ReplaceNoEditor wants a blank before the word; these lines begin with it.
+        private void ReplaceLineStart(string sSearch, string sNew) {
+            string sContent = File.ReadAllText(m_sLocation);
+            File.WriteAllText(m_sLocation, Regex.Replace(sContent, "^" + Regex.Escape(sSearch) + "\\b", sNew, RegexOptions.Multiline));
         }
     }
 }
