@@ -191,6 +191,9 @@ namespace Privaro.Test.Ft.VisualStudio.Log
 		private void LoadListView()
 		{
 			string [] actuals = VPManager.GetActualVPs(logFolder);
+			// Details view shows only the items of its columns.
+			this.listViewVPs.Columns.Add("", this.listViewVPs.ClientSize.Width, HorizontalAlignment.Left);
+			this.listViewVPs.HeaderStyle = ColumnHeaderStyle.None;
 			foreach(string actual in actuals)
 			{
 				string vp = VPManager.GetVPNameFromActual(actual);
