@@ -32,6 +32,7 @@ namespace Privaro.Test.Ft.Tests.Datapool
 				+ "\tName().setText(\"John\")\r\n"
 				+ "\tAge().setText(DpString(\"Age\"), 42)\r\n"
 				+ "\tOther().setText(\"Jane\")\r\n"
+				+ "\tDim price As Double = -3.5\r\n"
 				+ "End Sub\r\n");
 			string pool = Path.Combine(datastore, "pool.rftdp");
 			new DatapoolCreate(datastore, "pool.rftdp", null, null, false, false, false).Run();
@@ -52,12 +53,16 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			tool.Replace(pool, "42", "Age", true);
 			Assert.Equal("\"Jane\"", tool.Find(true, true, true, false));
 			tool.Replace(pool, "\"Jane\"", "Name", true);
+			// A negative number is found and replaced with its sign.
+			Assert.Equal("-3.5", tool.Find(true, true, true, false));
+			tool.Replace(pool, "-3.5", "Price", false);
 			ide.Dte.ActiveDocument.Save("");
 			Assert.Equal("Public Sub TestMain(args() As Object)\r\n"
 				+ "\t' Name(\"comment\")\r\n"
 				+ "\tName().setText(DpString(\"Name\"))\r\n"
 				+ "\tAge().setText(DpString(\"Age\"), DpLong(\"Age\"))\r\n"
 				+ "\tOther().setText(DpString(\"Name\"))\r\n"
+				+ "\tDim price As Double = DpDouble(\"Price\")\r\n"
 				+ "End Sub\r\n", File.ReadAllText(script));
 
 			// A new column takes the value in every record; an existing one gets a new record

@@ -410,7 +410,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							// moves with the value.
 							if (currentLine[ts.AnchorColumn -2] == '-') {
 								int new_offset = ts.ActivePoint.LineCharOffset;
-								ts.CharLeft(false,2);
+								ts.MoveToLineAndOffset(ts.ActivePoint.Line, ts.AnchorColumn - 1, false);
 								ts.MoveToLineAndOffset(ts.ActivePoint.Line, new_offset, true);
 							}
 							break;
