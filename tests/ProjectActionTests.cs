@@ -146,8 +146,9 @@ namespace Privaro.Test.Ft.Tests
 			string map = InDatastore("Shared.rftmap");
 			TestObjectMap.Store(new TestObjectMap(), new FileInfo(map));
 			CreateScript("Script2", "Shared.rftmap");
-			Datastore.SetDefaultMapName(datastore, @"\Shared.rftmap");
+			new RftNet().SetMapDefault(datastore, map);
 			Assert.True(new RenameAction(map, InDatastore("Main.rftmap"), RationalType.UNKNOWN).Run());
+			Assert.True(new RftNet().IsDefaultMap(datastore, InDatastore("Main.rftmap")));
 			Assert.True(File.Exists(InDatastore("Main.rftmap")));
 			Assert.Equal("Main.rftmap", ScriptDefinition.Load(datastore, "Script2").GetMapName());
 			Assert.Equal(@"resources\Script1.rftxmap", ScriptDefinition.Load(datastore, "Script1").GetMapName());

@@ -308,14 +308,14 @@ namespace Privaro.Test.Ft.VisualStudio
 
 		/// <summary>
 		/// Rebuilds the full path by prefixing the datastore to the stored relative name, the
-		/// reverse of SetMapDefault. The comparison ignores case.
+		/// reverse of SetMapDefault. The comparison ignores case and takes either separator.
 		/// </summary>
 		public bool IsDefaultMap(String datastore, String mapFile)
 		{
 			String defaultMapFile = datastore +
 				Project.Datastore.GetDefaultMapName(datastore);
 
-			return 0 == String.Compare(defaultMapFile, mapFile, true);
+			return 0 == String.Compare(defaultMapFile.Replace('/', '\\'), mapFile.Replace('/', '\\'), true);
 		}
 
 		public void OpenTestObject(String testObjectName)

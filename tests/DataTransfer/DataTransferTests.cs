@@ -7,6 +7,8 @@ using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Script.Services;
 using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
+using Privaro.Test.Ft.Cm;
+using Privaro.Test.Ft.Tests.Cm;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.DataTransfer;
@@ -131,6 +133,42 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 			Assert.True(ScriptDefinition.GetFile(target, "Sale").Exists);
 			Assert.True(LogManager.HasLog(Path.Combine(target + "_logs", "run1")));
 			Assert.True(File.Exists(Path.Combine(target + "_logs", "run1", "Sale.Total.actual.rftvp")));
+		}
+	}
+
+	/// <summary>An import into a datastore in a snapshot view over one of its logs.</summary>
+	[Collection("UI")]
+	public class ImportUnderCMTests : SnapshotView
+	{
+		[Fact]
+		public void AnExistingLogIsOfferedAndCheckedOutWithTheFilesBesideIt()
+		{
+			new rational_ide(new DevEnv(datastore).Dte);
+			string log = Path.Combine(datastore + "_logs", "run1");
+			Directory.CreateDirectory(log);
+			string actual = Path.Combine(log, "Script1.Total.actual.rftvp");
+			File.WriteAllText(LogManager.GetLogFile(log), "old");
+			File.WriteAllText(actual, "<VP/>");
+			new CMFileTransaction(actual).AddToClearCase("", false, false);
+			string transfer = Path.Combine(Path.GetTempPath(), "ft-" + Guid.NewGuid().ToString("N") + ".rftvdtr");
+			using (ZipArchive zip = new ZipArchive(File.Create(transfer), ZipArchiveMode.Create))
+			using (StreamWriter entry = new StreamWriter(zip.CreateEntry("logs/run1/rational_ft_log.txt").Open()))
+				entry.Write("new");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "importNameField").Text = transfer;
+					ModalDriver.Click(wizard, "nextButton");
+					ListView files = (ListView) ModalDriver.Find(wizard, "listViewFiles");
+					Assert.Equal("run1", files.Items[0].Text);
+					files.Items[0].Checked = true;
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				new ImportAction(datastore).Run();
+			}
+			Assert.Equal("new", File.ReadAllText(LogManager.GetLogFile(log)));
+			Assert.True(State(actual).IsCheckedOutSelf());
 		}
 	}
 }

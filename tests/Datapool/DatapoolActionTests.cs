@@ -175,6 +175,29 @@ namespace Privaro.Test.Ft.Tests.Datapool
 		}
 
 		[Fact]
+		public void AColumnOfADatapoolInAFolderIsRenamedInTheScriptsThatUseIt()
+		{
+			Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("Closed");
+			string file = script.GetScriptFile().FullName;
+			File.WriteAllText(file, File.ReadAllText(file).Replace("\n\t\t\n\t\t\n", "\n\t\tName().SetText(DpString(\"Name\"))\n"));
+			Link(script, "data/pool.rftdp");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewScripts");
+					Check(tree, Node(tree.Nodes, "Closed"));
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new DpUpdateAssociateScriptAction(workspace.Ide.Dte, workspace.Datastore,
+					Path.Combine(workspace.Datastore, "data", "pool.rftdp"), "Name", "FullName").Run());
+			}
+			Assert.Contains("Name().SetText(DpString(\"FullName\"))", File.ReadAllText(file));
+		}
+
+		[Fact]
 		public void AColumnIsInsertedAfterTheOneChosenOrAsTheFirst()
 		{
 			Workspace workspace = new Workspace();

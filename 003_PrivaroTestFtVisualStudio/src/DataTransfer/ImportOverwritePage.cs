@@ -95,8 +95,8 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					/*
 					 * Don't display the files in the help folder
 					 */ 
-					string ftHelpFolderRelativeLocation = xferFiles[i].Substring(datastore.Length).TrimStart('\\');
-					if (ftHelpFolderRelativeLocation.StartsWith(FileManager.GetFileDataStoreLocation(3) + "\\"))
+					string ftHelpFolderRelativeLocation = xferFiles[i].Substring(datastore.Length).TrimStart('\\', '/');
+					if (ftHelpFolderRelativeLocation.Replace('/', '\\').StartsWith(FileManager.GetFileDataStoreLocation(3) + "\\"))
 						continue;
 
 					if (fDatastore.IsScript(fileInfo))
@@ -123,7 +123,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 						item.ImageIndex = DATAPOOL;
 						item.Text = ftHelpFolderRelativeLocation;
 					}
-					else if (xferFiles[i].StartsWith(datastore + "_logs\\"))
+					else if (xferFiles[i].Replace('/', '\\').StartsWith(datastore.Replace('/', '\\') + "_logs\\"))
 					{
 						if (xferFiles[i].Equals(LogManager.GetLogFile((fileInfo.Directory.FullName))))
 						{
@@ -190,7 +190,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					}
 				}
 				else
-				if (f.FullName.StartsWith(datastore + "_logs\\"))
+				if (f.FullName.Replace('/', '\\').StartsWith(datastore.Replace('/', '\\') + "_logs\\"))
 				{
 					FileInfo[] fi = f.Directory.GetFiles();
 					for (int j = 0; j < fi.Length; j++)

@@ -88,7 +88,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					transaction = new CMScriptTransaction(sd);
 					transaction.Remove(CMBaseApi.CMAction_2DontAlter);					
 				}
-				else if(fileInfo.FullName.StartsWith(datastore+ "_logs\\"))
+				else if(fileInfo.FullName.Replace('/', '\\').StartsWith(datastore.Replace('/', '\\') + "_logs\\"))
 				{
 					try
 					{

@@ -125,7 +125,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																}
 												}
 
-												string scriptName = datapoolFile.Substring(datastore.Length + 1);
+												string scriptName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
 
 												FileInfo[] files = rootDirectory.GetFiles();
 												foreach (FileInfo child in files) {
@@ -175,7 +175,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 
 
-												string scriptName = datapoolFile.Substring(datastore.Length + 1);
+												string scriptName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
 
 												FileInfo[] files = rootDirectory.GetFiles();
 												foreach (FileInfo child in files) {

@@ -137,9 +137,10 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                                 string sDefaultMap = Datastore.GetDefaultMapName(sDataStore);
                                 if (sDefaultMap != null)                                
                                 {
-                                    // The stored default map name may start with a backslash. It
-                                    // is stripped so the name compares equal to the
-                                    // datastore-relative old name.
+                                    // The stored default map name may start with a separator,
+                                    // either one. It is put in stored form and stripped so the
+                                    // name compares equal to the datastore-relative old name.
+                                    sDefaultMap = sDefaultMap.Replace('/', '\\');
                                     if (sDefaultMap.StartsWith("\\"))
                                         sDefaultMap = sDefaultMap.Substring(1);
                                     if (sDefaultMap.Equals(sOldShortName))
