@@ -4,7 +4,10 @@ using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
+using Privaro.Test.Ft.VisualStudio.Dp;
+using Privaro.Test.Ft.VisualStudio.Map;
 using Privaro.Test.Ft.VisualStudio.Project;
+using Privaro.Test.Ft.VisualStudio.SuperScript;
 using Xunit;
 
 namespace Privaro.Test.Ft.Tests
@@ -34,6 +37,17 @@ namespace Privaro.Test.Ft.Tests
 			{
 				Directory.Delete(location, true);
 			}
+		}
+
+		[Fact]
+		public void ThePickersShowTheirButtonsWhole()
+		{
+			foreach (Form picker in new Form[] { new SelectMapDialog(), new SelectDatapoolDialog(), new SelectHelperSuperclassDialog() })
+				using (picker)
+				{
+					picker.Show();
+					Assert.True(picker.Controls["buttonHelp"].Bottom <= picker.ClientSize.Height, picker.Name);
+				}
 		}
 
 		[Fact]

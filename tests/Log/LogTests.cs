@@ -80,6 +80,7 @@ namespace Privaro.Test.Ft.Tests.Log
 					ListView vps = (ListView) ModalDriver.Find(dialog, "listViewVPs");
 					Assert.Equal(new string[] { "Count", "Total" }, new string[] { vps.Items[0].Text, vps.Items[1].Text });
 					Assert.NotEqual(0, vps.Items[1].Bounds.Width);
+					Assert.True(ModalDriver.Find(dialog, "buttonHelp").Bottom <= dialog.ClientSize.Height);
 					Assert.Equal("Count", ModalDriver.Find(dialog, "textBoxVPName").Text);
 					vps.Items[0].Selected = false;
 					vps.Items[1].Selected = true;

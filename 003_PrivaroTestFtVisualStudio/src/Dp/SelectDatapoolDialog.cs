@@ -23,8 +23,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 		public SelectDatapoolDialog()
 		{
-			InitializeComponent();
 			this.Text = Message.Fmt("vs.selectdatapooldialog.title");
+			InitializeComponent();
 			labelDatapoolName.Text = Message.Fmt("vs.selectdatapooldialog.label");
 			buttonOK.Text = Message.Fmt("vs.selectdatapooldialog.ok");
 			buttonCancel.Text = Message.Fmt("vs.selectdatapooldialog.cancel");

@@ -39,8 +39,8 @@ namespace Privaro.Test.Ft.VisualStudio.Log
 			// Required for Windows Form Designer support
 			//
 			this.logFolder = logFolder;
-			InitializeComponent();
 			this.Text = Message.Fmt("vs.opencomparatordialog.open_comparator_title");
+			InitializeComponent();
 			this.labelFailedVps.Text = Message.Fmt("vs.opencomparatordialog.failedvps");
 			this.labelVpName.Text = Message.Fmt("vs.opencomparatordialog.labelvpname");
 			this.buttonViewResults.Text = Message.Fmt("vs.opencomparatordialog.viewresults");

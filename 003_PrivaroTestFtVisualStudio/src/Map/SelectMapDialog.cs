@@ -30,8 +30,8 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 			//
 			// Required for Windows Form Designer support
 			//
-			InitializeComponent();
 			this.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.selectmapdialog.selectalog");
+			InitializeComponent();
 			labelMapName.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.selectmapdialog.label");
 			buttonOK.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.selectmapdialog.ok");
 			buttonCancel.Text = Privaro.Test.Ft.Util.Message.Fmt("vs.selectmapdialog.cancel");

@@ -27,8 +27,8 @@ namespace Privaro.Test.Ft.VisualStudio.SuperScript
 
 		public SelectHelperSuperclassDialog()
 		{
-			InitializeComponent();
 			this.Text = Message.Fmt("vs.selecthelpersuperclassdialog.selectalog");
+			InitializeComponent();
 			this.labelClassName.Text = Message.Fmt("vs.selecthelpersuperclassdialog.label");
 			this.buttonOK.Text = Message.Fmt("vs.selecthelpersuperclassdialog.ok");
 			this.buttonCancel.Text = Message.Fmt("vs.selecthelpersuperclassdialog.cancel");
