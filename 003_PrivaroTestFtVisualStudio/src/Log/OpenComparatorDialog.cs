@@ -39,8 +39,8 @@ namespace Privaro.Test.Ft.VisualStudio.Log
 			// Required for Windows Form Designer support
 			//
 			this.logFolder = logFolder;
-			InitializeComponent();
 			this.Text = Message.Fmt("vs.opencomparatordialog.open_comparator_title");
+			InitializeComponent();
 			this.labelFailedVps.Text = Message.Fmt("vs.opencomparatordialog.failedvps");
 			this.labelVpName.Text = Message.Fmt("vs.opencomparatordialog.labelvpname");
 			this.buttonViewResults.Text = Message.Fmt("vs.opencomparatordialog.viewresults");
@@ -191,6 +191,9 @@ namespace Privaro.Test.Ft.VisualStudio.Log
 		private void LoadListView()
 		{
 			string [] actuals = VPManager.GetActualVPs(logFolder);
+			// Details view shows only the items of its columns.
+			this.listViewVPs.Columns.Add("", this.listViewVPs.ClientSize.Width, HorizontalAlignment.Left);
+			this.listViewVPs.HeaderStyle = ColumnHeaderStyle.None;
 			foreach(string actual in actuals)
 			{
 				string vp = VPManager.GetVPNameFromActual(actual);
