@@ -28,7 +28,7 @@ namespace Privaro.Test.Ft.Services.Ide
 			+ "\t<ItemGroup>\n"
 			+ "\t\t<Reference Include=\"Privaro.Test.Ft\">\n\t\t\t<HintPath>{2}</HintPath>\n\t\t\t<Private>False</Private>\n\t\t</Reference>\n"
 			+ "\t</ItemGroup>\n"
-			+ "\t<ItemGroup>\n\t\t<Compile Include=\"**\\*.vb\" />\n\t</ItemGroup>\n"
+			+ "\t<ItemGroup>\n\t\t<Compile Include=\"**\\*.vb\" Exclude=\"bin\\**;obj\\**\" />\n\t</ItemGroup>\n"
 			+ "\t<Import Project=\"$(MSBuildToolsPath)\\Microsoft.VisualBasic.targets\" />\n"
 			+ "</Project>\n";
 
