@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using Eclipse.Hyades.Edit.Datapool;
 using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Util;
@@ -115,6 +116,7 @@ namespace Privaro.Test.Ft.Script.Impl
 		private static RationalTestScript Load(string datastore, string scriptName)
 		{
 			string bin = Path.Combine(datastore, "bin");
+			string rootNamespace = GetRootNamespace(datastore);
 			ArrayList assemblies = new ArrayList();
 			if (Directory.Exists(bin))
 				foreach (string file in Directory.GetFiles(bin, "*.dll", SearchOption.AllDirectories))
@@ -122,11 +124,24 @@ namespace Privaro.Test.Ft.Script.Impl
 			assemblies.Sort(new NewestFirst());
 			foreach (FileInfo file in assemblies)
 			{
-				Type type = Assembly.LoadFrom(file.FullName).GetType(scriptName);
+				Assembly assembly = Assembly.LoadFrom(file.FullName);
+				Type type = assembly.GetType(rootNamespace + scriptName) ?? assembly.GetType(scriptName);
 				if (type != null && typeof(RationalTestScript).IsAssignableFrom(type))
 					return (RationalTestScript) Activator.CreateInstance(type);
 			}
 			throw new RationalTestException(Message.Fmt("runner.script_not_compiled", scriptName, bin));
+		}
+
+		/// <summary>The root namespace of the datastore's project and a dot; "" when it has none.</summary>
+		private static string GetRootNamespace(string datastore)
+		{
+			foreach (string project in Directory.GetFiles(datastore, "*." + FileManager.GetProjectSuffix()))
+			{
+				Match match = Regex.Match(File.ReadAllText(project), "<RootNamespace>([^<]+)</RootNamespace>");
+				if (match.Success)
+					return match.Groups[1].Value + ".";
+			}
+			return "";
 		}
 
 		private class NewestFirst : IComparer
