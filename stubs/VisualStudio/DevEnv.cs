@@ -82,16 +82,17 @@ namespace StandIn.VisualStudio
 		}
 
 		/// <summary>
-		/// Runs the active document's script as the IDE's package does, under the debugger or not:
-		/// the add-in gives the script runner's arguments (null when the user cancelled), and sets
-		/// the IDE's window for the run and back after it. Nothing runs without a package, or when
-		/// the active document is no file of a datastore's project.
+		/// Builds the active document's project, then runs its script as the IDE's package does,
+		/// under the debugger or not: the add-in gives the script runner's arguments (null when the
+		/// user cancelled), and sets the IDE's window for the run and back after it. Nothing runs
+		/// without a package, when the active document is no file of a datastore's project, or when
+		/// its build fails.
 		/// </summary>
 		internal void RunActiveScript(bool debug)
 		{
 			Document document = documents.Active;
 			Project project = document == null ? null : solution.ProjectOf(document.FullName);
-			if (Package == null || project == null)
+			if (Package == null || project == null || !Build(project))
 				return;
 			string source = document.FullName.Substring(project.Folder.Length + 1);
 			string script = Path.ChangeExtension(source, null).Replace('\\', '.').Replace('/', '.');
@@ -111,6 +112,22 @@ namespace StandIn.VisualStudio
 			finally
 			{
 				Package.SetToAfterPlaybackMode();
+			}
+		}
+
+		/// <summary>
+		/// Builds the project with the dotnet SDK against Mono's .NET Framework 4.8 reference
+		/// assemblies, printing the build's errors; false when it fails.
+		/// </summary>
+		private static bool Build(Project project)
+		{
+			ProcessStartInfo build = new ProcessStartInfo("dotnet", "build \"" + project.FullName
+				+ "\" -nologo -v:q -nr:false -p:UseSharedCompilation=false -p:FrameworkPathOverride=/usr/lib/mono/4.8-api");
+			build.UseShellExecute = false;
+			using (Process process = Process.Start(build))
+			{
+				process.WaitForExit();
+				return process.ExitCode == 0;
 			}
 		}
 

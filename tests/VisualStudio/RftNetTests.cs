@@ -92,7 +92,7 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 		{
 			const string script = "Privaro.Test.Ft.Tests.Log.ManualVerificationPoints";
 			string samples = Playback.CopySamples();
-			File.WriteAllText(Path.Combine(samples, "Samples.rftvs"), "");
+			File.WriteAllText(Path.Combine(samples, "Samples.rftvs"), "<Project><Target Name=\"Build\" /></Project>");
 			string definition = Path.Combine(samples, "resources", script.Replace('.', Path.DirectorySeparatorChar) + ".rftdef");
 			Directory.CreateDirectory(Path.GetDirectoryName(definition));
 			File.WriteAllText(definition, "<ScriptDefinition language=\"cs\"><Map></Map></ScriptDefinition>");
@@ -133,6 +133,32 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 			{
 				rftNet.SetIDEStateValues(run, record, debug);
 			}
+		}
+
+		[Fact]
+		public void RunBuildsTheNewDatastoresProjectEachTimeAndPlaysItsScriptButNotAfterAFailedBuild()
+		{
+			string source = folder.AddFile("Tests/Script1.vb", "Public Class Script1\nInherits Privaro.Test.Ft.Script.RationalTestScript\n"
+				+ "Public Function TestMain(ByVal args() As Object) As Object\nLogWarning(\"played\")\nReturn Nothing\nEnd Function\nEnd Class\n");
+			folder.AddFile("Tests/resources/Script1.rftdef", "<ScriptDefinition language=\"vb\"><Map></Map></ScriptDefinition>");
+			folder.AddFile("Tests/options.rftopt", "rt.bring_up_logviewer\tfalse\n");
+			ide.Dte.ExecuteCommand("File.OpenFile", source);
+			foreach (string log in new string[] { "first", "second" })
+			{
+				using (ModalDriver driver = new ModalDriver())
+				{
+					driver.Answer(wizard =>
+					{
+						ModalDriver.Find(wizard, "textBoxLogName").Text = log;
+						ModalDriver.Click(wizard, "finishButton");
+					});
+					rftNet.Run();
+				}
+				Assert.Contains("WARNING\tplayed", File.ReadAllText(Path.Combine(datastore + "_logs", log, RunLog.LOG_FILE)));
+			}
+			folder.AddFile("Tests/Broken.vb", "Public Class Broken\n");
+			using (new ModalDriver())
+				rftNet.Run();
 		}
 
 		[Fact]
