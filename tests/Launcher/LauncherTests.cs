@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Tests.Runtime;
@@ -36,7 +37,7 @@ namespace Privaro.Test.Ft.Tests.Launcher
 			string definition = Path.Combine(datastore, "resources", SCRIPT.Replace('.', Path.DirectorySeparatorChar) + ".rftdef");
 			Directory.CreateDirectory(Path.GetDirectoryName(definition));
 			File.WriteAllText(definition, "<ScriptDefinition language=\"cs\"><Map></Map><Datapool>orders.rftdp</Datapool></ScriptDefinition>");
-			File.WriteAllText(Path.Combine(datastore, "orders.rftdp"), "");
+			DatapoolFactory.Get().SaveAs(DatapoolFactory.Get().ConstructDatapool(), new FileInfo(Path.Combine(datastore, "orders.rftdp")));
 			new IDEModes(new DevEnv(datastore).Dte);
 			return datastore;
 		}

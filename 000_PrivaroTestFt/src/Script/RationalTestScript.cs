@@ -1,7 +1,12 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
+using Eclipse.Hyades.Edit.Datapool;
+using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Object.Interfaces;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Util;
@@ -35,6 +40,8 @@ namespace Privaro.Test.Ft.Script
 		private string scriptName;
 		private ScriptDefinition definition;
 		private TestObjectMap map;
+		// the current record of the script's datapool: its values by column name
+		internal Hashtable record = new Hashtable();
 
 		protected RationalTestScript()
 		{
@@ -125,6 +132,102 @@ namespace Privaro.Test.Ft.Script
 		public IFtVerificationPoint VpManual(string vpName, object actual)
 		{
 			return new FtVerificationPoint(this, vpName, actual);
+		}
+
+		/// <summary>
+		/// The records of the script's datapool (the one its definition names, else its private one
+		/// when it is there), each its values by column name, in the order of the script's
+		/// iterator: at random for the random iterator, else in order; null when it has none.
+		/// </summary>
+		internal static Hashtable[] GetRecords(string datastore, string scriptName, ScriptDefinition definition)
+		{
+			string name = definition.GetDatapoolName().Length > 0 ? definition.GetDatapoolName()
+				: FileManager.GetFileDataStoreLocation(ITypes.SDS) + "\\" + FileManager.GetBaseName(scriptName) + "." + FileManager.GetFileSuffix(ITypes.SDS);
+			FileInfo file = new FileInfo(FileManager.ToPath(datastore, name));
+			if (definition.GetDatapoolName().Length == 0 && !file.Exists)
+				return null;
+			IDatapool datapool = DatapoolFactory.Get().Load(file, false);
+			int ec = datapool.GetDefaultEquivalenceClassIndex();
+			Hashtable[] records = new Hashtable[ec == -1 ? 0 : datapool.GetEquivalenceClass(ec).GetRecordCount()];
+			Random random = definition.GetIteratorClass() == DatapoolFactory.Get().GetIteratorClassNames()[1].GetName() ? new Random() : null;
+			for (int i = 0; i < records.Length; i++)
+			{
+				// record i takes a place among the first i + 1, the one there moving to the end
+				int place = random == null ? i : random.Next(i + 1);
+				records[i] = records[place];
+				records[place] = new Hashtable();
+				IDatapoolRecord record = datapool.GetEquivalenceClass(ec).GetRecord(i);
+				for (int column = 0; column < datapool.GetVariableCount(); column++)
+					records[place][datapool.GetVariable(column).GetName()] = record.GetCell(column).GetCellValue();
+			}
+			return records;
+		}
+
+		/// <summary>The named column's value in the current record of the script's datapool.</summary>
+		private object Dp(string column)
+		{
+			if (!record.ContainsKey(column))
+				throw new RationalTestException(Message.Fmt("script.datapool_column_not_found", column, scriptName));
+			return record[column];
+		}
+
+		protected string DpString(string column)
+		{
+			return Convert.ToString(Dp(column), CultureInfo.InvariantCulture);
+		}
+
+		protected char DpChar(string column)
+		{
+			return Convert.ToChar(Dp(column), CultureInfo.InvariantCulture);
+		}
+
+		protected bool DpBoolean(string column)
+		{
+			return Convert.ToBoolean(Dp(column), CultureInfo.InvariantCulture);
+		}
+
+		protected double DpDouble(string column)
+		{
+			return Convert.ToDouble(Dp(column), CultureInfo.InvariantCulture);
+		}
+
+		protected long DpLong(string column)
+		{
+			return Convert.ToInt64(Dp(column), CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Plays the named script of the datastore inside this run, into its log: once a record of
+		/// its datapool, in its iterator's order, or once when it has none.
+		/// </summary>
+		protected void CallScript(string scriptName)
+		{
+			RationalTestScript script = ScriptRunner.Load(GetDatastore(), scriptName);
+			((IScriptInternal) script).SetScriptName(scriptName);
+			MethodInfo testMain = ScriptRunner.GetTestMain(script, scriptName);
+			Hashtable[] records = GetRecords(GetDatastore(), scriptName, script.GetDefinition());
+			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
+			running = script;
+			try
+			{
+				for (int i = 0; i < (records == null ? 1 : records.Length); i++)
+				{
+					script.record = records == null ? new Hashtable() : records[i];
+					try
+					{
+						testMain.Invoke(script, new object[] { new object[0] });
+					}
+					catch (TargetInvocationException e)
+					{
+						ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+					}
+				}
+			}
+			finally
+			{
+				running = this;
+			}
+			RunLog.Write(RunLog.INFO, "Script end " + scriptName);
 		}
 
 		/// <summary>Starts an application that the datastore's application configuration defines.</summary>

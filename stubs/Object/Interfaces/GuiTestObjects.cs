@@ -153,6 +153,14 @@ namespace Privaro.Test.Ft.Object.Interfaces
 		public TextGuiSubitemTestObject(TestObject mapped, TestObject anchor, long flags) : base(mapped, anchor, flags)
 		{
 		}
+
+		/// <summary>Puts the text into the field in place of what it held.</summary>
+		public void SetText(string text)
+		{
+			AutControl control = Find();
+			Log("SetText", this, text);
+			control.properties["text"] = text;
+		}
 	}
 
 	public class TextSelectGuiSubitemTestObject : TextGuiSubitemTestObject

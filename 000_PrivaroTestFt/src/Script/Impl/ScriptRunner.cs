@@ -3,8 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using Eclipse.Hyades.Edit.Datapool;
-using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Util;
 
 namespace Privaro.Test.Ft.Script.Impl
@@ -14,7 +12,8 @@ namespace Privaro.Test.Ft.Script.Impl
 	/// [-interactive true|false] [-args arguments...]. Loads the script's class from the assemblies
 	/// the datastore's project compiled (under its bin folder, the newest first), calls its
 	/// TestMain with the arguments as many times as asked (All: once a record of the script's
-	/// datapool, once when it has none), and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
+	/// datapool, once when it has none), each time with its record in the order of the script's
+	/// iterator, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
 	/// </summary>
 	public sealed class ScriptRunner
 	{
@@ -53,15 +52,14 @@ namespace Privaro.Test.Ft.Script.Impl
 			datastore = Path.GetFullPath(datastore).TrimEnd('\\', '/');
 			RationalTestScript script;
 			MethodInfo testMain;
+			Hashtable[] records;
 			try
 			{
-				ScriptDefinition definition = ScriptDefinition.Load(datastore, scriptName);
+				records = RationalTestScript.GetRecords(datastore, scriptName, ScriptDefinition.Load(datastore, scriptName));
 				if (count == "All")
-					iterations = definition.GetDatapoolName().Length == 0 ? 1 : GetRecordCount(FileManager.ToPath(datastore, definition.GetDatapoolName()));
+					iterations = records == null ? 1 : records.Length;
 				script = Load(datastore, scriptName);
-				testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
-				if (testMain == null)
-					throw new RationalTestException(Message.Fmt("runner.no_testmain", scriptName));
+				testMain = GetTestMain(script, scriptName);
 			}
 			catch (Exception e)
 			{
@@ -77,6 +75,7 @@ namespace Privaro.Test.Ft.Script.Impl
 			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
 			for (int i = 0; i < iterations; i++)
 			{
+				script.record = records == null || records.Length == 0 ? new Hashtable() : records[i % records.Length];
 				try
 				{
 					testMain.Invoke(script, new object[] { scriptArgs });
@@ -104,16 +103,17 @@ namespace Privaro.Test.Ft.Script.Impl
 			return result == RunLog.FAIL || result == RunLog.ERROR ? 1 : 0;
 		}
 
-		/// <summary>The number of records in the datapool file.</summary>
-		private static int GetRecordCount(string datapoolFile)
+		/// <summary>The script's TestMain(object[]); throws RationalTestException when it has none.</summary>
+		internal static MethodInfo GetTestMain(RationalTestScript script, string scriptName)
 		{
-			IDatapool datapool = DatapoolFactory.Get().Load(new FileInfo(datapoolFile), false);
-			int ec = datapool.GetDefaultEquivalenceClassIndex();
-			return ec == -1 ? 0 : datapool.GetEquivalenceClass(ec).GetRecordCount();
+			MethodInfo testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
+			if (testMain == null)
+				throw new RationalTestException(Message.Fmt("runner.no_testmain", scriptName));
+			return testMain;
 		}
 
 		/// <summary>A new instance of the script's class, from the datastore's compiled assemblies.</summary>
-		private static RationalTestScript Load(string datastore, string scriptName)
+		internal static RationalTestScript Load(string datastore, string scriptName)
 		{
 			string bin = Path.Combine(datastore, "bin");
 			string rootNamespace = GetRootNamespace(datastore);
