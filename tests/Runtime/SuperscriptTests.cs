@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using Privaro.Test.Ft.Object.Interfaces;
 using Privaro.Test.Ft.Script;
+using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Vp;
 using Privaro.Test.Ft.Vp.Impl;
 using Superscript;
@@ -136,6 +137,8 @@ namespace Privaro.Test.Ft.Tests.Runtime
 			Assert.Contains("WARNING\tHtmlScript.onObjectNotFound - found no Html Dialog to dismiss", log);
 			Assert.Contains("ERROR\tPrivaro.Test.Ft.Util.RationalTestException: The test object Link was not found.", log);
 			Assert.DoesNotContain("Close on Browser", log);
+			// the screen as the script ended, beside the log
+			Assert.Equal(0xD8, File.ReadAllBytes(Path.Combine(Playback.LogFolder(datastore), RunLog.SCREEN_SNAPSHOT))[1]);
 		}
 	}
 

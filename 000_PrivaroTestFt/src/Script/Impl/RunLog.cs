@@ -1,6 +1,9 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Windows.Forms;
 
 namespace Privaro.Test.Ft.Script.Impl
 {
@@ -13,6 +16,7 @@ namespace Privaro.Test.Ft.Script.Impl
 	public sealed class RunLog
 	{
 		public const string LOG_FILE = "rational_ft_log.txt";
+		public const string SCREEN_SNAPSHOT = "rational_ft_screensnapshot.jpg";
 
 		internal const string INFO = "INFO";
 		internal const string PASS = "PASS";
@@ -68,6 +72,25 @@ namespace Privaro.Test.Ft.Script.Impl
 				current.result = result;
 			string time = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 			File.AppendAllText(current.file, time + "\t" + result + "\t" + text.Replace("\r", " ").Replace("\n", " ") + Environment.NewLine);
+		}
+
+		/// <summary>Saves the screen as a JPEG beside the log of the run under way; without a screen, saves none.</summary>
+		internal static void SaveScreenSnapshot()
+		{
+			try
+			{
+				Rectangle screen = Screen.PrimaryScreen.Bounds;
+				using (Bitmap bitmap = new Bitmap(screen.Width, screen.Height))
+				{
+					using (Graphics graphics = Graphics.FromImage(bitmap))
+						graphics.CopyFromScreen(screen.Location, Point.Empty, screen.Size);
+					bitmap.Save(Path.Combine(current.folder, SCREEN_SNAPSHOT), ImageFormat.Jpeg);
+				}
+			}
+			catch (Exception e)
+			{
+				Console.Error.WriteLine("No screen snapshot: " + e.Message);
+			}
 		}
 
 		/// <summary>Ends the run's log with its result, which it returns.</summary>

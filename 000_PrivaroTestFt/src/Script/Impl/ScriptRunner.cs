@@ -13,7 +13,8 @@ namespace Privaro.Test.Ft.Script.Impl
 	/// the datastore's project compiled (under its bin folder, the newest first), calls its
 	/// TestMain with the arguments as many times as asked (All: once a record of the script's
 	/// datapool, once when it has none), each time with its record in the order of the script's
-	/// iterator, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
+	/// iterator, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;, with a screen
+	/// snapshot when the script ends in an error.
 	/// </summary>
 	public sealed class ScriptRunner
 	{
@@ -83,7 +84,10 @@ namespace Privaro.Test.Ft.Script.Impl
 				catch (TargetInvocationException e)
 				{
 					if (!script.OnUnhandledException(e.InnerException))
+					{
 						RationalTestScript.LogException(e.InnerException);
+						RunLog.SaveScreenSnapshot();
+					}
 					break;
 				}
 			}
