@@ -82,17 +82,24 @@ namespace StandIn.VisualStudio
 		}
 
 		/// <summary>
-		/// Builds the active document's project, then runs its script as the IDE's package does,
-		/// under the debugger or not: the add-in gives the script runner's arguments (null when the
-		/// user cancelled), and sets the IDE's window for the run and back after it. Nothing runs
-		/// without a package, when the active document is no file of a datastore's project, or when
-		/// its build fails.
+		/// Saves the changed documents, builds the active document's project, then runs its script
+		/// as the IDE's package does, under the debugger or not: the add-in gives the script
+		/// runner's arguments (null when the user cancelled), and sets the IDE's window for the run
+		/// and back after it. Nothing runs without a package, when the active document is no file
+		/// of a datastore's project, or when its build fails.
 		/// </summary>
 		internal void RunActiveScript(bool debug)
 		{
 			Document document = documents.Active;
 			Project project = document == null ? null : solution.ProjectOf(document.FullName);
-			if (Package == null || project == null || !Build(project))
+			if (Package == null || project == null)
+				return;
+			foreach (EnvDTE.Document open in documents)
+			{
+				if (!open.Saved)
+					open.Save("");
+			}
+			if (!Build(project))
 				return;
 			string source = document.FullName.Substring(project.Folder.Length + 1);
 			string script = Path.ChangeExtension(source, null).Replace('\\', '.').Replace('/', '.');
