@@ -2,8 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
-using Eclipse.Hyades.Edit.Datapool;
-using Privaro.Test.Ft.Datapool;
+using System.Text.RegularExpressions;
 using Privaro.Test.Ft.Util;
 
 namespace Privaro.Test.Ft.Script.Impl
@@ -13,7 +12,9 @@ namespace Privaro.Test.Ft.Script.Impl
 	/// [-interactive true|false] [-args arguments...]. Loads the script's class from the assemblies
 	/// the datastore's project compiled (under its bin folder, the newest first), calls its
 	/// TestMain with the arguments as many times as asked (All: once a record of the script's
-	/// datapool, once when it has none), and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;.
+	/// datapool, once when it has none), each time with its record in the order of the script's
+	/// iterator, and writes the run's log into &lt;datastore&gt;_logs\&lt;name&gt;, with a screen
+	/// snapshot when the script ends in an error.
 	/// </summary>
 	public sealed class ScriptRunner
 	{
@@ -52,15 +53,14 @@ namespace Privaro.Test.Ft.Script.Impl
 			datastore = Path.GetFullPath(datastore).TrimEnd('\\', '/');
 			RationalTestScript script;
 			MethodInfo testMain;
+			Hashtable[] records;
 			try
 			{
-				ScriptDefinition definition = ScriptDefinition.Load(datastore, scriptName);
+				records = RationalTestScript.GetRecords(datastore, scriptName, ScriptDefinition.Load(datastore, scriptName));
 				if (count == "All")
-					iterations = definition.GetDatapoolName().Length == 0 ? 1 : GetRecordCount(FileManager.ToPath(datastore, definition.GetDatapoolName()));
+					iterations = records == null ? 1 : records.Length;
 				script = Load(datastore, scriptName);
-				testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
-				if (testMain == null)
-					throw new RationalTestException(Message.Fmt("runner.no_testmain", scriptName));
+				testMain = GetTestMain(script, scriptName);
 			}
 			catch (Exception e)
 			{
@@ -76,6 +76,7 @@ namespace Privaro.Test.Ft.Script.Impl
 			RunLog.Write(RunLog.INFO, "Script start " + scriptName);
 			for (int i = 0; i < iterations; i++)
 			{
+				script.record = records == null || records.Length == 0 ? new Hashtable() : records[i % records.Length];
 				try
 				{
 					testMain.Invoke(script, new object[] { scriptArgs });
@@ -83,7 +84,10 @@ namespace Privaro.Test.Ft.Script.Impl
 				catch (TargetInvocationException e)
 				{
 					if (!script.OnUnhandledException(e.InnerException))
+					{
 						RationalTestScript.LogException(e.InnerException);
+						RunLog.SaveScreenSnapshot();
+					}
 					break;
 				}
 			}
@@ -103,18 +107,20 @@ namespace Privaro.Test.Ft.Script.Impl
 			return result == RunLog.FAIL || result == RunLog.ERROR ? 1 : 0;
 		}
 
-		/// <summary>The number of records in the datapool file.</summary>
-		private static int GetRecordCount(string datapoolFile)
+		/// <summary>The script's TestMain(object[]); throws RationalTestException when it has none.</summary>
+		internal static MethodInfo GetTestMain(RationalTestScript script, string scriptName)
 		{
-			IDatapool datapool = DatapoolFactory.Get().Load(new FileInfo(datapoolFile), false);
-			int ec = datapool.GetDefaultEquivalenceClassIndex();
-			return ec == -1 ? 0 : datapool.GetEquivalenceClass(ec).GetRecordCount();
+			MethodInfo testMain = script.GetType().GetMethod("TestMain", new Type[] { typeof(object[]) });
+			if (testMain == null)
+				throw new RationalTestException(Message.Fmt("runner.no_testmain", scriptName));
+			return testMain;
 		}
 
 		/// <summary>A new instance of the script's class, from the datastore's compiled assemblies.</summary>
-		private static RationalTestScript Load(string datastore, string scriptName)
+		internal static RationalTestScript Load(string datastore, string scriptName)
 		{
 			string bin = Path.Combine(datastore, "bin");
+			string rootNamespace = GetRootNamespace(datastore);
 			ArrayList assemblies = new ArrayList();
 			if (Directory.Exists(bin))
 				foreach (string file in Directory.GetFiles(bin, "*.dll", SearchOption.AllDirectories))
@@ -122,11 +128,24 @@ namespace Privaro.Test.Ft.Script.Impl
 			assemblies.Sort(new NewestFirst());
 			foreach (FileInfo file in assemblies)
 			{
-				Type type = Assembly.LoadFrom(file.FullName).GetType(scriptName);
+				Assembly assembly = Assembly.LoadFrom(file.FullName);
+				Type type = assembly.GetType(rootNamespace + scriptName) ?? assembly.GetType(scriptName);
 				if (type != null && typeof(RationalTestScript).IsAssignableFrom(type))
 					return (RationalTestScript) Activator.CreateInstance(type);
 			}
 			throw new RationalTestException(Message.Fmt("runner.script_not_compiled", scriptName, bin));
+		}
+
+		/// <summary>The root namespace of the datastore's project and a dot; "" when it has none.</summary>
+		private static string GetRootNamespace(string datastore)
+		{
+			foreach (string project in Directory.GetFiles(datastore, "*." + FileManager.GetProjectSuffix()))
+			{
+				Match match = Regex.Match(File.ReadAllText(project), "<RootNamespace>([^<]+)</RootNamespace>");
+				if (match.Success)
+					return match.Groups[1].Value + ".";
+			}
+			return "";
 		}
 
 		private class NewestFirst : IComparer
