@@ -118,6 +118,8 @@ namespace StandIn.VisualStudio
 				ProcessStartInfo runner = new ProcessStartInfo(Path.Combine(
 					Path.GetDirectoryName(typeof(DevEnv).Assembly.Location), "Privaro.Test.Ft.Runner.exe"), arguments);
 				runner.UseShellExecute = false;
+				// the closed run wizard leaves the screen before the run's snapshot can take it
+				System.Windows.Forms.Application.DoEvents();
 				using (Process process = Process.Start(runner))
 					process.WaitForExit();
 			}

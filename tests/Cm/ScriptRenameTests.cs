@@ -34,7 +34,13 @@ namespace Privaro.Test.Ft.Tests.Cm
 		public void AScriptMovedToAnotherFolderTakesItsNamespace()
 		{
 			FileFactory.GetInstance().Register("vb", new FileVBMaker());
+			script.SetDatapoolName(@"resources\Script1.rftxdp");
+			ScriptDefinition.Store(script, script.GetScriptDefinitionFile());
+			File.WriteAllText(FileManager.ToPath(datastore, script.GetDatapoolName()), "");
 			new CMScriptTransaction(script).RenameTo("a.Moved");
+			// the private datapool keeps the name without folders that ScriptAssets gives it
+			Assert.Equal(@"resources\Moved.rftxdp", ScriptDefinition.Load(datastore, "a.Moved").GetDatapoolName());
+			Assert.True(File.Exists(FileManager.ToPath(datastore, @"resources\Moved.rftxdp")));
 			string text = File.ReadAllText(ScriptDefinition.Load(datastore, "a.Moved").GetScriptFile().FullName);
 			Assert.Contains("\nNamespace a\nPublic Class Moved\n", text);
 			Assert.EndsWith("\nEnd Namespace", text);

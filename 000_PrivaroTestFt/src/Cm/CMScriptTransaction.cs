@@ -78,7 +78,8 @@ namespace Privaro.Test.Ft.Cm
 		{
 			foreach (string path in GetOwnFiles())
 			{
-				if (File.Exists(path))
+				// a private datapool stays where the new name is the old one's but for its folders
+				if (File.Exists(path) && NewPath(path, newName) != path)
 					Move(path, NewPath(path, newName));
 			}
 			definition = FollowName(newName);
@@ -133,6 +134,12 @@ namespace Privaro.Test.Ft.Cm
 			string datastore = definition.GetDatastore();
 			string relative = FileManager.GetRelativeName(datastore, path);
 			string oldBase = definition.GetScriptName().Replace('.', '\\');
+			// a private datapool lies in resources under the script's name without its folders
+			if (path.EndsWith("." + FileManager.GetFileSuffix(ITypes.SDS), StringComparison.OrdinalIgnoreCase))
+			{
+				oldBase = FileManager.GetBaseName(definition.GetScriptName());
+				newName = FileManager.GetBaseName(newName);
+			}
 			string location = relative.StartsWith(oldBase + ".", StringComparison.OrdinalIgnoreCase) ? "" : FileManager.RESOURCES + "\\";
 			return FileManager.ToPath(datastore, location + newName.Replace('.', '\\') + relative.Substring(location.Length + oldBase.Length));
 		}

@@ -142,7 +142,7 @@ namespace Privaro.Test.Ft.Script
 		internal static Hashtable[] GetRecords(string datastore, string scriptName, ScriptDefinition definition)
 		{
 			string name = definition.GetDatapoolName().Length > 0 ? definition.GetDatapoolName()
-				: FileManager.GetFileDataStoreLocation(ITypes.SDS) + "\\" + FileManager.GetBaseName(scriptName) + "." + FileManager.GetFileSuffix(ITypes.SDS);
+				: FileManager.GetDataStoreRelativeName(FileManager.GetBaseName(scriptName), ITypes.SDS);
 			FileInfo file = new FileInfo(FileManager.ToPath(datastore, name));
 			if (definition.GetDatapoolName().Length == 0 && !file.Exists)
 				return null;
