@@ -65,11 +65,11 @@ namespace Privaro.Test.Ft.Tests.Assets
 			return ScriptDefinition.Load(Datastore, script);
 		}
 
-		/// <summary>Opens the script's source in the editor, the caret at the start of the line.</summary>
+		/// <summary>Opens the script's source in the editor, the caret put at the start of the line by Edit.GoTo.</summary>
 		internal EnvDTE.Document Open(ScriptDefinition script, int line)
 		{
 			Ide.Dte.OpenFile(EnvDTE.Constants.vsViewKindPrimary, script.GetScriptFile().FullName).Visible = true;
-			((EnvDTE.TextSelection) Ide.Dte.ActiveDocument.Selection).GotoLine(line, false);
+			Ide.Dte.ExecuteCommand("Edit.GoTo", line.ToString());
 			return Ide.Dte.ActiveDocument;
 		}
 

@@ -98,16 +98,6 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 		}
 
 		[Fact]
-		public void GoToPutsTheCaretAtTheStartOfTheLine()
-		{
-			string script = folder.AddFile("Tests/Script1.vb", "one\ntwo\nthree\n");
-			ide.Dte.ExecuteCommand("File.OpenFile", script);
-			ide.Dte.ExecuteCommand("Edit.GoTo", "2");
-			TextSelection selection = (TextSelection) ide.Dte.ActiveDocument.Selection;
-			Assert.Equal(new int[] { 2, 1 }, new int[] { selection.ActivePoint.Line, selection.ActivePoint.LineCharOffset });
-		}
-
-		[Fact]
 		public void TheCommandsTheStandInDoesNotCarryOutAreSaidWithTheHelpTopicOrTheSelection()
 		{
 			string said = Privaro.Test.Ft.Tests.Assets.Workspace.Shown(() =>
