@@ -16,16 +16,10 @@ namespace Privaro.Test.Ft.Tests.Runtime
 	{
 		private const string SCRIPT = "Privaro.Test.Ft.Tests.Runtime.RunOptions";
 
-		/// <summary>Runs the script with the options; gives the warnings it logged, one an iteration.</summary>
-		private static string Run(string datapool, params string[] options)
+		/// <summary>Runs the script of the datastore with the options; the run must pass.</summary>
+		private static void RunScript(string datastore, string script, string[] options)
 		{
-			string datastore = Playback.CopySamples();
-			string definition = Path.Combine(datastore, "resources", SCRIPT.Replace('.', Path.DirectorySeparatorChar) + ".rftdef");
-			Directory.CreateDirectory(Path.GetDirectoryName(definition));
-			File.WriteAllText(definition, "<ScriptDefinition language=\"cs\"><Map></Map><Datapool>" + datapool + "</Datapool></ScriptDefinition>");
-			File.WriteAllText(Path.Combine(datastore, "orders.csv"), "n\n1\n2\n3\n");
-			new DatapoolCreate(datastore, "orders.rftdp", Path.Combine(datastore, "orders.csv"), ",", true, false, false).Run();
-			string[] command = { "-datastore", datastore, "-log", "run", "-script", SCRIPT };
+			string[] command = { "-datastore", datastore, "-log", "run", "-script", script };
 			string[] all = new string[command.Length + options.Length];
 			command.CopyTo(all, 0);
 			options.CopyTo(all, command.Length);
@@ -37,6 +31,18 @@ namespace Privaro.Test.Ft.Tests.Runtime
 			{
 				MergedOptions.GetOption("rt.datastore").RestoreDefaultValue();
 			}
+		}
+
+		/// <summary>Runs the script with the options; gives the warnings it logged, one an iteration.</summary>
+		private static string Run(string datapool, params string[] options)
+		{
+			string datastore = Playback.CopySamples();
+			string definition = Path.Combine(datastore, "resources", SCRIPT.Replace('.', Path.DirectorySeparatorChar) + ".rftdef");
+			Directory.CreateDirectory(Path.GetDirectoryName(definition));
+			File.WriteAllText(definition, "<ScriptDefinition language=\"cs\"><Map></Map><Datapool>" + datapool + "</Datapool></ScriptDefinition>");
+			File.WriteAllText(Path.Combine(datastore, "orders.csv"), "n\n1\n2\n3\n");
+			new DatapoolCreate(datastore, "orders.rftdp", Path.Combine(datastore, "orders.csv"), ",", true, false, false).Run();
+			RunScript(datastore, SCRIPT, options);
 			string warnings = "";
 			foreach (string line in File.ReadAllLines(Path.Combine(Playback.LogFolder(datastore), RunLog.LOG_FILE)))
 				if (line.Contains("WARNING\tinteractive"))
@@ -76,18 +82,7 @@ namespace Privaro.Test.Ft.Tests.Runtime
 			}
 			foreach (AutApplication application in AutApplication.GetRunning())
 				application.Exit();
-			string[] command = { "-datastore", datastore, "-log", "run", "-script", script };
-			string[] all = new string[command.Length + options.Length];
-			command.CopyTo(all, 0);
-			options.CopyTo(all, command.Length);
-			try
-			{
-				Assert.Equal(0, ScriptRunner.Run(all));
-			}
-			finally
-			{
-				MergedOptions.GetOption("rt.datastore").RestoreDefaultValue();
-			}
+			RunScript(datastore, script, options);
 			return Playback.Log(datastore).Replace("\r", "");
 		}
 
