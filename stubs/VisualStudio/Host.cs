@@ -1,8 +1,8 @@
 // Stand-in for the IDE's package, which creates the add-in inside Visual Studio: it makes the
 // stand-in IDE over a solution folder, creates RftNet and calls Init, then runs commands one a
-// line, each an RftNet member and its arguments (split at blanks; "quoted" for blanks inside, null
-// for none), prints what each returns (its value, then its out values), and calls Terminate at the
-// end. A line whose first word has a dot is an IDE command, as its command window takes it
+// line, each an RftNet member and its arguments (split at blanks; "quoted" for blanks inside, ""
+// inside quotes for a quote, null for none), prints what each returns (its value, then its out
+// values), and calls Terminate at the end. A line whose first word has a dot is an IDE command, as its command window takes it
 // (File.OpenFile <file> opens the script that Run and Debug run); a line client <member> makes an
 // IRational_ide call as the tool's client does. A datastore CreateDatastore makes or opens joins
 // the solution, as Visual Studio adds the project its New Project or Open Project dialog had the
@@ -90,8 +90,8 @@ namespace StandIn.VisualStudio
 		private static List<string> Words(string line)
 		{
 			List<string> words = new List<string>();
-			foreach (Match word in Regex.Matches(line, "\"([^\"]*)\"|(\\S+)"))
-				words.Add(word.Groups[1].Success ? word.Groups[1].Value : (word.Value == "null" ? null : word.Value));
+			foreach (Match word in Regex.Matches(line, "\"((?:[^\"]|\"\")*)\"|(\\S+)"))
+				words.Add(word.Groups[1].Success ? word.Groups[1].Value.Replace("\"\"", "\"") : (word.Value == "null" ? null : word.Value));
 			return words;
 		}
 
