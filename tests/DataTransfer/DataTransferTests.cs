@@ -152,8 +152,11 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 			new CMFileTransaction(actual).AddToClearCase("", false, false);
 			string transfer = Path.Combine(Path.GetTempPath(), "ft-" + Guid.NewGuid().ToString("N") + ".rftvdtr");
 			using (ZipArchive zip = new ZipArchive(File.Create(transfer), ZipArchiveMode.Create))
-			using (StreamWriter entry = new StreamWriter(zip.CreateEntry("logs/run1/rational_ft_log.txt").Open()))
-				entry.Write("new");
+			{
+				using (StreamWriter entry = new StreamWriter(zip.CreateEntry("logs/run1/rational_ft_log.txt").Open()))
+					entry.Write("new");
+				zip.CreateEntry("datastore/Script1.vb");
+			}
 			using (ModalDriver driver = new ModalDriver())
 			{
 				driver.Answer(wizard =>
@@ -161,7 +164,8 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 					ModalDriver.Find(wizard, "importNameField").Text = transfer;
 					ModalDriver.Click(wizard, "nextButton");
 					ListView files = (ListView) ModalDriver.Find(wizard, "listViewFiles");
-					Assert.Equal("run1", files.Items[0].Text);
+					// a script is offered under its dotted name
+					Assert.Equal(new string[] { "run1", "Script1" }, new string[] { files.Items[0].Text, files.Items[1].Text });
 					files.Items[0].Checked = true;
 					ModalDriver.Click(wizard, "finishButton");
 				});

@@ -104,7 +104,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 						// Script names are dotted paths. For example, "C:\proj\pkg\Script1.cs"
 						// becomes "\pkg\Script1", then ".pkg.Script1", then "pkg.Script1".
 						string rel = fileInfo.FullName.Substring(datastore.Length);
-						rel = rel.Substring(0, rel.Length - fileInfo.Extension.Length).Replace(@"\", ".");
+						rel = rel.Substring(0, rel.Length - fileInfo.Extension.Length).Replace(@"\", ".").Replace("/", ".");
 						item.Text = rel.Trim('.');
 						item.ImageIndex = SCRIPT;
 					}
@@ -180,7 +180,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					// Must derive the name exactly as SetVisible does, or ScriptDefinition.Load
 					// gets a different script name.
 					string rel = f.FullName.Substring(datastore.Length);
-					rel = rel.Substring(0, rel.Length - f.Extension.Length).Replace(@"\", ".");
+					rel = rel.Substring(0, rel.Length - f.Extension.Length).Replace(@"\", ".").Replace("/", ".");
 					rel = rel.Trim('.');
 					ScriptDefinition scriptDef = ScriptDefinition.Load(datastore, rel);
 					string[] scriptAssets = scriptDef.GetScriptAssets(false);

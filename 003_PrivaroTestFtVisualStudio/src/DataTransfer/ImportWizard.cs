@@ -83,7 +83,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					// "C:\ds\pkg\Script1.cs" give "\pkg\Script1", then ".pkg.Script1", then
 					// "pkg.Script1" after the trim.
 					string name = fileInfo.FullName.Substring(datastore.Length);
-					name = name.Substring(0, name.Length - fileInfo.Extension.Length).Replace("\\", ".").Trim('.');					
+					name = name.Substring(0, name.Length - fileInfo.Extension.Length).Replace("\\", ".").Replace("/", ".").Trim('.');					
 					ScriptDefinition sd = ScriptDefinition.Load(datastore, name);
 					transaction = new CMScriptTransaction(sd);
 					transaction.Remove(CMBaseApi.CMAction_2DontAlter);					
