@@ -218,23 +218,34 @@ namespace Privaro.Test.Ft.Tests.Assets
 		public void TheScriptsDatapoolIsChosenStoredMadePrivateAndRemoved()
 		{
 			workspace.ScriptWithAssets();
-			Datapool("Orders.rftdp", "item:String");
+			Directory.CreateDirectory(Path.Combine(workspace.Datastore, "data"));
+			Datapool(@"data\Orders.rftdp", "item:String");
 			Show("Script1");
 			using (ModalDriver driver = new ModalDriver())
 			{
 				driver.Answer(dialog =>
 				{
-					ModalDriver.Find(dialog, "textBoxDatapoolName").Text = "Orders.rftdp";
+					ModalDriver.Find(dialog, "textBoxDatapoolName").Text = @"data\Orders.rftdp";
 					ModalDriver.Click(dialog, "buttonOK");
 				});
-				Assert.Equal("Orders.rftdp", assets.SelectDatapoolName());
+				Assert.Equal(@"data\Orders.rftdp", assets.SelectDatapoolName());
 			}
-			assets.SetStoreDatapool("Orders.rftdp");
+			assets.SetStoreDatapool(@"data\Orders.rftdp");
 			Show("Script1");
-			Assert.Equal("Orders.rftdp", assets.GetDatapoolCaption());
-			Assert.Equal(Path.Combine(workspace.Datastore, "Orders.rftdp"), assets.GetDatapool());
-			Assert.True(assets.IsDatapool(Path.Combine(workspace.Datastore, "Orders.rftdp")));
-			Assert.False(assets.IsPrivateDatapool("Orders.rftdp"));
+			Assert.Equal(@"data\Orders.rftdp", assets.GetDatapoolCaption());
+			Assert.Equal(Path.Combine(workspace.Datastore, @"data\Orders.rftdp"), assets.GetDatapool());
+			Assert.True(assets.IsDatapool(Path.Combine(workspace.Datastore, @"data\Orders.rftdp")));
+			Assert.False(assets.IsPrivateDatapool(@"data\Orders.rftdp"));
+			// the picker opens on the stored datapool, its row named as the definition names it
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(dialog =>
+				{
+					Assert.Equal(@"data\Orders.rftdp", ((ListView) ModalDriver.Find(dialog, "listViewDatapools")).SelectedItems[0].Text);
+					ModalDriver.Click(dialog, "buttonCancel");
+				});
+				assets.SelectDatapoolName();
+			}
 
 			assets.CreateLocalDatapool();
 			Show("Script1");

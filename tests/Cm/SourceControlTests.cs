@@ -5,6 +5,7 @@ using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Cm;
+using StandIn.VisualStudio;
 using Xunit;
 using Message = Privaro.Test.Ft.Util.Message;
 
@@ -219,9 +220,11 @@ namespace Privaro.Test.Ft.Tests.Cm
 		}
 
 		[Fact]
-		public void TheCheckInOptionsKeepCheckedOutLeavesTheNextCheckInCheckedOut()
+		public void TheCheckInOptionsKeepCheckedOutLeavesTheNextCheckInCheckedOutAndHelpShowsTheirTopic()
 		{
 			RftNet rftNet = new RftNet();
+			DevEnv ide = new DevEnv(datastore);
+			new rational_ide(ide.Dte);
 			bool shownAgain = false;
 			try
 			{
@@ -234,6 +237,7 @@ namespace Privaro.Test.Ft.Tests.Cm
 					}).Answer(dialog =>
 					{
 						shownAgain = ((CheckBox) ModalDriver.Find(dialog, "KeepCheckedOut")).Checked;
+						ModalDriver.Click(dialog, "CMHelpButton1");
 						ModalDriver.Click(dialog, "CMCancelButton1");
 					});
 					rftNet.ShowSourceControlOptions(CShpSCCCOMMAND.SCC_COMMAND_CHECKIN);
@@ -246,6 +250,7 @@ namespace Privaro.Test.Ft.Tests.Cm
 					Assert.True(rftNet.SourceControl(CMOperation.UNCHECKOUT_OPERATION, notes, ""));
 				}
 				Assert.True(shownAgain);
+				Assert.Equal(new string[] { "Help.F1Help RFT.Nt_CC_CheckinOpts.htm" }, ide.Commands.ToArray());
 				Assert.False(State(notes).IsCheckedOutSelf());
 				Assert.Equal("second", File.ReadAllText(notes));
 			}

@@ -70,7 +70,10 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 		public void AScriptAMapAndALogGoToAnotherDatastoreOverwritingTheChosenFile()
 		{
 			string source = NewDatastore("source");
-			new NewScriptService(null, new NullActionMonitor(), null, null).Create(source, "Sale", "Orders.rftmap", "", "", "vb",
+			// a datapool in a folder, named by the folder's tree and by the script's definition
+			Directory.CreateDirectory(Path.Combine(source, "data"));
+			File.WriteAllText(Path.Combine(source, "data", "People.rftdp"), "<Datapool><EquivalenceClass /></Datapool>");
+			new NewScriptService(null, new NullActionMonitor(), null, null).Create(source, "Sale", "Orders.rftmap", @"data\People.rftdp", "", "vb",
 				true, false, false, "", false);
 			string log = Path.Combine(source + "_logs", "run1");
 			Directory.CreateDirectory(log);
@@ -106,7 +109,7 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 				});
 				new ExportAction(source).Run();
 			}
-			Assert.Equal(new string[] { "datastore/Customers.rftmap", "datastore/Orders.rftmap", "datastore/Sale.vb", "datastore/resources/Sale.rftdef",
+			Assert.Equal(new string[] { "datastore/Customers.rftmap", "datastore/Orders.rftmap", "datastore/Sale.vb", "datastore/data/People.rftdp", "datastore/resources/Sale.rftdef",
 				"datastore/resources/SaleHelper.vb", "logs/run1/Sale.Total.actual.rftvp", "logs/run1/rational_ft_log.txt" }, Entries(transfer));
 
 			// Both maps are in the other datastore already: the user replaces one of them.

@@ -277,7 +277,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 			// A leading backslash in a filename makes navigation inside the
 			// exported archive fail. Trim the filename now, prior to adding it
 			// to the archive.
-			filename = filename.TrimStart(new char[] {'\\', '/'});
+			filename = filename.TrimStart(new char[] {'\\', '/'}).Replace('/', '\\');
 			// Paths are deduplicated on the file name alone; the first store recorded for a name
 			// is kept, so both lists stay the same length and aligned by index.
 			if(!fileNameList.Contains(filename)) 

@@ -175,7 +175,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.CMHelpButton1.Text = resources.GetString("CMHelpButton1.Text");
 			this.CMHelpButton1.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("CMHelpButton1.TextAlign")));
 			this.CMHelpButton1.Visible = ((bool)(resources.GetObject("CMHelpButton1.Visible")));
-			this.CMHelpButton1.Click += new System.EventHandler(this.CMHelpButton1_Click);
+			this.CMHelpButton1.Click += new System.EventHandler(this.CMHelpButton3_Click);
 			// 
 			// CheckinPreferencesDialog
 			// 

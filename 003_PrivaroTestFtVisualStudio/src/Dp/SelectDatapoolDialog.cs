@@ -61,7 +61,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			{
 				if (String.Compare(FileManager.GetFileSuffix(file.FullName), FileManager.GetFileSuffix(21), true) == 0)
 				{
-					ListViewItem item = new ListViewItem(file.FullName.Substring(datastore.Length + 1));
+					ListViewItem item = new ListViewItem(file.FullName.Substring(datastore.Length + 1).Replace('/', '\\'));
 					item.Selected = item.Text.Equals(currentDatapool);
 					listViewDatapools.Items.Add(item);
 				}
