@@ -104,14 +104,14 @@ namespace Superscript
         /// </summary>
         public void CloseBrowser(BrowserTestObject testObject)
         {
-            // The name is read before Close, while the browser object can still be queried.
+            // The name and the process are read before Close, while the browser object can still be queried.
             string browserName = Conversions.ToString(testObject.GetProperty(".browserName"));
+            var pto = testObject.GetProcess();
             testObject.Close();
             if (!browserName.Equals("MS Internet Explorer"))
             {
                 // Polls once a second with no timeout; a browser process that never exits hangs
                 // the script here.
-                var pto = testObject.GetProcess();
                 while (pto.IsAlive()) RationalTestScript.Sleep(1.0d);
             }
         }

@@ -253,10 +253,10 @@ namespace Privaro.Test.Ft.Object.Interfaces
 		{
 		}
 
-		/// <summary>The browser's process, also once the browser is closed.</summary>
+		/// <summary>The browser's process, found as the browser's other properties are: while it is shown.</summary>
 		public ProcessTestObject GetProcess()
 		{
-			return new ProcessTestObject((found != null ? found : Find()).application);
+			return new ProcessTestObject(Find().application);
 		}
 	}
 
