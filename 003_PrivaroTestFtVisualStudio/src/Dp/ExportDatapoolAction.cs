@@ -21,23 +21,25 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       bool bOk = true;
       ExportDatapoolWizard wizard = new ExportDatapoolWizard(datastore, datapoolFile);
       
-      WizardDialog dialog = new WizardDialog(wizard);
-      // Reopens the dialog until it closes with Finish; any close other than Cancel or Finish
-      // shows it again. Cancel releases the wizard through PerformCancel and returns false.
-      while (bOk) 
+      using (WizardDialog dialog = new WizardDialog(wizard))
       {
-        DialogResult res = dialog.ShowDialog();
-        if (res == DialogResult.Cancel) 
+        // Reopens the dialog until it closes with Finish; any close other than Cancel or Finish
+        // shows it again. Cancel releases the wizard through PerformCancel and returns false.
+        while (bOk) 
         {
-          wizard.PerformCancel();
-          return false;
+          DialogResult res = dialog.ShowDialog();
+          if (res == DialogResult.Cancel) 
+          {
+            wizard.PerformCancel();
+            return false;
+          }
+          if (dialog.GetFinish()) 
+          {
+            break;
+          }
         }
-        if (dialog.GetFinish()) 
-        {
-          break;
-        }
+        return wizard.PerformFinish();
       }
-      return wizard.PerformFinish();
     }
 	}
 }

@@ -153,6 +153,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
         textBoxCSVFile.Text = exportFile = browseDialog.FileName;
         bFromBrowse = true;
       }
+      browseDialog.Dispose();
       ValidatePage();
     }
 

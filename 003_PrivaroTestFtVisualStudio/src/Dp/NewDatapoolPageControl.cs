@@ -322,6 +322,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 					comboBoxDatapoolName.DropDownWidth = nWidth;
 				graphics.Dispose();
 			}
+			openFileDialog.Dispose();
 			ValidatePage();
 		}
 
