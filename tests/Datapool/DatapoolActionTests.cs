@@ -96,6 +96,30 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal("42", people.GetCellValue(0, 1, 0));
 		}
 
+		// The new datapool and export wizards: the wizard let go of once finished.
+
+		[Fact]
+		public void AFinishedNewDatapoolOrExportWizardIsNoLongerOpenAndItsDialogIsReleased()
+		{
+			Workspace workspace = new Workspace();
+			Form export = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard => ModalDriver.Click(wizard, "finishButton"));
+				Assert.True(new NewDatapoolAction(null, workspace.Datastore, Path.Combine(workspace.Datastore, "empty.rftdp")).Run());
+				Assert.False(NewDatapoolWizard.IsNewDatapoolWizardOpen());
+				driver.Answer(wizard =>
+				{
+					export = wizard;
+					ModalDriver.Find(wizard, "textBoxCSVFile").Text = Path.Combine(workspace.Datastore, "out.csv");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new ExportDatapoolAction(null, workspace.Datastore, "empty.rftdp").Run());
+				Assert.False(ExportDatapoolWizard.IsExportDatapoolWizardOpen());
+				Assert.True(export.IsDisposed);
+			}
+		}
+
 		[Fact]
 		public void ScriptsAreLinkedToADatapoolOnlyOnceTheUserAgreesToReplaceTheirOwn()
 		{

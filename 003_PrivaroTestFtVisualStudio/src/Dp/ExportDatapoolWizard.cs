@@ -56,8 +56,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
     {
       this.datastore = datastore;
       this.datapoolFile = datapoolFile;
-      // The flag is cleared only in PerformCancel; after a successful finish it stays set, so the
-      // next construction takes this branch and logs the message.
+      // The flag is cleared in PerformFinish and PerformCancel, so only a wizard still open makes
+      // the next construction take this branch and log the message.
       if (!SetWizardOpenFlag())
       {
         debug.Verbose("BUGBUG!!! How can the flag not be released by last export datapool wizard?");
@@ -72,6 +72,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
     }
     public override bool PerformFinish () 
     {
+      UnsetWizardOpenFlag();
       UIMessage errorHandler = new UIMessage();
       // The source path is datastore plus the file name, for example "C:\dp" and "a.rftdp" give
       // "C:\dp\a.rftdp".

@@ -73,7 +73,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			this.datastore = datastore;
 			this.datapoolFile = datapoolFile;
 			// Constructing a wizard claims the single open slot. A second construction while the
-			// flag is set only logs. In this class, only PerformCancel releases the flag.
+			// flag is set only logs. PerformFinish and PerformCancel release the flag.
 			if (!SetWizardOpenFlag())
 				debug.Verbose("BUGBUG!!! How can the flag not be released by last new datapool wizard?");
 		}
@@ -95,6 +95,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		/// <returns>always true.</returns>
 		public override bool PerformFinish() 
 		{
+			UnsetWizardOpenFlag();
 			newDatapoolPage.GetImportFile();
 			newDatapoolPage.GetSeparator();
 			newDatapoolPage.IsFirstRowHeader();
