@@ -96,7 +96,36 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal("42", people.GetCellValue(0, 1, 0));
 		}
 
-		// The new datapool and export wizards: the wizard let go of once finished.
+		// The new datapool and export wizards: the separator typed, and the wizard let go of once finished.
+
+		[Fact]
+		public void ADatapoolIsImportedAndExportedWithTheSeparatorTyped()
+		{
+			Workspace workspace = new Workspace();
+			string csv = Path.Combine(workspace.Datastore, "people.csv");
+			File.WriteAllText(csv, "Name|Age\nAnn|42\n");
+			string exported = Path.Combine(workspace.Datastore, "out.csv");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "comboBoxDatapoolName").Text = csv;
+					ModalDriver.Find(wizard, "comboBoxSeparators").Text = "|";
+					((CheckBox) ModalDriver.Find(wizard, "checkBoxHeader")).Checked = true;
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new NewDatapoolAction(null, workspace.Datastore, Path.Combine(workspace.Datastore, "people.rftdp")).Run());
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "textBoxCSVFile").Text = exported;
+					ModalDriver.Find(wizard, "comboBoxSeparators").Text = "|";
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new ExportDatapoolAction(null, workspace.Datastore, "people.rftdp").Run());
+			}
+			Assert.Equal(new string[] { "Name", "Age" }, Columns(Open(Path.Combine(workspace.Datastore, "people.rftdp"))));
+			Assert.Equal("Name|Age\r\nAnn|42\r\n", File.ReadAllText(exported));
+		}
 
 		[Fact]
 		public void AFinishedNewDatapoolOrExportWizardIsNoLongerOpenAndItsDialogIsReleased()

@@ -229,6 +229,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
             this.comboBoxSeparators.Size = new System.Drawing.Size(56, 21);
             this.comboBoxSeparators.TabIndex = 5;
             this.comboBoxSeparators.SelectedIndexChanged += new System.EventHandler(this.comboBoxSeparators_SelectedIndexChanged);
+            this.comboBoxSeparators.TextChanged += new System.EventHandler(this.comboBoxSeparators_SelectedIndexChanged);
             // 
             // checkBoxHeader
             // 
