@@ -284,6 +284,27 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal(new string[] { "first" }, Columns(empty));
 		}
 
+		// Insert column: the type chosen.
+
+		[Fact]
+		public void AnInsertedColumnHasTheTypeChosen()
+		{
+			Workspace workspace = new Workspace();
+			new DatapoolCreate(workspace.Datastore, "empty.rftdp", null, null, false, false, false).Run();
+			DatapoolAccess empty = Open(Path.Combine(workspace.Datastore, "empty.rftdp"));
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "textBoxColumnName").Text = "n";
+					((ComboBox) ModalDriver.Find(wizard, "comboBoxColumnType")).SelectedItem = "Integer";
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new InsertColumnAction(workspace.Ide.Dte, LoadedDatapool(workspace, "empty.rftdp")).Run());
+			}
+			Assert.Equal("Integer", empty.GetColTypeName(0));
+		}
+
 		/// <summary>The datapool the datapool editor has open.</summary>
 		private static IDatapool LoadedDatapool(Workspace workspace, string name)
 		{

@@ -4,6 +4,7 @@ using Privaro.Test.Ft.Ui.WizardDialog;
 using Privaro.Test.Ft.VisualStudio.Dialogs;
 using Privaro.Test.Ft.Util;
 using Privaro.Test.Ft.Datapool.Access;
+using Privaro.Test.Ft.Datapool.Impl;
 
 namespace Privaro.Test.Ft.VisualStudio.Dp
 {
@@ -90,6 +91,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       IDatapoolVariable variable = null;
       variable = datapool.ConstructVariable();      
       variable.SetName(GetColumnName());
+      ((FtDatapoolSuggestedType) variable.GetSuggestedType()).SetSuggestedType(GetColumnType());
       if (position != -1 && position < datapool.GetVariableCount())
       {
         datapool.InsertVariable(variable, position); 
