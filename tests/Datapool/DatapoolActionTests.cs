@@ -96,6 +96,59 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal("42", people.GetCellValue(0, 1, 0));
 		}
 
+		// The new datapool and export wizards: the separator typed, and the wizard let go of once finished.
+
+		[Fact]
+		public void ADatapoolIsImportedAndExportedWithTheSeparatorTyped()
+		{
+			Workspace workspace = new Workspace();
+			string csv = Path.Combine(workspace.Datastore, "people.csv");
+			File.WriteAllText(csv, "Name|Age\nAnn|42\n");
+			string exported = Path.Combine(workspace.Datastore, "out.csv");
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "comboBoxDatapoolName").Text = csv;
+					ModalDriver.Find(wizard, "comboBoxSeparators").Text = "|";
+					((CheckBox) ModalDriver.Find(wizard, "checkBoxHeader")).Checked = true;
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new NewDatapoolAction(null, workspace.Datastore, Path.Combine(workspace.Datastore, "people.rftdp")).Run());
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "textBoxCSVFile").Text = exported;
+					ModalDriver.Find(wizard, "comboBoxSeparators").Text = "|";
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new ExportDatapoolAction(null, workspace.Datastore, "people.rftdp").Run());
+			}
+			Assert.Equal(new string[] { "Name", "Age" }, Columns(Open(Path.Combine(workspace.Datastore, "people.rftdp"))));
+			Assert.Equal("Name|Age\r\nAnn|42\r\n", File.ReadAllText(exported));
+		}
+
+		[Fact]
+		public void AFinishedNewDatapoolOrExportWizardIsNoLongerOpenAndItsDialogIsReleased()
+		{
+			Workspace workspace = new Workspace();
+			Form export = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard => ModalDriver.Click(wizard, "finishButton"));
+				Assert.True(new NewDatapoolAction(null, workspace.Datastore, Path.Combine(workspace.Datastore, "empty.rftdp")).Run());
+				Assert.False(NewDatapoolWizard.IsNewDatapoolWizardOpen());
+				driver.Answer(wizard =>
+				{
+					export = wizard;
+					ModalDriver.Find(wizard, "textBoxCSVFile").Text = Path.Combine(workspace.Datastore, "out.csv");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new ExportDatapoolAction(null, workspace.Datastore, "empty.rftdp").Run());
+				Assert.False(ExportDatapoolWizard.IsExportDatapoolWizardOpen());
+				Assert.True(export.IsDisposed);
+			}
+		}
+
 		[Fact]
 		public void ScriptsAreLinkedToADatapoolOnlyOnceTheUserAgreesToReplaceTheirOwn()
 		{
@@ -229,6 +282,27 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal(new string[] { "a", "c", "b" }, Columns(pool));
 			Assert.Equal(new object[] { "1", null, "2" }, new object[] { pool.GetCellValue(0, 0, 0), pool.GetCellValue(0, 1, 0), pool.GetCellValue(0, 2, 0) });
 			Assert.Equal(new string[] { "first" }, Columns(empty));
+		}
+
+		// Insert column: the type chosen.
+
+		[Fact]
+		public void AnInsertedColumnHasTheTypeChosen()
+		{
+			Workspace workspace = new Workspace();
+			new DatapoolCreate(workspace.Datastore, "empty.rftdp", null, null, false, false, false).Run();
+			DatapoolAccess empty = Open(Path.Combine(workspace.Datastore, "empty.rftdp"));
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "textBoxColumnName").Text = "n";
+					((ComboBox) ModalDriver.Find(wizard, "comboBoxColumnType")).SelectedItem = "Integer";
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				Assert.True(new InsertColumnAction(workspace.Ide.Dte, LoadedDatapool(workspace, "empty.rftdp")).Run());
+			}
+			Assert.Equal("Integer", empty.GetColTypeName(0));
 		}
 
 		/// <summary>The datapool the datapool editor has open.</summary>
