@@ -21,25 +21,26 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       bool bOk = true;
       ExportDatapoolWizard wizard = new ExportDatapoolWizard(datastore, datapoolFile);
       
-      using (WizardDialog dialog = new WizardDialog(wizard))
+      WizardDialog dialog = new WizardDialog(wizard);
+      // Reopens the dialog until it closes with Finish; any close other than Cancel or Finish
+      // shows it again. Cancel releases the wizard through PerformCancel and returns false.
+      while (bOk) 
       {
-        // Reopens the dialog until it closes with Finish; any close other than Cancel or Finish
-        // shows it again. Cancel releases the wizard through PerformCancel and returns false.
-        while (bOk) 
+        DialogResult res = dialog.ShowDialog();
+        if (res == DialogResult.Cancel) 
         {
-          DialogResult res = dialog.ShowDialog();
-          if (res == DialogResult.Cancel) 
-          {
-            wizard.PerformCancel();
-            return false;
-          }
-          if (dialog.GetFinish()) 
-          {
-            break;
-          }
+          wizard.PerformCancel();
+          dialog.Dispose();
+          return false;
         }
-        return wizard.PerformFinish();
+        if (dialog.GetFinish()) 
+        {
+          break;
+        }
       }
+      bOk = wizard.PerformFinish();
+      dialog.Dispose();
+      return bOk;
     }
 	}
 }
