@@ -37,8 +37,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       return dpUpdateAssociateScriptPage.GetNodes();
     }
     /// <summary>
-    /// The operation-started mark is set before the update but only completed on success; a thrown
-    /// exception returns false without calling SetOperationCompleted.
+    /// The operation-started mark is set before the update and completed whether it succeeds or not;
+    /// a thrown exception is shown as an error and returns false.
     /// </summary>
     public override bool PerformFinish () 
     {
@@ -53,8 +53,10 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       {
         dpUpdateAssociateScriptPage.UpdateScript(dte, oldName, newName);
       } 
-      catch (Exception ) 
+      catch (Exception e) 
       {
+        ide.SetOperationCompleted();
+        errorHandler.ShowThrowableAsErrorDetail(Message.Fmt("scriptoperation.write_failed"), e);
         return false;
       }
       ide.SetOperationCompleted();
