@@ -42,22 +42,23 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 			IWizard iWizard = (IWizard)wizard;
 
-			WizardDialog wizardDialog = new WizardDialog(iWizard);
+			using (WizardDialog wizardDialog = new WizardDialog(iWizard))
+			{
+				//only open wizard if the length of the node collection is greater than zero
+				if (wizard.GetNodes() != 0) {
+					DialogResult result = wizardDialog.ShowDialog( ); 
+					
 
-			//only open wizard if the length of the node collection is greater than zero
-			if (wizard.GetNodes() != 0) {
-				DialogResult result = wizardDialog.ShowDialog( ); 
-				
-
-				if ( result == DialogResult.Cancel )
-				{
-					// Cancel returns false without running any update.
-					wizard.PerformCancel();
-					return false;
-				}
-				else
-				{
-					return wizard.PerformFinish();
+					if ( result == DialogResult.Cancel )
+					{
+						// Cancel returns false without running any update.
+						wizard.PerformCancel();
+						return false;
+					}
+					else
+					{
+						return wizard.PerformFinish();
+					}
 				}
 			}
 			return false;
