@@ -58,8 +58,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
         public override void SetVisible(bool visible)
         {
             this.isVisible = visible;
-            // The tree is rebuilt each time the page is shown, so showing it twice adds a second
-            // root beneath the first.
+            // The tree is rebuilt each time the page is shown.
             if (visible == true) {
 				// Suspend layout to avoid onslaught of layout as the
 				// page is fully constructed.
@@ -83,6 +82,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
                 //create the root node for tree view
                 TreeNode rootNode = new TreeNode(rootName, PROJECT, PROJECT);
                 rootNode.Checked = false;
+                pageControl.treeViewScripts.Nodes.Clear();
                 pageControl.treeViewScripts.Nodes.Add(rootNode);
 
                 //add first level child nodes

@@ -86,6 +86,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 
 																//add first level child nodes to root
+																pageControl.treeViewScripts.Nodes.Clear();
 																AddNodes(datastore, pageControl.treeViewScripts.Nodes);
 
 																pageControl.AddToList();
