@@ -351,10 +351,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																index = -1;
 																offset = 0;
 																modifiedLine = "";
-																// Matches are replaced left to right; the loop stops
-																// at the first match not directly preceded by a
-																// listed call name, so any later matches on that
-																// line stay unchanged.
+																// Matches are replaced left to right; a match not
+																// directly preceded by a listed call name is kept
+																// as it is and the search goes on after it.
 																do {
 																				index = currentLine.IndexOf(TargetString, offset);
 																				if (index == -1)
@@ -373,8 +372,12 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																												break;
 																								}
 																				}
-																} while (isDpFunc);
-																// The rest of the line after the last replaced match
+																				if (!isDpFunc) {
+																								modifiedLine = modifiedLine + currentLine.Substring(offset, index + TargetString.Length - offset);
+																								offset = index + TargetString.Length;
+																				}
+																} while (true);
+																// The rest of the line after the last match
 																// is appended unchanged.
 																modifiedLine = modifiedLine + currentLine.Substring(offset);
 												}
