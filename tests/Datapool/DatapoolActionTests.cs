@@ -198,6 +198,62 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Contains("Name().SetText(DpString(\"FullName\"))", File.ReadAllText(file));
 		}
 
+		// The update of the scripts' datapool references: a line with two lookups, the dialog, a failure.
+
+		/// <summary>Links a closed script with the line to the datapool and updates its references.</summary>
+		private static bool UpdateClosedScript(Workspace workspace, string line)
+		{
+			ScriptDefinition script = workspace.NewScript("Closed");
+			string file = script.GetScriptFile().FullName;
+			File.WriteAllText(file, File.ReadAllText(file).Replace("\n\t\t\n\t\t\n", "\n\t\t" + line + "\n"));
+			Link(script, "pool.rftdp");
+			return new DpUpdateAssociateScriptAction(workspace.Ide.Dte, workspace.Datastore,
+				Path.Combine(workspace.Datastore, "pool.rftdp"), "Name", "FullName").Run();
+		}
+
+		private static void TickClosedAndFinish(Form wizard)
+		{
+			TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewScripts");
+			Check(tree, Node(tree.Nodes, "Closed"));
+			ModalDriver.Click(wizard, "finishButton");
+		}
+
+		[Fact]
+		public void EveryLookupOfALineIsRenamedAndTheWizardIsReleased()
+		{
+			Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
+			Workspace workspace = new Workspace();
+			Form dialog = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard => { dialog = wizard; TickClosedAndFinish(wizard); });
+				Assert.True(UpdateClosedScript(workspace, "If Title().GetProperty(\"Name\") = DpString(\"Name\") Then"));
+			}
+			Assert.Contains("If Title().GetProperty(\"Name\") = DpString(\"FullName\") Then", File.ReadAllText(workspace.Load("Closed").GetScriptFile().FullName));
+			Assert.True(dialog.IsDisposed);
+		}
+
+		[Fact]
+		public void AnUpdateThatFailsSaysSoAndEndsTheOperation()
+		{
+			// the closed script is rewritten through a file in %temp%, here a folder that is not there
+			Environment.SetEnvironmentVariable("temp", Path.Combine(Path.GetTempPath(), "missing-" + Guid.NewGuid().ToString("N")));
+			Privaro.Test.Ft.Sys.OperatingSystem.SetForegroundLockTimeout(5000);
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(TickClosedAndFinish).Answer(box =>
+				{
+					Assert.Equal("Error", ModalDriver.Kind(box));
+					Assert.StartsWith("The scripts could not be updated.", ModalDriver.Text(box));
+					ModalDriver.Click(box, "OK");
+				});
+				Assert.False(UpdateClosedScript(new Workspace(), "Name().SetText(DpString(\"Name\"))"));
+			}
+			// the operation's end gives back what its start took
+			Assert.Equal(5000, Privaro.Test.Ft.Sys.OperatingSystem.GetForegroundLockTimeout());
+			Environment.SetEnvironmentVariable("temp", Path.GetTempPath());
+		}
+
 		[Fact]
 		public void AColumnIsInsertedAfterTheOneChosenOrAsTheFirst()
 		{
