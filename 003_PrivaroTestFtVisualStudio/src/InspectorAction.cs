@@ -3,9 +3,6 @@ namespace Privaro.Test.Ft.VisualStudio {
 	using Privaro.Test.Ft.Services.Ide;
 	using Privaro.Test.Ft.VisualStudio.Dialogs;
 
-	/// <summary>
-	/// Unlike the other actions, an exception here skips SetOperationCompleted.
-	/// </summary>
 	internal class InspectorAction {
 		public InspectorAction() {
 		}
@@ -13,9 +10,12 @@ namespace Privaro.Test.Ft.VisualStudio {
 		public void Run() {
 			rational_ide ide = rational_ide.GetIDE();
 			ide.SetOperationStarted();
-			rational_ft_client ftclient = FtClientManager.GetClient("", false);
-			ftclient.RunTestObjectInspectorTool(true);
-			ide.SetOperationCompleted();
+			try {
+				rational_ft_client ftclient = FtClientManager.GetClient("", false);
+				ftclient.RunTestObjectInspectorTool(true);
+			} finally {
+				ide.SetOperationCompleted();
+			}
 		}
 	}
 }
