@@ -73,10 +73,12 @@ namespace Privaro.Test.Ft.Tests.Log
 		{
 			string log = LogWithFailedVPs("Total", "Count");
 			string output;
+			Form asked = null;
 			using (ModalDriver driver = new ModalDriver())
 			{
 				driver.Answer(dialog =>
 				{
+					asked = dialog;
 					ListView vps = (ListView) ModalDriver.Find(dialog, "listViewVPs");
 					Assert.Equal(new string[] { "Count", "Total" }, new string[] { vps.Items[0].Text, vps.Items[1].Text });
 					Assert.NotEqual(0, vps.Items[1].Bounds.Width);
@@ -90,6 +92,8 @@ namespace Privaro.Test.Ft.Tests.Log
 			}
 			Assert.Contains("the actual result " + Path.Combine(log, SCRIPT + ".Total.actual.rftvp"), output);
 			Assert.DoesNotContain(".Count.actual.rftvp", output);
+			// the dialog is let go once answered
+			Assert.True(asked.IsDisposed);
 		}
 
 		[Fact]

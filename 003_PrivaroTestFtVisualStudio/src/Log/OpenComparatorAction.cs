@@ -39,8 +39,8 @@ namespace Privaro.Test.Ft.VisualStudio.Log
 				}
 				else
 				{
-					OpenComparatorDialog dlg = new OpenComparatorDialog(fileSystemItem);
-					dlg.ShowDialog();
+					using (OpenComparatorDialog dlg = new OpenComparatorDialog(fileSystemItem))
+						dlg.ShowDialog();
 				}
 			}
 			else
