@@ -222,6 +222,20 @@ namespace Privaro.Test.Ft.Tests
 		}
 
 		[Fact]
+		public void ARefreshShowsWhyADatastoreCouldNotBeRefreshed()
+		{
+			string definition = InDatastore(@"resources\datastore.rftds");
+			File.WriteAllText(definition, "not a definition");
+			string error = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => { error = ModalDriver.Kind(box) + ": " + ModalDriver.Text(box); ModalDriver.Click(box, "OK"); });
+				new RefreshDatastoreAction(ide.Dte, "", 0).Run();
+			}
+			Assert.Equal("Error: " + Message.Fmt("definitionfile.unreadable", definition), error);
+		}
+
+		[Fact]
 		public void ADatastoreRegisteredWithTheTestManagerIsAScriptSourceUntilItIsUnregistered()
 		{
 			Environment.SetEnvironmentVariable(TestManager.REPOSITORY_SETTING, Path.Combine(root, "tm"));

@@ -125,8 +125,8 @@ namespace Privaro.Test.Ft.VisualStudio.Project {
                             if (projects.Count < count)
                                 i--;
                         }
-                    } catch (Exception) {
-                        // Ignore
+                    } catch (Exception e) {
+                        uiMessage.ShowThrowableAsError(e);
                     }
                     // Cancelling closes the monitor and leaves the remaining projects as they are.
                     if (progressMonitor.IsCanceled()) {
