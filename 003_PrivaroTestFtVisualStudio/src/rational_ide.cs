@@ -54,6 +54,10 @@ namespace Privaro.Test.Ft.VisualStudio {
 		/// Create an instance of rational_ide.
 		/// </constructor>
 		public rational_ide(EnvDTE.DTE dte){
+			// The IDE and the static instance are set first, so that a failed step below still leaves
+			// GetIDE returning this instance with its DTE, for the help and the client's calls.
+			this.dte = dte;
+			ide = this;
 			// The mailslot counter must exist in shared spy memory before GetNextMailslotName
 			// casts it to int, so it is seeded here under the same lock that guards the increment.
 			try{
@@ -78,11 +82,6 @@ namespace Privaro.Test.Ft.VisualStudio {
 				TestContext.SetMailslotName(mailslotName);
 				Application.FtClientManager.CreateFtClientManager(OperatingSystem.GetIvoryInstall(), OperatingSystem.getFTJarPath(),
 					mailslotName, IDE_TYPE);
-				this.dte = dte;
-				// The static instance is published last, so if any earlier step throws, GetIDE
-				// keeps returning whatever it held before (null for the first instance) and dte
-				// stays unset.
-				ide = this;
 			}catch( Exception e  ){
 				debug.Error( "Unhandled Exception in rational_ide: {0}", e );
 			}
@@ -537,8 +536,8 @@ namespace Privaro.Test.Ft.VisualStudio {
 				}
 				if (fHasDatastore)
 				{
-					// Reaches the IDE through the static instance, so it depends on the
-					// constructor having completed.
+					// Reaches the IDE through the static instance, which the constructor sets
+					// first.
 					rational_ide.GetIDE().GetDTE().ExecuteCommand("File.AddScriptUsingRecorder", "");
 				}
 				else 
