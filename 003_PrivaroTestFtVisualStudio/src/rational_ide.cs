@@ -439,13 +439,15 @@ namespace Privaro.Test.Ft.VisualStudio {
         {
             try
             {
-                // The all-zero GUID asks for the default view; any failure to open is swallowed,
-                // leaving the IDE unchanged.
+                // The all-zero GUID asks for the default view; a failure to open is shown to the
+                // user and thrown on to the caller, leaving the IDE unchanged.
                 Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", fileName);
                 window.Visible = true;
             }
-            catch (System.Exception)
+            catch (System.Exception e)
             {
+                new UIMessage().ShowError(e.Message);
+                throw;
             }
         }
 
@@ -457,8 +459,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		public void OpenFile(String fileName, int lineNumber) 
 		{
 			OpenFile(fileName);
-			// Assumes the file just opened became the active document; if OpenFile failed silently
-			// this selects in whatever document is active.
+			// The file just opened is the active document; a file that failed to open has thrown.
 			TextSelection textSelection = (TextSelection)dte.ActiveDocument.Selection;
 			textSelection.GotoLine(lineNumber, true);
 		}

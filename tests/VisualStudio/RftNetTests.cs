@@ -197,6 +197,13 @@ namespace Privaro.Test.Ft.Tests.VisualStudio
 			selection.ReplaceText("three", "3", 0);
 			client.SaveFiles(new string[] { script });
 			Assert.Equal("one\ntwo\n3\n", File.ReadAllText(script));
+			// a file that cannot be opened is reported to the user and the client, the caret stays
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => ModalDriver.Click(box, "OK"));
+				Assert.ThrowsAny<Exception>(() => client.OpenFile(Path.Combine(datastore, "Missing.vb"), 1));
+			}
+			Assert.Equal(3, selection.TopPoint.Line);
 
 			string other = Path.Combine(folder.Path, "Other");
 			Assert.False(client.HasDatastore(other));
