@@ -98,6 +98,21 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		[Fact]
+		public void ARecordingGoesIntoAScriptWhoseMapFileIsGone()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("Script1");
+			File.Delete(Path.Combine(workspace.Datastore, "resources", "Script1.rftxmap"));
+			workspace.UserDoes(ORDER);
+			workspace.Open(script, 16);
+			new RecordIntoAction(workspace.Ide.Dte).Run();
+
+			for (int wait = 0; wait < 100 && workspace.Ide.Dte.ActiveDocument == null; wait++)
+				System.Threading.Thread.Sleep(50);
+			Assert.Equal("\t\tPlaceOrder().Click()", workspace.EditorText().Split('\n')[15]);
+		}
+
+		[Fact]
 		public void CodeGoesOnlyInsideTheBodyOfASubOrFunction()
 		{
 			Workspace workspace = new Workspace();

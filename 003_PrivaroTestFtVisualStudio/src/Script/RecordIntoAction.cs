@@ -86,12 +86,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 long mapFileSize = -1;
                 int fileType = FileManager.GetFileType(FileManager.GetFileSuffix(map));
                 // Unlike the wizard, the size here is measured whatever the map's file type. A map
-                // file that is named but missing makes Length throw.
+                // file that is named but missing counts as empty.
                 if (map != null && !map.Equals(""))
                 {
                     mapFile = new FileInfo(datastore + "\\" + map);
                 }
-                mapFileSize = (mapFile != null ? mapFile.Length : 0);
+                mapFileSize = (mapFile != null && mapFile.Exists ? mapFile.Length : 0);
 
                 UIMessage messages = new UIMessage();
                 RecordIntoService srv = new RecordIntoService(
