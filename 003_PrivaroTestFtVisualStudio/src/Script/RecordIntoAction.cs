@@ -116,14 +116,14 @@ namespace Privaro.Test.Ft.VisualStudio.Script
         {
             try
             {
-                // Any failure while opening is swallowed. The code below then works on whatever
-                // document is active, and it throws if no document is open.
+                // A failure while opening is shown to the user, and the caret is left where it is.
                 Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", this.file.FullName);
                 window.Visible = true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                new UIMessage().ShowError(e.Message);
+                return;
             }
             Document doc = dte.ActiveDocument;
             TextDocument textDoc = (TextDocument)doc.Object("TextDocument");
