@@ -129,6 +129,8 @@ namespace Privaro.Test.Ft.Tests.Assets
 				}
 			}
 			Assert.Equal(before, workspace.EditorText());
+			// no member list for a test object that was not inserted
+			Assert.DoesNotContain("Edit.ListMembers", workspace.Ide.Commands);
 		}
 
 		[Fact]

@@ -49,12 +49,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             insertionLine = GetValidInsertionLine(textDoc);
             if (insertionLine != -1) {
                 textDoc.Selection.GotoLine(insertionLine, true);
-                // The code is appended to the current selection. AddToCurrentScript returns true
-                // even when nothing was inserted.
+                // The code is appended to the current selection. AddToCurrentScript returns false
+                // when nothing was inserted.
                 textSel.Text += code;
                 doc.Activate();
             }
-            return true;
+            return insertionLine != -1;
         }
 
         private string getVpNameToAddToCurrentScrip(string vpName, string testObjectName) {
