@@ -134,6 +134,23 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		[Fact]
+		public void AVerificationPointWhoseBaselineIsGoneIsNotCalledAndTheUserIsTold()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.ScriptWithAssets();
+			File.Delete(script.GetVpFileName("PlaceOrder_standard"));
+			string kind = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => { kind = ModalDriver.Kind(box); ModalDriver.Click(box, "OK"); });
+				workspace.Open(script, 15);
+				new InsertAssetAction(workspace.Ide.Dte, "PlaceOrder_standard", false).Run();
+			}
+			Assert.Equal("Error", kind);
+			Assert.Equal("\t\t", workspace.EditorText().Split('\n')[14]);
+		}
+
+		[Fact]
 		public void AFolderIsCalledScriptByScriptWithItsSubfoldersIfTheUserSaysYes()
 		{
 			Workspace workspace = new Workspace();

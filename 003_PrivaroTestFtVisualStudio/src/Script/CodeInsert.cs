@@ -98,9 +98,10 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
                 }
             }
             catch (Exception e) {
-                // Load failures only log to the console, and the suffix stays null, so nothing is
+                // Load failures are shown to the user, and the suffix stays null, so nothing is
                 // inserted.
                 Console.WriteLine(e.ToString());
+                new UIMessage().ShowError(e.Message);
             }
             if (testObjectName != null && suffix != null) {
                 if (returnObject && !(testObjectName.Equals(""))) {
