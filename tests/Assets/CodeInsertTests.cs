@@ -180,5 +180,23 @@ namespace Privaro.Test.Ft.Tests.Assets
 			Assert.Contains("\t\t' Script1 cannot call itself.\n", text);
 			Assert.DoesNotContain("Helper\")", text);
 		}
+
+		[Fact]
+		public void AScriptOfAnotherProjectIsNotCalledAndTheUserIsToldWhy()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("Script1");
+			string other = workspace.Datastore + "_other";
+			string warning = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				workspace.Open(script, 15);
+				string before = workspace.EditorText();
+				driver.Answer(box => { warning = ModalDriver.Text(box); ModalDriver.Click(box, "OK"); });
+				new InsertCallScriptAction(workspace.Ide.Dte, other, Path.Combine(other, "Far.vb"), false).Run();
+				Assert.Equal(before, workspace.EditorText());
+			}
+			Assert.Equal("Scripts from another project cannot be called.", warning);
+		}
 	}
 }

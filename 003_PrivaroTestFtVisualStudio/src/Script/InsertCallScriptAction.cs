@@ -64,8 +64,8 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 
 			bool fRecursive = false;
 			bool firstTime = true;
-			// A selection outside the active project's datastore inserts nothing, so the
-			// empty-result error below fires and the warning after it is never reached.
+			// A selection outside the active project's datastore inserts nothing: the warning
+			// below says why.
 			if (!projFile.Equals(datastore))
 			{
 				fBadDataStore = true;
@@ -94,6 +94,11 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 				addScriptStmt += GetInsertFolderScriptsString(nodePath, fRecursive);
 			}
 
+			if (fBadDataStore) 
+			{
+				dlg.ShowWarning(Message.Fmt("vs.insertcallscriptaction.notfromdatastore"));
+				return;
+			}
 			// An empty result means the selection held no scripts, e.g. a folder with no script
 			// files.
 			if (addScriptStmt.Equals("")) 
@@ -102,10 +107,6 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 				return;
 			}
 			new CodeInsert(document).AddToCurrentScript(addScriptStmt);
-			if (fBadDataStore) 
-			{
-				dlg.ShowWarning(Message.Fmt("vs.insertcallscriptaction.notfromdatastore"));
-			}
 		}
 
 		private String GetInsertScriptString(String nodePath)
