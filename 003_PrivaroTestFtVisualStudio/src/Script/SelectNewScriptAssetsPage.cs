@@ -90,8 +90,9 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 pageControl.labelIteratorClass.Text = Message.Fmt(
                     "vs.selectnewscriptassetspage.selectiteratorlabel");
                 iteratorClasses = this.GetIteratorDescriptions();
-                // Items are appended on every show, so showing the page more than once repeats the
-                // entries. Index 0 throws if no iterators are registered.
+                // The items are refilled on every show, so showing the page again lists each
+                // entry once. Index 0 throws if no iterators are registered.
+                pageControl.comboBoxIteratorClass.Items.Clear();
                 pageControl.comboBoxIteratorClass.Items.AddRange(iteratorClasses);
                 pageControl.comboBoxIteratorClass.SelectedIndex = 0;
                 pageControl.comboBoxIteratorClass.Text = iteratorClasses[0];
