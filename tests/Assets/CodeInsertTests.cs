@@ -98,6 +98,21 @@ namespace Privaro.Test.Ft.Tests.Assets
 		}
 
 		[Fact]
+		public void ARecordingGoesIntoAScriptWhoseMapFileIsGone()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("Script1");
+			File.Delete(Path.Combine(workspace.Datastore, "resources", "Script1.rftxmap"));
+			workspace.UserDoes(ORDER);
+			workspace.Open(script, 16);
+			new RecordIntoAction(workspace.Ide.Dte).Run();
+
+			for (int wait = 0; wait < 100 && workspace.Ide.Dte.ActiveDocument == null; wait++)
+				System.Threading.Thread.Sleep(50);
+			Assert.Equal("\t\tPlaceOrder().Click()", workspace.EditorText().Split('\n')[15]);
+		}
+
+		[Fact]
 		public void CodeGoesOnlyInsideTheBodyOfASubOrFunction()
 		{
 			Workspace workspace = new Workspace();
@@ -114,6 +129,25 @@ namespace Privaro.Test.Ft.Tests.Assets
 				}
 			}
 			Assert.Equal(before, workspace.EditorText());
+			// no member list for a test object that was not inserted
+			Assert.DoesNotContain("Edit.ListMembers", workspace.Ide.Commands);
+		}
+
+		[Fact]
+		public void AVerificationPointWhoseBaselineIsGoneIsNotCalledAndTheUserIsTold()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.ScriptWithAssets();
+			File.Delete(script.GetVpFileName("PlaceOrder_standard"));
+			string kind = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => { kind = ModalDriver.Kind(box); ModalDriver.Click(box, "OK"); });
+				workspace.Open(script, 15);
+				new InsertAssetAction(workspace.Ide.Dte, "PlaceOrder_standard", false).Run();
+			}
+			Assert.Equal("Error", kind);
+			Assert.Equal("\t\t", workspace.EditorText().Split('\n')[14]);
 		}
 
 		[Fact]
@@ -145,6 +179,24 @@ namespace Privaro.Test.Ft.Tests.Assets
 			// the script cannot call itself: a comment stands for it
 			Assert.Contains("\t\t' Script1 cannot call itself.\n", text);
 			Assert.DoesNotContain("Helper\")", text);
+		}
+
+		[Fact]
+		public void AScriptOfAnotherProjectIsNotCalledAndTheUserIsToldWhy()
+		{
+			Workspace workspace = new Workspace();
+			ScriptDefinition script = workspace.NewScript("Script1");
+			string other = workspace.Datastore + "_other";
+			string warning = null;
+			using (ModalDriver driver = new ModalDriver())
+			{
+				workspace.Open(script, 15);
+				string before = workspace.EditorText();
+				driver.Answer(box => { warning = ModalDriver.Text(box); ModalDriver.Click(box, "OK"); });
+				new InsertCallScriptAction(workspace.Ide.Dte, other, Path.Combine(other, "Far.vb"), false).Run();
+				Assert.Equal(before, workspace.EditorText());
+			}
+			Assert.Equal("Scripts from another project cannot be called.", warning);
 		}
 	}
 }

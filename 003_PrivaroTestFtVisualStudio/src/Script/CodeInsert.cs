@@ -49,12 +49,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             insertionLine = GetValidInsertionLine(textDoc);
             if (insertionLine != -1) {
                 textDoc.Selection.GotoLine(insertionLine, true);
-                // The code is appended to the current selection. AddToCurrentScript returns true
-                // even when nothing was inserted.
+                // The code is appended to the current selection. AddToCurrentScript returns false
+                // when nothing was inserted.
                 textSel.Text += code;
                 doc.Activate();
             }
-            return true;
+            return insertionLine != -1;
         }
 
         private string getVpNameToAddToCurrentScrip(string vpName, string testObjectName) {
@@ -98,9 +98,10 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
                 }
             }
             catch (Exception e) {
-                // Load failures only log to the console, and the suffix stays null, so nothing is
+                // Load failures are shown to the user, and the suffix stays null, so nothing is
                 // inserted.
                 Console.WriteLine(e.ToString());
+                new UIMessage().ShowError(e.Message);
             }
             if (testObjectName != null && suffix != null) {
                 if (returnObject && !(testObjectName.Equals(""))) {

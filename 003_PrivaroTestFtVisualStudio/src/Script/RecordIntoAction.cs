@@ -86,12 +86,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 long mapFileSize = -1;
                 int fileType = FileManager.GetFileType(FileManager.GetFileSuffix(map));
                 // Unlike the wizard, the size here is measured whatever the map's file type. A map
-                // file that is named but missing makes Length throw.
+                // file that is named but missing counts as empty.
                 if (map != null && !map.Equals(""))
                 {
                     mapFile = new FileInfo(datastore + "\\" + map);
                 }
-                mapFileSize = (mapFile != null ? mapFile.Length : 0);
+                mapFileSize = (mapFile != null && mapFile.Exists ? mapFile.Length : 0);
 
                 UIMessage messages = new UIMessage();
                 RecordIntoService srv = new RecordIntoService(
@@ -116,14 +116,14 @@ namespace Privaro.Test.Ft.VisualStudio.Script
         {
             try
             {
-                // Any failure while opening is swallowed. The code below then works on whatever
-                // document is active, and it throws if no document is open.
+                // A failure while opening is shown to the user, and the caret is left where it is.
                 Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", this.file.FullName);
                 window.Visible = true;
             }
-            catch (Exception)
+            catch (Exception e)
             {
-
+                new UIMessage().ShowError(e.Message);
+                return;
             }
             Document doc = dte.ActiveDocument;
             TextDocument textDoc = (TextDocument)doc.Object("TextDocument");
