@@ -97,6 +97,26 @@ namespace Privaro.Test.Ft.Tests.Assets
 			Assert.Equal(Path.DirectorySeparatorChar + "Orders.rftmap", Datastore.GetDefaultMapName(workspace.Datastore));
 		}
 
+		/// <summary>The copy page shown again, as a wizard shows a page the user comes back to.</summary>
+		[Fact]
+		public void TheCopyPageListsEachMapOnceAndOffersNoReconnectingForMapsAlone()
+		{
+			Map("Orders.rftmap", "PlaceOrder.1");
+			Map("Members.rftmap", "Logon.1");
+			NewMapCopyTestObjectsPage page = new NewMapCopyTestObjectsPage(workspace.Datastore);
+			using (Form wizard = new Form())
+			{
+				wizard.Controls.Add(page.GetControl());
+				wizard.Show();
+				page.SetVisible(true);
+				page.SetVisible(false);
+				page.SetVisible(true);
+				Assert.Equal(2, ((ListView) ModalDriver.Find(wizard, "listAssets")).Items.Count);
+				Click(wizard, "radioCopyTestObjects");
+				Assert.False(ModalDriver.Find(wizard, "checkReconnect").Enabled);
+			}
+		}
+
 		[Fact]
 		public void TheTestObjectsOfAScriptInAFolderAreCopiedIntoANewMapAndMergedIntoAnother()
 		{

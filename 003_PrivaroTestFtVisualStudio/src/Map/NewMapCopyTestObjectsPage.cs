@@ -130,6 +130,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 		private void LoadListView()
 		{
 			// Scripts are listed before maps, and a null enumerator skips that group.
+			pageControl.listAssets.Items.Clear();
 			DatastoreDefinition source = DatastoreDefinition.Get(datastore);
 			DatastoreDefinition.Refresh(datastore);
 			IEnumerator srcScriptEnumerator = source.GetScripts();

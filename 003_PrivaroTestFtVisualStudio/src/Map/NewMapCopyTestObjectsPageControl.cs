@@ -138,14 +138,14 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		private void checkReconnect_CheckedChanged(object sender, System.EventArgs e)
 		{
-			// These fields hold the choices so the page can read them. They follow Checked, not
-			// Enabled.
+			// These fields hold the choices so the page can read them. They follow Checked; the
+			// reconnect choice counts only while the option is enabled.
 			useNewMap = checkReconnect.Checked;
 		}
 
 		public bool GetUseNewMap()
 		{
-			return useNewMap;
+			return useNewMap && checkReconnect.Enabled;
 		}
 
 		private void checkMapDefault_CheckedChanged(object sender, System.EventArgs e)
@@ -169,7 +169,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 			if (listAssets.Enabled  && listAssets.Items.Count > 0)
 			{
 				listAssets.Items[0].Selected = true;
-				checkReconnect.Enabled = true;
+				checkReconnect.Enabled = (CopyTestObjectsAssetType) listAssets.Items[0].Tag == CopyTestObjectsAssetType.SCRIPT;
 			}
 			else
 			{
