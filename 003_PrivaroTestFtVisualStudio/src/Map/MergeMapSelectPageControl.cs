@@ -84,14 +84,14 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 
 		private void checkReconnect_CheckedChanged(object sender, System.EventArgs e)
 		{
-			// The choice is kept in a field so the page can read it. It follows Checked, not
-			// Enabled.
+			// The choice is kept in a field so the page can read it. It follows Checked, and counts
+			// only while the option is enabled.
 			useMap = checkReconnect.Checked;
 		}
 
 		public bool GetUseMap()
 		{
-			return useMap;
+			return useMap && checkReconnect.Enabled;
 		}
 
 		/// <summary>
