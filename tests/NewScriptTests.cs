@@ -7,8 +7,11 @@ using Privaro.Test.Ft.Services;
 using Privaro.Test.Ft.Services.Ide;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.Util;
+using Privaro.Test.Ft.VisualStudio;
 using Privaro.Test.Ft.VisualStudio.Folder;
 using Privaro.Test.Ft.VisualStudio.Script;
+using Privaro.Test.Ft.VisualStudio.SuperScript;
+using StandIn.VisualStudio;
 using Xunit;
 
 namespace Privaro.Test.Ft.Tests
@@ -69,6 +72,28 @@ namespace Privaro.Test.Ft.Tests
 			ScriptDefinition definition = ScriptDefinition.Load(datastore, "Login");
 			Assert.Equal(@"maps\Shared.rftmap", definition.GetMapName());
 			Assert.Equal("", definition.GetHelperSuperClass());
+		}
+
+		[Fact]
+		public void F1WhereTheUserTypesInTheSuperclassPickerOpensItsHelp()
+		{
+			DevEnv ide = new DevEnv(datastore);
+			new rational_ide(ide.Dte);
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(dialog =>
+				{
+					Control field = ModalDriver.Find(dialog, "textBoxClassName");
+					Assert.True(field.Focused);
+					// the key as the window system hands it to the field that has the focus
+					foreach (int message in new int[] { 0x100, 0x101 })
+						field.GetType().GetMethod("WndProc", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+							.Invoke(field, new object[] { System.Windows.Forms.Message.Create(field.Handle, message, (IntPtr) Keys.F1, IntPtr.Zero) });
+					ModalDriver.Click(dialog, "buttonCancel");
+				});
+				Assert.Equal("PrivaroTestScript", new SelectHelperSuperclassDialog().AskForBaseClassName(datastore, "vb", "PrivaroTestScript"));
+			}
+			Assert.Equal(new string[] { "Help.F1Help RFT.SelectHelperSuperclassDB.htm" }, ide.Commands.ToArray());
 		}
 
 		/// <summary>Takes the list's entry as a user does: where the list shows it.</summary>

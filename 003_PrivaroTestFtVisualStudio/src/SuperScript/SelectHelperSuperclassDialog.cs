@@ -192,6 +192,7 @@ namespace Privaro.Test.Ft.VisualStudio.SuperScript
 			this.Name = "SelectHelperSuperclassDialog";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.SelectHelperSuperclassDialog_KeyUp);
 			this.ResumeLayout(false);
 		}
