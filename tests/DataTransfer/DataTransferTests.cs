@@ -44,16 +44,16 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 		}
 
 		/// <summary>
-		/// Checks a node as the user does: selects it and presses the space bar on the tree, which
-		/// takes the key as from the keyboard (a checkbox set by code is not the user's choice to
-		/// the page).
+		/// Checks or unchecks a node as the user does: selects it and presses the space bar on the
+		/// tree, which takes the key as from the keyboard (a checkbox set by code is not the user's
+		/// choice to the page).
 		/// </summary>
-		private static void Check(TreeView tree, TreeNode node)
+		private static void Check(TreeView tree, TreeNode node, bool check)
 		{
 			tree.SelectedNode = node;
 			typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Invoke(tree, new object[] { new KeyEventArgs(Keys.Space) });
-			Assert.True(node.Checked);
+			Assert.Equal(check, node.Checked);
 		}
 
 		private static string[] Entries(string archive)
@@ -75,6 +75,7 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 			File.WriteAllText(Path.Combine(source, "data", "People.rftdp"), "<Datapool><EquivalenceClass /></Datapool>");
 			new NewScriptService(null, new NullActionMonitor(), null, null).Create(source, "Sale", "Orders.rftmap", @"data\People.rftdp", "", "vb",
 				true, false, false, "", false);
+			File.WriteAllText(Path.Combine(source, "Spare.rftmap"), "<TestObjectMap />");
 			string log = Path.Combine(source + "_logs", "run1");
 			Directory.CreateDirectory(log);
 			File.WriteAllText(LogManager.GetLogFile(log), "INFO\tScript start Sale\n");
@@ -88,7 +89,7 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewFiles");
 					Assert.True(Node(tree.Nodes, "Sale").Checked);
 					Assert.True(Node(tree.Nodes, "Orders").Checked);
-					Check(tree, Node(Node(tree.Nodes, "Logs").Nodes, "run1"));
+					Check(tree, Node(Node(tree.Nodes, "Logs").Nodes, "run1"), true);
 					ModalDriver.Find(wizard, "exportNameField").Text = "transfer.rftvdtr";
 					Assert.False(ModalDriver.Find(wizard, "finishButton").Enabled);
 					// a folder that is not there: the export fails, and the wizard is shown again
@@ -104,6 +105,8 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 				{
 					TreeView tree = (TreeView) ModalDriver.Find(wizard, "treeViewFiles");
 					Assert.True(Node(Node(tree.Nodes, "Logs").Nodes, "run1").Checked);
+					// a map unchecked after the failed export stays out of the next one
+					Check(tree, Node(tree.Nodes, "Spare"), false);
 					ModalDriver.Find(wizard, "exportNameField").Text = transfer.Substring(0, transfer.Length - ".rftvdtr".Length);
 					ModalDriver.Click(wizard, "finishButton");
 				});

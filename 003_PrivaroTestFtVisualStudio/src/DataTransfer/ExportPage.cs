@@ -52,8 +52,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		{
 			if (visible) {
                 pageControl.SuspendLayout();
-				// Everything is rebuilt each time the page is shown; the tree is not cleared
-				// first.
+				// Everything is rebuilt each time the page is shown, from a cleared tree.
 				base.SetImage (8);
 				base.SetTitle (Message.Fmt ("exportpage.title"));
 				base.SetDescription (Message.Fmt ("exportpage.description"));
@@ -61,6 +60,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				pageControl.labelSpecifyFileForExport.Text = Message.Fmt ("exportpage.destination_label");
 				pageControl.buttonBrowse.Text = Message.Fmt ("exportpage.browse");
 				pageControl.fileDialogFilterName= Message.Fmt ("exportpage.filedialogfiltername");
+                pageControl.treeViewFiles.Nodes.Clear();
                 AddLogs();
                 AddNodes(datastore, pageControl.treeViewFiles.Nodes);
 
@@ -187,12 +187,15 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		}
 
 		/*
-		 * Collects all checked elements inside the treeview that should be exported.
+		 * Collects all checked elements inside the treeview that should be exported, in place of
+		 * those collected before.
 		 * Hides the directory structure and adds a "logs" folder.
 		 */
 		public void GetSelectedElementsToExport ()
 		{
 			object[] checkedNodes = pageControl.GetCheckedNodes ().ToArray ();
+			fileNameList.Clear ();
+			datastoreList.Clear ();
 			foreach (object o in checkedNodes ) 
 			{
 				TreeNode node = (TreeNode)o;
