@@ -142,6 +142,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
                 this.exportNameField.Text = saveFileDialog.FileName;
                 page.ValidatePage(saveFileDialog.FileName);
             }
+            saveFileDialog.Dispose();
         }
 
         /// <summary>

@@ -280,6 +280,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				importFileName = importNameField.Text;
 				page.ValidatePage();
 			}
+			fileDialog.Dispose();
 		}
 		#endregion
 
