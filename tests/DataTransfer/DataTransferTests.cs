@@ -142,12 +142,34 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 		}
 	}
 
-	/// <summary>An import into a datastore in a snapshot view over one of its logs.</summary>
+	/// <summary>An import into a datastore in a snapshot view over one of its logs and its script.</summary>
 	[Collection("UI")]
 	public class ImportUnderCMTests : SnapshotView
 	{
+		private readonly string transfer = Path.Combine(Path.GetTempPath(), "ft-" + Guid.NewGuid().ToString("N") + ".rftvdtr");
+
+		/// <summary>Imports the transfer file, replacing every file the wizard offers, as listed.</summary>
+		private void Import(string[] offered, Action<Form> error)
+		{
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(wizard =>
+				{
+					ModalDriver.Find(wizard, "importNameField").Text = transfer;
+					ModalDriver.Click(wizard, "nextButton");
+					ListView files = (ListView) ModalDriver.Find(wizard, "listViewFiles");
+					Assert.Equal(offered, new string[] { files.Items[0].Text, files.Items[1].Text });
+					ModalDriver.Click(wizard, "Select All");
+					ModalDriver.Click(wizard, "finishButton");
+				});
+				if (error != null)
+					driver.Answer(error);
+				new ImportAction(datastore).Run();
+			}
+		}
+
 		[Fact]
-		public void AnExistingLogIsOfferedAndCheckedOutWithTheFilesBesideIt()
+		public void AnExistingLogAndScriptAreOfferedAndCheckedOutWithTheFilesBesideTheLog()
 		{
 			new rational_ide(new DevEnv(datastore).Dte);
 			string log = Path.Combine(datastore + "_logs", "run1");
@@ -156,29 +178,29 @@ namespace Privaro.Test.Ft.Tests.DataTransfer
 			File.WriteAllText(LogManager.GetLogFile(log), "old");
 			File.WriteAllText(actual, "<VP/>");
 			new CMFileTransaction(actual).AddToClearCase("", false, false);
-			string transfer = Path.Combine(Path.GetTempPath(), "ft-" + Guid.NewGuid().ToString("N") + ".rftvdtr");
 			using (ZipArchive zip = new ZipArchive(File.Create(transfer), ZipArchiveMode.Create))
 			{
 				using (StreamWriter entry = new StreamWriter(zip.CreateEntry("logs/run1/rational_ft_log.txt").Open()))
 					entry.Write("new");
 				zip.CreateEntry("datastore/Script1.vb");
 			}
-			using (ModalDriver driver = new ModalDriver())
-			{
-				driver.Answer(wizard =>
-				{
-					ModalDriver.Find(wizard, "importNameField").Text = transfer;
-					ModalDriver.Click(wizard, "nextButton");
-					ListView files = (ListView) ModalDriver.Find(wizard, "listViewFiles");
-					// a script is offered under its dotted name
-					Assert.Equal(new string[] { "run1", "Script1" }, new string[] { files.Items[0].Text, files.Items[1].Text });
-					files.Items[0].Checked = true;
-					ModalDriver.Click(wizard, "finishButton");
-				});
-				new ImportAction(datastore).Run();
-			}
+			// a script is offered under its dotted name
+			Import(new string[] { "run1", "Script1" }, null);
 			Assert.Equal("new", File.ReadAllText(LogManager.GetLogFile(log)));
 			Assert.True(State(actual).IsCheckedOutSelf());
+			Assert.True(State(script.GetScriptFile().FullName).IsCheckedOutSelf());
+			Assert.True(State(script.GetScriptDefinitionFile().FullName).IsCheckedOutSelf());
+
+			// a script whose definition cannot be read: the import fails, and says so
+			File.WriteAllText(script.GetScriptDefinitionFile().FullName, "");
+			Import(new string[] { "run1", "Script1" }, box =>
+			{
+				Assert.StartsWith("The import failed.", ModalDriver.Text(box));
+				ModalDriver.Click(box, "OK");
+			});
+			// and the IDE's wait ends
+			foreach (Form form in System.Windows.Forms.Application.OpenForms)
+				Assert.False(form.Name == "UIFeedback" && form.Visible);
 		}
 	}
 }

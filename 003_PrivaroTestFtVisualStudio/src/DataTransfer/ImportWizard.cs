@@ -44,18 +44,19 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		{			
 			mainPage.SavePersistentValues();
 			string importFileName = mainPage.GetImportFileName();
-			string[] selectedFiles = importOverwritePage.GetSelectedFilesArray();			
-			ArrayList selectionList = importOverwritePage.GetSelectionList();
-						
-			if (selectionList.Count > 0)
-			{
-				//Check if files to be modified are under version control and checkout files before import				
-				CheckOutSelectedAssets(selectionList);
-			}
+			string[] selectedFiles;
 			// Started only here, where every way out of the import completes it.
 			rational_ide.GetIDE().SetOperationStarted();
 			try
 			{
+				selectedFiles = importOverwritePage.GetSelectedFilesArray();			
+				ArrayList selectionList = importOverwritePage.GetSelectionList();
+						
+				if (selectionList.Count > 0)
+				{
+					//Check if files to be modified are under version control and checkout files before import				
+					CheckOutSelectedAssets(selectionList);
+				}
 				FtClientManager.GetClient(datastore, false).ImportFiles(importFileName, datastore, selectedFiles);
 			}
 			catch(Exception e)
@@ -86,7 +87,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					name = name.Substring(0, name.Length - fileInfo.Extension.Length).Replace("\\", ".").Replace("/", ".").Trim('.');					
 					ScriptDefinition sd = ScriptDefinition.Load(datastore, name);
 					transaction = new CMScriptTransaction(sd);
-					transaction.Remove(CMBaseApi.CMAction_2DontAlter);					
+					transaction.CheckoutIfNecessary("", false, false);					
 				}
 				else if(fileInfo.FullName.Replace('/', '\\').StartsWith(datastore.Replace('/', '\\') + "_logs\\"))
 				{
