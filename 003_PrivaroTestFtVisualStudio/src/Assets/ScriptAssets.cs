@@ -200,8 +200,8 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				Bitmap bmap = new Bitmap(1, 1);
 				Graphics g = Graphics.FromImage(bmap);
 				SizeF sf = g.MeasureString(t, f);
-				// The font and graphics are not disposed here, only the one-pixel bitmap used for
-				// measuring.
+				g.Dispose() ;
+				f.Dispose() ;
 				bmap.Dispose() ;
 
 				int strWidth = Convert.ToInt32(sf.Width) ;
