@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Application;
+using Privaro.Test.Ft.Datapool;
 using Privaro.Test.Ft.Script.Impl;
 using Privaro.Test.Ft.Tests.Ui;
 using Privaro.Test.Ft.Util;
@@ -281,6 +282,10 @@ namespace Privaro.Test.Ft.Tests.Assets
 				Assert.False(assets.CheckDpStruct(workspace.Datastore, "Old.rftdp", "Retyped.rftdp"));
 				Assert.True(assets.CheckDpStruct(workspace.Datastore, "Old.rftdp", "Fewer.rftdp"));
 			}
+			// a datapool that cannot be read leaves the old one closed
+			File.WriteAllText(Path.Combine(workspace.Datastore, "Broken.rftdp"), "not a datapool");
+			Assert.ThrowsAny<Exception>(() => assets.CheckDpStruct(workspace.Datastore, "Old.rftdp", "Broken.rftdp"));
+			Assert.False(DatapoolFactory.Get().IsDatapoolInCache(Path.Combine(workspace.Datastore, "Old.rftdp")));
 		}
 
 		[Fact]

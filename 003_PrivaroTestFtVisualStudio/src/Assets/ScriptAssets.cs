@@ -472,7 +472,12 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				int defEquivClass = -1;
 				// Both datapools must be unloaded on every return path after loading.
 				oldDatapool = (IDatapool)dsFactory.Load(oldFile, true);
-				newDatapool = (IDatapool)dsFactory.Load(newFile, true);
+				try {
+					newDatapool = (IDatapool)dsFactory.Load(newFile, true);
+				} catch (Exception) {
+					dsFactory.Unload(oldDatapool);
+					throw;
+				}
 
 				if (oldDatapool != null && newDatapool != null) {
 					defEquivClass = oldDatapool.GetDefaultEquivalenceClassIndex();
