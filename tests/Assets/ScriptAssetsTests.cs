@@ -247,6 +247,21 @@ namespace Privaro.Test.Ft.Tests.Assets
 				});
 				assets.SelectDatapoolName();
 			}
+			// a definition that cannot be written: the removal says so
+			string definition = workspace.Load("Script1").GetScriptDefinitionFile().FullName;
+			File.Move(definition, definition + ".kept");
+			Directory.CreateDirectory(definition);
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(box => ModalDriver.Click(box, "Yes")).Answer(box =>
+				{
+					Assert.Equal(Message.Fmt("definitionfile.unwritable", definition), ModalDriver.Text(box));
+					ModalDriver.Click(box, "OK");
+				});
+				assets.RemoveDatapoolAssociation();
+			}
+			Directory.Delete(definition);
+			File.Move(definition + ".kept", definition);
 
 			assets.CreateLocalDatapool();
 			Show("Script1");

@@ -579,12 +579,13 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				if (scriptDef.IsPrivateDatapool()) {
 					this.AskToDeletePrivateDatapool();
 				}
-				// An empty name marks the script as having no datapool; store failures are
-				// ignored.
+				// An empty name marks the script as having no datapool; a store failure is
+				// shown.
 				scriptDef.SetDatapoolName("");
 				try {
 					ScriptDefinition.Store(scriptDef, scriptDef.GetScriptDefinitionFile());
-				} catch (Exception) {
+				} catch (Exception e) {
+					monitor.ShowThrowableAsError(e);
 				}
 			}
 		}
