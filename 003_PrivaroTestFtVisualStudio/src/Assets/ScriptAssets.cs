@@ -200,8 +200,8 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				Bitmap bmap = new Bitmap(1, 1);
 				Graphics g = Graphics.FromImage(bmap);
 				SizeF sf = g.MeasureString(t, f);
-				// The font and graphics are not disposed here, only the one-pixel bitmap used for
-				// measuring.
+				g.Dispose() ;
+				f.Dispose() ;
 				bmap.Dispose() ;
 
 				int strWidth = Convert.ToInt32(sf.Width) ;
@@ -472,7 +472,12 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				int defEquivClass = -1;
 				// Both datapools must be unloaded on every return path after loading.
 				oldDatapool = (IDatapool)dsFactory.Load(oldFile, true);
-				newDatapool = (IDatapool)dsFactory.Load(newFile, true);
+				try {
+					newDatapool = (IDatapool)dsFactory.Load(newFile, true);
+				} catch (Exception) {
+					dsFactory.Unload(oldDatapool);
+					throw;
+				}
 
 				if (oldDatapool != null && newDatapool != null) {
 					defEquivClass = oldDatapool.GetDefaultEquivalenceClassIndex();
@@ -574,12 +579,13 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				if (scriptDef.IsPrivateDatapool()) {
 					this.AskToDeletePrivateDatapool();
 				}
-				// An empty name marks the script as having no datapool; store failures are
-				// ignored.
+				// An empty name marks the script as having no datapool; a store failure is
+				// shown.
 				scriptDef.SetDatapoolName("");
 				try {
 					ScriptDefinition.Store(scriptDef, scriptDef.GetScriptDefinitionFile());
-				} catch (Exception) {
+				} catch (Exception e) {
+					monitor.ShowThrowableAsError(e);
 				}
 			}
 		}
