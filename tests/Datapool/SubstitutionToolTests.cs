@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using EnvDTE;
 using Privaro.Test.Ft.Application;
@@ -72,6 +73,39 @@ namespace Privaro.Test.Ft.Tests.Datapool
 			Assert.Equal(2, grid.GetRecordCount());
 			Assert.Equal(new object[] { "Johnny", "42", "Jane", "42" }, new[] { grid.GetCellValue(0, 0, 0),
 				grid.GetCellValue(0, 1, 0), grid.GetCellValue(1, 0, 0), grid.GetCellValue(1, 1, 0) });
+		}
+
+		[Fact]
+		public void FindWrapsAtTheScriptsEdgesAndEndsWhenOnlyLookupsAreLeft()
+		{
+			// Each Find comes back: from a comment on the first line searching up and on the last
+			// searching down, past a lookup call and a number in column one, at a string ending its
+			// line, and where lookup arguments on one line are all that is left. The host runs in its
+			// own process (the tool keeps the first IDE it is given) and is ended if it hangs.
+			File.WriteAllText(Path.Combine(datastore, "Edges.vb"), "' Edges\r\nSub TestMain()\r\n\tName().setText(\"John\")\r\nEnd Sub\r\n' end");
+			File.WriteAllText(Path.Combine(datastore, "Column1.vb"), "Sub TestMain()\r\nDpString(\"Name\")\r\n\tAge().setText( _\r\n42)\r\nEnd Sub\r\n");
+			File.WriteAllText(Path.Combine(datastore, "EndOfLine.vb"), "Sub TestMain()\r\n\tDim a As String = \"a\"\r\nEnd Sub\r\n");
+			File.WriteAllText(Path.Combine(datastore, "Lookups.vb"), "Sub TestMain()\r\n\tName().setText(DpString(\"Name\"), DpString(\"Age\"))\r\nEnd Sub\r\n");
+			string commands = Path.Combine(datastore, "commands.txt");
+			File.WriteAllText(commands, "File.OpenFile " + Path.Combine(datastore, "Edges.vb") + "\nEdit.GoTo 1\nFindLiteral true true true true\n"
+				+ "Edit.GoTo 5\nFindLiteral true true true false\n"
+				+ "File.OpenFile " + Path.Combine(datastore, "Column1.vb") + "\nEdit.GoTo 1\nFindLiteral true true true false\n"
+				+ "Edit.GoTo 3\nFindLiteral true true true true\n"
+				+ "File.OpenFile " + Path.Combine(datastore, "EndOfLine.vb") + "\nFindLiteral true true true false\n"
+				+ "File.OpenFile " + Path.Combine(datastore, "Lookups.vb") + "\nFindLiteral true true true false\n");
+			ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + typeof(Host).Assembly.Location + "\" \"" + datastore + "\" \"" + commands + "\"");
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			using (System.Diagnostics.Process host = System.Diagnostics.Process.Start(start))
+			{
+				System.Threading.Tasks.Task<string> output = host.StandardOutput.ReadToEndAsync();
+				if (!host.WaitForExit(120000))
+				{
+					host.Kill();
+					Assert.True(false, "the host hung after: " + output.Result);
+				}
+				Assert.Equal("\"John\"\n\"John\"\n42\n42\n\"a\"\n\n", output.Result.Replace("\r", ""));
+			}
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			if (sText.Length > 0) {
 				int nIndex, lFound;
 				int nQuoteInx = 1;
-				while (Char.IsLetterOrDigit(sText[nCol-2- nQuoteInx])) nQuoteInx++;
+				while (nCol-2- nQuoteInx >= 0 && Char.IsLetterOrDigit(sText[nCol-2- nQuoteInx])) nQuoteInx++;
 				nIndex = nCol -1 - nQuoteInx;
 				if (nIndex != -1) {
 					dpFunc = DpFunc(sText, nIndex);
@@ -167,6 +167,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		{
 			int nCurLine;
 			int nPrevLine = -1;
+			int nPrevInx = -1;
 			bool firstTime = false;
 			String sFindAll;
 			TextSelection ts = null;
@@ -199,13 +200,15 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 					EnvDTE.EditPoint e = ts.ActivePoint.CreateEditPoint ();
 					nCurLine = e.Line;
 					// Moves the caret off comment lines before searching and records that the line
-					// changed.
+					// changed. On the first or last line it goes to the line's start or end, past
+					// which the search wraps.
 					while (nCurLine >= 1) {
 						if (IsOnNonCommentLine(e))
 						{
 							break;
 						}					
 						this.bLineChange = true;
+						int nLine = nCurLine;
 						if (searchup)
 						{
 							e.LineUp();
@@ -219,6 +222,11 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							nCurLine = e.Line;
 							e.StartOfLine();
 							ts.MoveToPoint(e, false);
+						}
+						if (nCurLine == nLine) {
+							if (searchup) e.StartOfLine(); else e.EndOfLine();
+							ts.MoveToPoint(e, false);
+							break;
 						}
 
 					}
@@ -262,20 +270,21 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 						nCurrentLine = ts.ActivePoint.Line;
 						int nLineInx;
 						// Literals already inside a lookup call are skipped. A second hit on the
-						// same line after a line change sets bPreventDup, and a third hit there
-						// ends the loop.
+						// same line after a line change sets bPreventDup, and a third hit there,
+						// or the first such literal hit again, ends the loop.
 						if (IsFindInDpFunc(ts, out nLineInx)) {
 							if(searchup){
-								ts.MoveToLineAndOffset(ts.ActivePoint.Line, nLineInx, false);
+								ts.MoveToLineAndOffset(ts.ActivePoint.Line, Math.Max(nLineInx, 1), false);
 							}else{
 								ts.Collapse();
 							}
 							if (nPrevLine ==-1) {
 								nPrevLine = nCurrentLine;
+								nPrevInx = nLineInx;
 							}
 							else if (nCurrentLine == nPrevLine)
 							{
-								if (bPreventDup) {
+								if (bPreventDup || nLineInx == nPrevInx) {
 									break;
 								}
 								if (bLineChange) {
@@ -339,7 +348,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 								}
 
 
-								if(currentLine[ts.ActivePoint.LineCharOffset-1] != 'c'){
+								if(ts.ActivePoint.LineCharOffset > currentLine.Length || currentLine[ts.ActivePoint.LineCharOffset-1] != 'c'){
 									break;
 								}									
 								ts.MoveToLineAndOffset(ts.ActivePoint.Line,ts.ActivePoint.LineCharOffset+1, true);//Select 'c'
@@ -400,7 +409,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							if (searchup){
 								// When searching upward, a match directly after a point is the
 								// fraction part of a longer number, so the search goes on.
-								if(currentLine[ts.AnchorColumn -2] == '.'){
+								if(ts.AnchorColumn > 1 && currentLine[ts.AnchorColumn -2] == '.'){
 									// This indicates a number like -.234 which is a legal number, but what we found is 23.123 which is not a legal number
 									continue;
 								}
@@ -408,7 +417,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							}
 							// Widens the selection to the minus sign before the number so the sign
 							// moves with the value.
-							if (currentLine[ts.AnchorColumn -2] == '-') {
+							if (ts.AnchorColumn > 1 && currentLine[ts.AnchorColumn -2] == '-') {
 								int new_offset = ts.ActivePoint.LineCharOffset;
 								ts.MoveToLineAndOffset(ts.ActivePoint.Line, ts.AnchorColumn - 1, false);
 								ts.MoveToLineAndOffset(ts.ActivePoint.Line, new_offset, true);
