@@ -317,11 +317,11 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 					detail.Refresh(m_eOperation);
 					detail.AddToViewer(detailViewer);
 				}
-			}
 
-			detailViewer.Refresh();
-			// Selection by index assumes the viewer rows are in the same order as m_detailList.
-			SelectDetailItemWithWorstProblem(detailViewer,labelError); // Display the error that matters!
+				detailViewer.Refresh();
+				// Selection by index assumes the viewer rows are in the same order as m_detailList.
+				SelectDetailItemWithWorstProblem(detailViewer,labelError); // Display the error that matters!
+			}
 		}
 
 

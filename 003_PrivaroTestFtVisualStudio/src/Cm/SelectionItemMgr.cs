@@ -69,11 +69,9 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 				// object still in the list.
 				if ( (object) selectionItem == (object) m_selectedItem ) {
 					bItemFound = true;
+					// The detail viewer is refreshed once, from the selected item.
+					selectionItem.RefreshViewer(detailViewer, labelError);
 				}
-
-				// The detail viewer is refreshed from the currently selected item on every pass,
-				// so m_selectedItem must be non-null whenever the list is non-empty.
-				m_selectedItem.RefreshViewer(detailViewer, labelError);
 
 				ListViewItem lvi = new ListViewItem();
 				selectionItem.AddToScriptViewer(scriptViewer, lvi);				
