@@ -34,27 +34,38 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 
 		public void Watch(MastershipItem item)
 		{
-			if (m_list != null)
+			lock (this)
 			{
-				m_list.Add(item);
+				if (m_list != null)
+				{
+					m_list.Add(item);
+				}
 			}
 		}
 
 		/// <summary>
-		/// Loops every 250 ms until a full pass finds no pending item. It then notifies the dialog
-		/// once and starts a fresh list for the next batch.
+		/// Takes the items watched so far, leaving a fresh list for the next batch, which the next
+		/// Poll watches. Loops every 250 ms until a full pass finds none of its items pending. It
+		/// then notifies the dialog once.
 		/// </summary>
 		protected void ThreadPoll()
 		{
 			bool bPending = true;
+			ArrayList list;
 
-			if (m_list != null)
+			lock (this)
+			{
+				list = m_list;
+				m_list = new ArrayList();
+			}
+
+			if (list != null)
 			{
 				while (bPending)
 				{
 					bPending = false;
 
-					IEnumerator it = m_list.GetEnumerator();
+					IEnumerator it = list.GetEnumerator();
 
 					while (it.MoveNext())
 					{
@@ -77,8 +88,6 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			
 			// All pending requests are done.
 			UpdateDialog(true);
-
-			m_list = new ArrayList();
 		}
         
 		public static void WorkerThreadMethod()
