@@ -44,14 +44,15 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
         }
 
         /// <summary>
-        /// Not under CM or hijacked gives MAYBE_ALLOWED rather than a refusal.
+        /// Not under CM, hijacked or already checked out by this view gives MAYBE_ALLOWED rather
+        /// than a refusal.
         /// </summary>
         public override CMItemStatus GetPermission() {
             if (!m_file.Exists() || !m_state.IsInView() || m_state.IsCheckedOutOtherReserved() || !m_mastershipItem.IsMaster())
                 return CMItemStatus.NOT_ALLOWED ;
             if (!IsDatastoreUsable())
                 return CMItemStatus.NOT_ALLOWED ;
-            if (!m_state.IsUnderCM() || m_state.IsHijacked())
+            if (!m_state.IsUnderCM() || m_state.IsHijacked() || m_state.IsCheckedOutSelf())
                 return CMItemStatus.MAYBE_ALLOWED ;
             return CMItemStatus.ALLOWED ;
         }
