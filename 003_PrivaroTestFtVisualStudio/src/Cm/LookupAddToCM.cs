@@ -37,15 +37,15 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
         }
 
         /// <summary>
-        /// The directory check runs last, so a directory that is not the latest version turns even
-        /// NOT_ALLOWED into MAYBE_ALLOWED.
+        /// A directory that is not the latest version turns ALLOWED into MAYBE_ALLOWED; a refusal
+        /// stays NOT_ALLOWED.
         /// </summary>
         public override CMItemStatus GetPermission() {
             CMItemStatus ePermission = CMItemStatus.ALLOWED ;
             if (!m_file.Exists() || !m_state.IsInView() || !m_mastershipItem.IsMaster()) {
                 ePermission = CMItemStatus.NOT_ALLOWED ;
             }
-            if (!m_bIsLatestDirectory) {
+            else if (!m_bIsLatestDirectory) {
                 ePermission = CMItemStatus.MAYBE_ALLOWED ;
             }
             return ePermission ;
