@@ -87,10 +87,9 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		}
 
 		/// <summary>
-		/// This field is static, so every instance reads the path of the most recently constructed
-		/// one.
+		/// The file this action checks out; a private datapool's is replaced by its script's.
 		/// </summary>
-		private static string m_sPath;
+		private string m_sPath;
 		private bool bCheckedOut = false;
 
 	}
