@@ -168,6 +168,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.Name = "CheckoutPreferencesDialog";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.CheckoutPreferencesDialog_KeyUp);
 			this.ResumeLayout(false);
 

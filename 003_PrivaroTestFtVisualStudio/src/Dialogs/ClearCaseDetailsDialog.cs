@@ -330,7 +330,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			// The lists are resized by hand on each Resize rather than by anchoring.
 			this.Resize += new System.EventHandler (this.ClearCaseDetailsDialog_Resize);
-			// F1 opens the same help topic as the Help button.
+			// F1 opens the same help topic as the Help button. The form previews the keys, so F1
+			// reaches it whichever control has the focus.
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler (this.ClearCaseDetailsDialog_KeyUp);
 			this.ResumeLayout (false);
 		}
@@ -415,7 +417,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 
 		private void SelectedElements_Click (object sender, EventArgs e)
 		{
-			System.Windows.Forms.ListView lv = (System.Windows.Forms.ListView) sender;
+			// The selection list's SelectedIndexChanged and a click on its label both come here.
+			System.Windows.Forms.ListView lv = this.SelectionListView;
 			System.Windows.Forms.ListView.SelectedListViewItemCollection selectedCollection = lv.SelectedItems;
 			// SelectedIndexChanged also fires when the selection is cleared (for example, between
 			// deselecting one row and selecting another). The Count guard skips that empty state.
