@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Privaro.Test.Ft.Cm;
 using Privaro.Test.Ft.Tests.Ui;
@@ -24,7 +26,9 @@ namespace Privaro.Test.Ft.Tests.Cm
 			using (ModalDriver driver = new ModalDriver())
 			{
 				driver.Answer(box => ModalDriver.Click(box, "Yes"));
-				Assert.True(new CheckoutOnDemandAction(script.GetScriptFile().FullName).run());
+				CheckoutOnDemandAction action = new CheckoutOnDemandAction(script.GetScriptFile().FullName);
+				new CheckoutOnDemandAction(notes);
+				Assert.True(action.run());
 			}
 			foreach (DiskObj file in new CMScriptTransaction(script).List())
 			{
@@ -109,6 +113,62 @@ namespace Privaro.Test.Ft.Tests.Cm
 			manager.Run();
 			Assert.True(ClearCase.GetInstance().IsMasterOfBranch(notes, false));
 			Assert.True(State(notes).IsCheckedOutSelfReserved());
+		}
+
+		[Fact]
+		public void AReservedCheckOutOfAFileCheckedOutHereAndAnAddToAFolderMasteredElsewhereAreProblemsAndF1ShowsHelp()
+		{
+			RftNet rftNet = new RftNet();
+			DevEnv ide = new DevEnv(datastore);
+			new rational_ide(ide.Dte);
+			string added = Path.Combine(datastore, "new.txt");
+			File.WriteAllText(added, "new");
+			ArrayList shown = new ArrayList();
+			Action<Form> answer = dialog =>
+			{
+				ListViewItem row = ((ListView) ModalDriver.Find(dialog, "SelectionListView")).Items[0];
+				shown.Add(row.SubItems[1].Text + " " + row.Checked + " " + ModalDriver.Find(dialog, "ProblemLabel").Text);
+				typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ModalDriver.Find(dialog, "SelectionElements"), new object[] { EventArgs.Empty });
+				PressF1(ModalDriver.Find(dialog, "SelectionListView"));
+				ModalDriver.Click(dialog, "CMCancelButton");
+			};
+			using (ModalDriver driver = new ModalDriver())
+			{
+				driver.Answer(dialog =>
+				{
+					PressF1(ModalDriver.Find(dialog, "UnreservedButton"));
+					ModalDriver.Click(dialog, "CMCancelButton1");
+				}).Answer(answer).Answer(answer);
+				rftNet.ShowSourceControlOptions(CShpSCCCOMMAND.SCC_COMMAND_CHECKOUT);
+				Assert.True(rftNet.SourceControl(CMOperation.CHECKOUT_UNRESERVED_OPERATION, notes, ""));
+				Assert.False(rftNet.SourceControl(CMOperation.CHECKOUT_RESERVED_OPERATION, notes, ""));
+				SetRecord(datastore, "master=false;version=2;loaded=1");
+				Assert.False(rftNet.SourceControl(CMOperation.ADDTOCM_OPERATION, added, ""));
+			}
+			Assert.Equal(new string[] { "notes.txt True " + Message.Fmt("wsw.lookup_cor.checkedouts"), "new.txt False " + Message.Fmt("wsw.lookup_addtocm.master") }, shown.ToArray(typeof(string)));
+			Assert.Equal(new string[] { "Help.F1Help RFT.NT_CC_CheckoutOpts.htm", "Help.F1Help RFT.NT_CC_Details.htm", "Help.F1Help RFT.NT_CC_Details.htm" }, ide.Commands.ToArray());
+			Assert.False(State(notes).IsCheckedOutSelfReserved());
+		}
+
+		// Hands F1's key-up to the control with the focus, as the window system does.
+		private static void PressF1(Control focused)
+		{
+			focused.Focus();
+			object[] key = { System.Windows.Forms.Message.Create(focused.Handle, 0x101, (IntPtr) Keys.F1, IntPtr.Zero) };
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(focused, key);
+		}
+
+		[Fact]
+		public void TheListsAreRefreshedBeforeAnItemIsSelectedAndWithoutADetailViewer()
+		{
+			SelectionItemMgr manager = new SelectionItemMgr();
+			manager.Append(notes);
+			manager.Append(script.GetScriptFile().FullName);
+			manager.BuildSelectionList(CMOperation.CHECKOUT_RESERVED_OPERATION, "");
+			ListView selection = new ListView();
+			manager.RefreshViewer(selection, null, new Label());
+			manager.RefreshViewer(selection, null, new Label());
+			Assert.Equal(2, selection.Items.Count);
 		}
 
 		[Fact]
