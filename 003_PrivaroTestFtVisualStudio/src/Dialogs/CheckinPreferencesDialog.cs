@@ -207,6 +207,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.ShowInTaskbar = false;
 			this.StartPosition = ((System.Windows.Forms.FormStartPosition)(resources.GetObject("$this.StartPosition")));
 			this.Text = resources.GetString("$this.Text");
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.CheckinPreferencesDialog_KeyUp);
 			this.ResumeLayout(false);
 

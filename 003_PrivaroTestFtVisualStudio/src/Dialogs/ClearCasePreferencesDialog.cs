@@ -185,6 +185,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.Name = "ClearCasePreferencesDialog";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.ClearCasePreferencesDialog_KeyUp);
 			this.ResumeLayout(false);
 

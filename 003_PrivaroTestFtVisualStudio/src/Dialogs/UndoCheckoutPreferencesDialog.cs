@@ -130,6 +130,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.Name = "UndoCheckoutPreferencesDialog";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.KeyPreview = true;
 			this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.UndoCheckoutPreferencesDialog_KeyUp);
 			this.ResumeLayout(false);
 
