@@ -13,7 +13,7 @@ namespace Privaro.Test.Ft.Tests.Runtime
 {
 	/// <summary>
 	/// Plays scripts back through the runner, in a temporary copy of the samples' datastore
-	/// (001_part's definitions, maps, baselines and application configuration, its compiled
+	/// (part's definitions, maps, baselines and application configuration, its compiled
 	/// scripts under bin) whose options turn the log viewer off and shorten the find time.
 	/// </summary>
 	internal static class Playback
@@ -21,9 +21,9 @@ namespace Privaro.Test.Ft.Tests.Runtime
 		internal static string CopySamples()
 		{
 			string samples = AppDomain.CurrentDomain.BaseDirectory;
-			while (!Directory.Exists(Path.Combine(samples, "001_part")))
+			while (!Directory.Exists(Path.Combine(samples, "part")))
 				samples = Path.GetDirectoryName(samples);
-			samples = Path.Combine(samples, "001_part");
+			samples = Path.Combine(samples, "part");
 			string datastore = Path.Combine(Path.GetTempPath(), "ft-ds-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Path.Combine(datastore, "resources"));
 			Directory.CreateDirectory(Path.Combine(datastore, "bin"));

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Privaro.Test.Ft.Tests.Runtime
 {
-	/// <summary>The recorded sample scripts of 001_part, played back on the stand-in ClassicsJavaA.</summary>
+	/// <summary>The recorded sample scripts of part, played back on the stand-in ClassicsJavaA.</summary>
 	public class SampleScriptTests
 	{
 		[Fact]
