@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Privaro.Test.Ft.Tests.Runtime
 {
-	/// <summary>The helpers of 002_Superscript's ExtensionScript and HtmlScript, in scripts played back by the runner.</summary>
+	/// <summary>The helpers of Superscript's ExtensionScript and HtmlScript, in scripts played back by the runner.</summary>
 	public class SuperscriptTests
 	{
 		private const string EXTENSION = "Privaro.Test.Ft.Tests.Runtime.ExtensionChecks";
