@@ -10,7 +10,7 @@ namespace Privaro.Test.Ft.Tests
 {
 	public class MessageTests
 	{
-		private static readonly string[] SourceFolders = { "part", "Superscript", "003_PrivaroTestFtVisualStudio" };
+		private static readonly string[] SourceFolders = { "part", "Superscript", "Privaro.Test.Ft.VisualStudio" };
 
 		[Fact]
 		public void CatalogueHoldsEveryKeyTheSourcesPassWithNoMoreArgumentsThanTheyPass()
