@@ -8,7 +8,7 @@ namespace Privaro.Test.Ft.Util
 		/// <summary>
 		/// A script's private datapool (.rftxdp).
 		/// </summary>
-		public const int SDS = 22;
+		public const int SDS = FileManager.PRIVATE_DATAPOOL;
 
 		private ITypes()
 		{
