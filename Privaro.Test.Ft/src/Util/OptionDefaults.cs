@@ -32,7 +32,7 @@ namespace Privaro.Test.Ft.Util
 				else
 				{
 					string text = GetStored().Get(key);
-					value = text == null || option == null ? (object) text : option.Parse(text);
+					value = text == null || option == null ? text : option.Parse(text);
 				}
 				return value == null && option != null ? option.GetDefault() : value;
 			}
