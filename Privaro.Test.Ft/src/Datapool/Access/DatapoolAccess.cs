@@ -80,10 +80,10 @@ namespace Privaro.Test.Ft.Datapool.Access
 		/// </summary>
 		public int FtAdapterState(string file)
 		{
-			FtDatapool state = (FtDatapool) open[new FileInfo(file).FullName];
-			if (state == null)
+			FtDatapool opened = (FtDatapool) open[new FileInfo(file).FullName];
+			if (opened == null)
 				return 0;
-			return state.IsChanged() ? 2 : 1;
+			return opened.IsChanged() ? 2 : 1;
 		}
 
 		public void GetDatapoolParam(out int colCount, out int rowCount)
