@@ -15,7 +15,7 @@ namespace Privaro.Test.Ft.Script.Impl
 	public class ScriptDefinition
 	{
 		/// <summary>The caption of the built-in helper superclass, which definitions store as "".</summary>
-		internal const string BUILT_IN_SUPERCLASS = "PrivaroTestScript";
+		internal const string BUILT_IN_SUPERCLASS_CAPTION = "PrivaroTestScript";
 
 		private const string ROOT = "ScriptDefinition";
 		private const string VP_BASELINE = "base";

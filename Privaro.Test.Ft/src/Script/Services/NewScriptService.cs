@@ -44,7 +44,7 @@ namespace Privaro.Test.Ft.Script.Services
 			definition.SetMapName(map);
 			definition.SetDatapoolName(datapool);
 			definition.SetIteratorClass(iteratorClass);
-			definition.SetHelperSuperClass(helperSuperclass == ScriptDefinition.BUILT_IN_SUPERCLASS ? "" : helperSuperclass);
+			definition.SetHelperSuperClass(helperSuperclass == ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION ? "" : helperSuperclass);
 			ScriptDefinition.Store(definition, definition.GetScriptDefinitionFile());
 			HelperWriter.Write(definition);
 

@@ -43,19 +43,19 @@ namespace Privaro.Test.Ft.Services.Ide
 
 		public string GetDefaultHelperSuperClass()
 		{
-			return ScriptDefinition.BUILT_IN_SUPERCLASS;
+			return ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION;
 		}
 
 		/// <summary>The helper superclass new scripts of the datastore get.</summary>
 		public string GetHelperSuperClass()
 		{
 			string superclass = ScriptPreferences.GetScriptPreferences().GetHelperSuperclass(datastore);
-			return superclass.Length == 0 ? ScriptDefinition.BUILT_IN_SUPERCLASS : superclass;
+			return superclass.Length == 0 ? ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION : superclass;
 		}
 
 		public void SetHelperSuperClass(string superclass)
 		{
-			if (superclass == null || superclass == ScriptDefinition.BUILT_IN_SUPERCLASS)
+			if (superclass == null || superclass == ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION)
 				superclass = "";
 			ScriptPreferences.GetScriptPreferences().SetHelperSuperclass(datastore, superclass);
 		}

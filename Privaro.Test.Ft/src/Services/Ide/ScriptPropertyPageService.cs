@@ -23,7 +23,7 @@ namespace Privaro.Test.Ft.Services.Ide
 		public string GetHelperSuperClass()
 		{
 			string superclass = definition.GetHelperSuperClass();
-			return superclass.Length == 0 ? ScriptDefinition.BUILT_IN_SUPERCLASS : superclass;
+			return superclass.Length == 0 ? ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION : superclass;
 		}
 
 		/// <summary>The helper superclass the datastore gives new scripts.</summary>
@@ -55,7 +55,7 @@ namespace Privaro.Test.Ft.Services.Ide
 		/// </summary>
 		public void SetScriptProperties(string superclass, string datapool)
 		{
-			if (superclass == null || superclass == ScriptDefinition.BUILT_IN_SUPERCLASS)
+			if (superclass == null || superclass == ScriptDefinition.BUILT_IN_SUPERCLASS_CAPTION)
 				superclass = "";
 			if (datapool == null || datapool == GetDefaultDatapool())
 				datapool = definition.IsPrivateDatapool() ? definition.GetDatapoolName() : "";
