@@ -27,26 +27,18 @@ public class GetTreeDataExample : GetTreeDataExampleHelper
 		nodes = allNodes.GetRootNodes();
 		Console.WriteLine("Tree Total Node Count: " + allNodes.GetNodeCount());
 		Console.WriteLine("Tree Root Node Count : " + allNodes.GetRootNodeCount());
-		checked
-		{
-			for (int i = 0; i <= ((Array) nodes).Length - 1; i++) ShowTree(nodes[i], 0);
-			ClassicsJava(ANY, MAY_EXIT).Close();
-		}
+		for (int i = 0; i <= nodes.Length - 1; i++) ShowTree(nodes[i], 0);
+		ClassicsJava(ANY, MAY_EXIT).Close();
 		return null;
 	}
 
 	public void ShowTree(ITestDataTreeNode Node, int Indent)
 	{
-		int num;
 		int indent;
 		ITestDataTreeNode[] children;
 		indent = Math.Min(Indent, Tabs.Length);
 		Console.WriteLine(Tabs.Substring(0, indent) + Node.GetNode() + " (" + Node.GetChildCount() + " Children)");
 		children = Node.GetChildren();
-		num = ((Array) children).Length;
-		checked
-		{
-			for (int i = 0; i <= num - 1; i++) ShowTree(children[i], Indent + 1);
-		}
+		for (int i = 0; i <= children.Length - 1; i++) ShowTree(children[i], Indent + 1);
 	}
 }

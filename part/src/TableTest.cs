@@ -16,12 +16,12 @@ public class TableTest : TableTestHelper
 	public object TestMain(object[] args)
 	{
 		RationalTestScript.StartApp("ClassicsJavaA");
-		((StatelessGuiSubitemTestObject) Jmb()).Click(SubitemFactory.AtPath("Order"));
-		((StatelessGuiSubitemTestObject) Jmb()).Click(SubitemFactory.AtPath("Order->View Existing Order Status..."));
-		((GuiTestObject) NameComboB()).Click();
-		((StatelessGuiSubitemTestObject) NameComboB()).Click(SubitemFactory.AtText("Jane Sample"));
+		Jmb().Click(SubitemFactory.AtPath("Order"));
+		Jmb().Click(SubitemFactory.AtPath("Order->View Existing Order Status..."));
+		NameComboB().Click();
+		NameComboB().Click(SubitemFactory.AtText("Jane Sample"));
 		OK2().Click();
-		((StatelessGuiSubitemTestObject) ExistingTable()).Click(SubitemFactory.AtCell(
+		ExistingTable().Click(SubitemFactory.AtCell(
 			SubitemFactory.AtRow("ORDER ID", "7", "ORDER DATE", "3/11/98", 
 			"STATUS", "Order Initiated"), 
 			SubitemFactory.AtColumn("ORDER ID")), 
