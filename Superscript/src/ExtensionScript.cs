@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic.CompilerServices;
 using Privaro.Test.Ft.Vp;
 using Privaro.Test.Ft.Value;
@@ -47,7 +46,7 @@ namespace Superscript
 
             public ScriptPrerequisiteNotMetException(string Message, object Extra) : base(Message)
             {
-                this.Extra = RuntimeHelpers.GetObjectValue(Extra);
+                this.Extra = Extra;
             }
 
             public object GetExtraObject()
@@ -68,8 +67,7 @@ namespace Superscript
 
             public virtual void Reset()
             {
-                var DateTime = System.DateTime.Now;
-                StartTime = DateTime.Ticks;
+                StartTime = System.DateTime.Now.Ticks;
             }
 
             public virtual double ElapsedTime()
@@ -99,8 +97,7 @@ namespace Superscript
         // return script name;
         public string GetScriptName()
         {
-            IScriptInternal m = this;
-            return m.GetScriptName();
+            return ((IScriptInternal) this).GetScriptName();
         } //  getScriptName
 
 
@@ -175,14 +172,13 @@ namespace Superscript
             // this is necessary because the object methods don't cache healing info between calls;
             while (!boTimer.IsTimeUp(maxTime))
             {
-                object result = RuntimeHelpers.GetObjectValue(finder.FindObject());
+                object result = finder.FindObject();
                 if (result is not null) return result;
                 RationalTestScript.Sleep(delay);
             }
 
-            IFindObject obj = finder;
             // Timing out throws instead of returning null, so callers never get a null result.
-            throw new ExtensionScriptException("waitForObject timed out: " + obj.ToString());
+            throw new ExtensionScriptException("waitForObject timed out: " + finder.ToString());
         } //  waitForObject w/options
 
 
@@ -208,13 +204,11 @@ namespace Superscript
             var timer = new Timer();
             while (!timer.IsTimeUp(maxTime))
             {
-                bool compareResult;
                 // The cast requires vp to be the FtVerificationPoint implementation; any other
                 // IFtVerificationPoint throws InvalidCastException.
                 var ftvp = (Privaro.Test.Ft.Vp.Impl.FtVerificationPoint)vp;
                 ftvp.Capture();
-                compareResult = ftvp.Compare();
-                if (compareResult == compareTrueEqualsPass) return ftvp;
+                if (ftvp.Compare() == compareTrueEqualsPass) return ftvp;
                 RationalTestScript.Sleep(delay);
             } // loop
 
@@ -254,7 +248,7 @@ namespace Superscript
                 {
                     string value = "";
                     // Null values print as an empty string.
-                    if (sorted.GetByIndex(i) is not null) value = RuntimeHelpers.GetObjectValue(sorted.GetByIndex(i)).ToString();
+                    if (sorted.GetByIndex(i) is not null) value = sorted.GetByIndex(i).ToString();
                     Console.WriteLine(sorted.GetKey(i).ToString() + " = " + value);
                 }
             }
@@ -296,7 +290,7 @@ namespace Superscript
                     for (i = 0; i <= loopTo; i++)
                     {
                         string val = "";
-                        if (tHash[RuntimeHelpers.GetObjectValue(oArray[i])] is not null) val = tHash[RuntimeHelpers.GetObjectValue(oArray[i])].ToString();
+                        if (tHash[oArray[i]] is not null) val = tHash[oArray[i]].ToString();
                         Console.WriteLine("Property " + oArray[i].ToString() + " = " + val);
                     }
                 }
@@ -354,8 +348,7 @@ namespace Superscript
         public bool OnScriptPrerequisiteNotMet(string Message, object Extra)
         {
             LogWarning("Script prerequisite not met: " + Message);
-            bool result = default;
-            return result;
+            return false;
         } //  onScriptPrerequisiteNotMet
 
 

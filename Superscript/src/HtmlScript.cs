@@ -71,7 +71,6 @@ namespace Superscript
                                                 // A failure to send Enter is swallowed so the
                                                 // remaining dialogs are still tried.
                                                 ProjectData.SetProjectError(ex);
-                                                var ignore = ex;
                                                 ProjectData.ClearProjectError();
                                             }
                                         }
