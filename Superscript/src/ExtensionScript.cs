@@ -386,12 +386,10 @@ namespace Superscript
             {
                 if (pto.IsAlive()) pto.Kill();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Errors from IsAlive or Kill are swallowed so the original exception is still
                 // logged.
-                ProjectData.SetProjectError(ex);
-                ProjectData.ClearProjectError();
             }
 
             LogException(e);

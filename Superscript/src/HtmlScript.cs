@@ -66,12 +66,10 @@ namespace Superscript
                                                 dialog.InputKeys("{enter}");
 
                                             }
-                                            catch (Exception ex)
+                                            catch (Exception)
                                             {
                                                 // A failure to send Enter is swallowed so the
                                                 // remaining dialogs are still tried.
-                                                ProjectData.SetProjectError(ex);
-                                                ProjectData.ClearProjectError();
                                             }
                                         }
                                     }
