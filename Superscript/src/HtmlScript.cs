@@ -24,10 +24,7 @@ namespace Superscript
         /// </summary>
         public override void OnObjectNotFound(Privaro.Test.Ft.Script.ITestObjectMethodState testObjectMethodState)
         {
-            if (!((string)testObjectMethodState.GetTestObject().GetPropertyFromMap("#domain")).Equals("Html"))
-            {
-            }
-            else
+            if (((string)testObjectMethodState.GetTestObject().GetPropertyFromMap("#domain")).Equals("Html"))
             {
                 var foundDialog = false;
                 DomainTestObject[] domains = RationalTestScript.GetDomains();
