@@ -74,11 +74,8 @@ namespace Superscript
             {
                 long EndTime = System.DateTime.Now.Ticks;
                 // 1e+7 = ticks per second
-                checked
-                {
-                    // Ticks are 100 ns, so 25,000,000 ticks gives 2.5 seconds.
-                    return (EndTime - StartTime) / 10000000.0;
-                }
+                // Ticks are 100 ns, so 25,000,000 ticks gives 2.5 seconds.
+                return (EndTime - StartTime) / 10000000.0;
             }
 
             /// <summary>
@@ -237,20 +234,15 @@ namespace Superscript
         public static void PrintHash(Hashtable h)
         {
             // show elements in a weakly-typed hash table;
-            int i;
 
             // SortedList prints keys in order but throws if keys are not mutually comparable.
             var sorted = new SortedList(h);
-            checked
+            for (int i = 0; i < sorted.Count; i++)
             {
-                int loopTo = sorted.Count - 1;
-                for (i = 0; i <= loopTo; i++)
-                {
-                    string value = "";
-                    // Null values print as an empty string.
-                    if (sorted.GetByIndex(i) is not null) value = sorted.GetByIndex(i).ToString();
-                    Console.WriteLine(sorted.GetKey(i).ToString() + " = " + value);
-                }
+                string value = "";
+                // Null values print as an empty string.
+                if (sorted.GetByIndex(i) is not null) value = sorted.GetByIndex(i).ToString();
+                Console.WriteLine(sorted.GetKey(i).ToString() + " = " + value);
             }
         }
 
@@ -259,15 +251,11 @@ namespace Superscript
         public static void PrintMethods(Privaro.Test.Ft.Object.Interfaces.TestObject obj)
         {
             var mArray = obj.GetMethods();
-            checked
+            for (int i = 0; i < mArray.Length; i++)
             {
-                int loopTo = mArray.Length - 1;
-                for (int i = 0; i <= loopTo; i++)
-                {
-                    string clsName = mArray[i].GetDeclaringClass();
-                    // Methods inherited from System.Object are skipped to shorten the listing.
-                    if (!clsName.Equals("System.Object")) Console.WriteLine(mArray[i].ToString());
-                }
+                string clsName = mArray[i].GetDeclaringClass();
+                // Methods inherited from System.Object are skipped to shorten the listing.
+                if (!clsName.Equals("System.Object")) Console.WriteLine(mArray[i].ToString());
             }
         }
 
@@ -280,19 +268,14 @@ namespace Superscript
 
             if (tHash.Keys is not null)
             {
-                int i;
                 // The array has one spare slot; only the first Keys.Count entries are read.
-                var oArray = new object[checked(tHash.Keys.Count + 1)];
+                var oArray = new object[tHash.Keys.Count + 1];
                 tHash.Keys.CopyTo(oArray, 0);
-                checked
+                for (int i = 0; i < tHash.Keys.Count; i++)
                 {
-                    int loopTo = tHash.Keys.Count - 1;
-                    for (i = 0; i <= loopTo; i++)
-                    {
-                        string val = "";
-                        if (tHash[oArray[i]] is not null) val = tHash[oArray[i]].ToString();
-                        Console.WriteLine("Property " + oArray[i].ToString() + " = " + val);
-                    }
+                    string val = "";
+                    if (tHash[oArray[i]] is not null) val = tHash[oArray[i]].ToString();
+                    Console.WriteLine("Property " + oArray[i].ToString() + " = " + val);
                 }
             }
         } //  printProperties
@@ -305,17 +288,12 @@ namespace Superscript
             var tHash = tobj.GetProperties();
             if (tHash.Keys is not null)
             {
-                int i;
                 // Same key copy as PrintProperties; output is quoted and comma-separated so it can
                 // be pasted as an array literal.
-                var oArray = new object[checked(tHash.Keys.Count + 1)];
+                var oArray = new object[tHash.Keys.Count + 1];
                 tHash.Keys.CopyTo(oArray, 0);
-                checked
-                {
-                    int loopTo = tHash.Keys.Count - 1;
-                    for (i = 0; i <= loopTo; i++)
-                        Console.WriteLine("\"" + oArray[i].ToString() + "\"" + ",");
-                }
+                for (int i = 0; i < tHash.Keys.Count; i++)
+                    Console.WriteLine("\"" + oArray[i].ToString() + "\"" + ",");
             }
         } //  printPropertiesAsArray
 

@@ -28,54 +28,47 @@ namespace Superscript
             {
                 var foundDialog = false;
                 DomainTestObject[] domains = RationalTestScript.GetDomains();
-                checked
+                for (int i = 0; i < domains.Length; i++)
                 {
-                    int i;
-                    int loopTo = domains.Length - 1;
-                    for (i = 0; i <= loopTo; i++)
+                    if (((string)domains[i].GetName()).Equals("Html"))
                     {
-                        if (((string)domains[i].GetName()).Equals("Html"))
+                        TestObject[] topObjects = domains[i].GetTopObjects();
+                        if (topObjects is not null)
                         {
-                            TestObject[] topObjects = domains[i].GetTopObjects();
-                            if (topObjects is not null)
+                            // The finally unregisters the top objects even if reading a
+                            // property throws, so references from GetTopObjects are always
+                            // released.
+                            try
                             {
-                                // The finally unregisters the top objects even if reading a
-                                // property throws, so references from GetTopObjects are always
-                                // released.
-                                try
+                                for (int j = 0; j < topObjects.Length; j++)
                                 {
-                                    int j;
-                                    int loopTo1 = topObjects.Length - 1;
-                                    for (j = 0; j <= loopTo1; j++)
+                                    // Every Html.Dialog among the top objects gets Enter, not
+                                    // just the first, so stacked dialogs are all dismissed in
+                                    // one pass.
+                                    if (((string)topObjects[j].GetProperty(".class")).Equals("Html.Dialog"))
                                     {
-                                        // Every Html.Dialog among the top objects gets Enter, not
-                                        // just the first, so stacked dialogs are all dismissed in
-                                        // one pass.
-                                        if (((string)topObjects[j].GetProperty(".class")).Equals("Html.Dialog"))
+                                        RationalTestScript.LogWarning("HtmlScript.onObjectNotFound - dismissing Html Dialog");
+                                        try
                                         {
-                                            RationalTestScript.LogWarning("HtmlScript.onObjectNotFound - dismissing Html Dialog");
-                                            try
-                                            {
-                                                // Set before InputKeys, so a dialog that fails to
-                                                // take the key still triggers a retry of the find.
-                                                foundDialog = true;
-                                                var dialog = (TopLevelTestObject)topObjects[j];
-                                                dialog.InputKeys("{enter}");
+                                            // Set before InputKeys, so a dialog that fails to
+                                            // take the key still triggers a retry of the find.
+                                            foundDialog = true;
+                                            var dialog = (TopLevelTestObject)topObjects[j];
+                                            dialog.InputKeys("{enter}");
 
-                                            }
-                                            catch (Exception)
-                                            {
-                                                // A failure to send Enter is swallowed so the
-                                                // remaining dialogs are still tried.
-                                            }
+                                        }
+                                        catch (Exception)
+                                        {
+                                            // A failure to send Enter is swallowed so the
+                                            // remaining dialogs are still tried.
                                         }
                                     }
                                 }
+                            }
 
-                                finally
-                                {
-                                    RationalTestScript.Unregister(topObjects);
-                                }
+                            finally
+                            {
+                                RationalTestScript.Unregister(topObjects);
                             }
                         }
                     }
