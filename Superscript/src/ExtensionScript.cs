@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 using Microsoft.VisualBasic.CompilerServices;
 using Privaro.Test.Ft.Vp;
 using Privaro.Test.Ft.Value;
@@ -47,7 +46,7 @@ namespace Superscript
 
             public ScriptPrerequisiteNotMetException(string Message, object Extra) : base(Message)
             {
-                this.Extra = RuntimeHelpers.GetObjectValue(Extra);
+                this.Extra = Extra;
             }
 
             public object GetExtraObject()
@@ -68,19 +67,15 @@ namespace Superscript
 
             public virtual void Reset()
             {
-                var DateTime = System.DateTime.Now;
-                StartTime = DateTime.Ticks;
+                StartTime = System.DateTime.Now.Ticks;
             }
 
             public virtual double ElapsedTime()
             {
                 long EndTime = System.DateTime.Now.Ticks;
                 // 1e+7 = ticks per second
-                checked
-                {
-                    // Ticks are 100 ns, so 25,000,000 ticks gives 2.5 seconds.
-                    return (EndTime - StartTime) / 10000000.0;
-                }
+                // Ticks are 100 ns, so 25,000,000 ticks gives 2.5 seconds.
+                return (EndTime - StartTime) / 10000000.0;
             }
 
             /// <summary>
@@ -99,8 +94,7 @@ namespace Superscript
         // return script name;
         public string GetScriptName()
         {
-            IScriptInternal m = this;
-            return m.GetScriptName();
+            return ((IScriptInternal) this).GetScriptName();
         } //  getScriptName
 
 
@@ -175,14 +169,13 @@ namespace Superscript
             // this is necessary because the object methods don't cache healing info between calls;
             while (!boTimer.IsTimeUp(maxTime))
             {
-                object result = RuntimeHelpers.GetObjectValue(finder.FindObject());
+                object result = finder.FindObject();
                 if (result is not null) return result;
                 RationalTestScript.Sleep(delay);
             }
 
-            IFindObject obj = finder;
             // Timing out throws instead of returning null, so callers never get a null result.
-            throw new ExtensionScriptException("waitForObject timed out: " + obj.ToString());
+            throw new ExtensionScriptException("waitForObject timed out: " + finder.ToString());
         } //  waitForObject w/options
 
 
@@ -208,13 +201,11 @@ namespace Superscript
             var timer = new Timer();
             while (!timer.IsTimeUp(maxTime))
             {
-                bool compareResult;
                 // The cast requires vp to be the FtVerificationPoint implementation; any other
                 // IFtVerificationPoint throws InvalidCastException.
                 var ftvp = (Privaro.Test.Ft.Vp.Impl.FtVerificationPoint)vp;
                 ftvp.Capture();
-                compareResult = ftvp.Compare();
-                if (compareResult == compareTrueEqualsPass) return ftvp;
+                if (ftvp.Compare() == compareTrueEqualsPass) return ftvp;
                 RationalTestScript.Sleep(delay);
             } // loop
 
@@ -243,20 +234,15 @@ namespace Superscript
         public static void PrintHash(Hashtable h)
         {
             // show elements in a weakly-typed hash table;
-            int i;
 
             // SortedList prints keys in order but throws if keys are not mutually comparable.
             var sorted = new SortedList(h);
-            checked
+            for (int i = 0; i < sorted.Count; i++)
             {
-                int loopTo = sorted.Count - 1;
-                for (i = 0; i <= loopTo; i++)
-                {
-                    string value = "";
-                    // Null values print as an empty string.
-                    if (sorted.GetByIndex(i) is not null) value = RuntimeHelpers.GetObjectValue(sorted.GetByIndex(i)).ToString();
-                    Console.WriteLine(sorted.GetKey(i).ToString() + " = " + value);
-                }
+                string value = "";
+                // Null values print as an empty string.
+                if (sorted.GetByIndex(i) is not null) value = sorted.GetByIndex(i).ToString();
+                Console.WriteLine(sorted.GetKey(i).ToString() + " = " + value);
             }
         }
 
@@ -265,15 +251,11 @@ namespace Superscript
         public static void PrintMethods(Privaro.Test.Ft.Object.Interfaces.TestObject obj)
         {
             var mArray = obj.GetMethods();
-            checked
+            for (int i = 0; i < mArray.Length; i++)
             {
-                int loopTo = mArray.Length - 1;
-                for (int i = 0; i <= loopTo; i++)
-                {
-                    string clsName = mArray[i].GetDeclaringClass();
-                    // Methods inherited from System.Object are skipped to shorten the listing.
-                    if (!clsName.Equals("System.Object")) Console.WriteLine(mArray[i].ToString());
-                }
+                string clsName = mArray[i].GetDeclaringClass();
+                // Methods inherited from System.Object are skipped to shorten the listing.
+                if (!clsName.Equals("System.Object")) Console.WriteLine(mArray[i].ToString());
             }
         }
 
@@ -286,19 +268,14 @@ namespace Superscript
 
             if (tHash.Keys is not null)
             {
-                int i;
                 // The array has one spare slot; only the first Keys.Count entries are read.
-                var oArray = new object[checked(tHash.Keys.Count + 1)];
+                var oArray = new object[tHash.Keys.Count + 1];
                 tHash.Keys.CopyTo(oArray, 0);
-                checked
+                for (int i = 0; i < tHash.Keys.Count; i++)
                 {
-                    int loopTo = tHash.Keys.Count - 1;
-                    for (i = 0; i <= loopTo; i++)
-                    {
-                        string val = "";
-                        if (tHash[RuntimeHelpers.GetObjectValue(oArray[i])] is not null) val = tHash[RuntimeHelpers.GetObjectValue(oArray[i])].ToString();
-                        Console.WriteLine("Property " + oArray[i].ToString() + " = " + val);
-                    }
+                    string val = "";
+                    if (tHash[oArray[i]] is not null) val = tHash[oArray[i]].ToString();
+                    Console.WriteLine("Property " + oArray[i].ToString() + " = " + val);
                 }
             }
         } //  printProperties
@@ -311,17 +288,12 @@ namespace Superscript
             var tHash = tobj.GetProperties();
             if (tHash.Keys is not null)
             {
-                int i;
                 // Same key copy as PrintProperties; output is quoted and comma-separated so it can
                 // be pasted as an array literal.
-                var oArray = new object[checked(tHash.Keys.Count + 1)];
+                var oArray = new object[tHash.Keys.Count + 1];
                 tHash.Keys.CopyTo(oArray, 0);
-                checked
-                {
-                    int loopTo = tHash.Keys.Count - 1;
-                    for (i = 0; i <= loopTo; i++)
-                        Console.WriteLine("\"" + oArray[i].ToString() + "\"" + ",");
-                }
+                for (int i = 0; i < tHash.Keys.Count; i++)
+                    Console.WriteLine("\"" + oArray[i].ToString() + "\"" + ",");
             }
         } //  printPropertiesAsArray
 
@@ -354,8 +326,7 @@ namespace Superscript
         public bool OnScriptPrerequisiteNotMet(string Message, object Extra)
         {
             LogWarning("Script prerequisite not met: " + Message);
-            bool result = default;
-            return result;
+            return false;
         } //  onScriptPrerequisiteNotMet
 
 
@@ -393,12 +364,10 @@ namespace Superscript
             {
                 if (pto.IsAlive()) pto.Kill();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Errors from IsAlive or Kill are swallowed so the original exception is still
                 // logged.
-                ProjectData.SetProjectError(ex);
-                ProjectData.ClearProjectError();
             }
 
             LogException(e);
