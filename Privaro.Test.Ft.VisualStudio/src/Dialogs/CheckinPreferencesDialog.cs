@@ -175,7 +175,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			this.CMHelpButton1.Text = resources.GetString("CMHelpButton1.Text");
 			this.CMHelpButton1.TextAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("CMHelpButton1.TextAlign")));
 			this.CMHelpButton1.Visible = ((bool)(resources.GetObject("CMHelpButton1.Visible")));
-			this.CMHelpButton1.Click += new System.EventHandler(this.CMHelpButton3_Click);
+			this.CMHelpButton1.Click += new System.EventHandler(this.CMHelpButton1_Click);
 			// 
 			// CheckinPreferencesDialog
 			// 
@@ -214,9 +214,6 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 		}
 		#endregion
 
-		private void CMHelpButton1_Click(object sender, System.EventArgs e)
-		{
-		}
 		private void CheckinPreferencesDialog_KeyUp(object sender, KeyEventArgs e)
 		{
 			// F1 opens the same help topic as PerformHelp.
@@ -226,7 +223,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dialogs
 			}
 		}
 	
-		private void CMHelpButton3_Click(object sender, System.EventArgs e)
+		private void CMHelpButton1_Click(object sender, System.EventArgs e)
 		{
 			PerformHelp();
 		}
