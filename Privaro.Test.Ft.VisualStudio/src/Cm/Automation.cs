@@ -54,7 +54,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 				ItemOps = m_dte.ItemOperations;
 				// Any failure to open the file is swallowed, so the caller gets no sign that the
 				// file did not open.
-				ItemOps.OpenFile(s, "{7651A703-06E5-11D1-8EBD-00A0C90F26EA}");
+				ItemOps.OpenFile(s, EnvDTE.Constants.vsViewKindTextView);
 			}
 			catch (System.Exception )
 			{
@@ -71,10 +71,9 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// <param name="bShow"></param>
 		public void ShowPendingCheckins(bool bShow)
 		{		
-			string a = "{53544C4D-5C18-11D3-AB71-0050040AE094}";
 			// The window lookup is outside the try block, so a failure here reaches the caller.
 			// Only a failure to set Visible is ignored.
-			EnvDTE.Window w = m_dte.Windows.Item(a);
+			EnvDTE.Window w = m_dte.Windows.Item(Microsoft.VisualStudio.Shell.Interop.ToolWindowGuids80.LocalChanges);
 			try
 			{
 				w.Visible = bShow;		
@@ -89,8 +88,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 
 		public bool IsPendingCheckinsVisible()
 		{		
-			string a = "{53544C4D-5C18-11D3-AB71-0050040AE094}";
-			EnvDTE.Window w = m_dte.Windows.Item(a);
+			EnvDTE.Window w = m_dte.Windows.Item(Microsoft.VisualStudio.Shell.Interop.ToolWindowGuids80.LocalChanges);
 			return w.Visible;		
 		}
 
@@ -161,11 +159,9 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 		/// <param name="itemList"></param>
 		private void GetSelectedItems(UIHierarchyItems items, ArrayList itemList)
 		{
-			UIHierarchyItem item;
 			// Walks the tree depth-first, adding a selected parent before its selected children.
-			foreach (UIHierarchyItem tmp in items)
+			foreach (UIHierarchyItem item in items)
 			{
-				item = (UIHierarchyItem)tmp;
 				if (item.IsSelected)
 				{
 					itemList.Add(item);

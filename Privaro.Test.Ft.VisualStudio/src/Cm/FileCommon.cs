@@ -122,7 +122,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 				if(tDoc != null)
 				{
 					// The text is inserted at the very end of the document.
-					EditPoint endEditPoint = (EditPoint)tDoc.EndPoint.CreateEditPoint();
+					EditPoint endEditPoint = tDoc.EndPoint.CreateEditPoint();
 					endEditPoint.Insert(sAppend);
 				}
 			}
