@@ -234,7 +234,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
                             string dsPath = DatastoreDefinition.GetDatastorePathForFile(new FileInfo(sPath));
 						    // The loaded definition is not kept. The path counts as a SCRIPT only
 						    // if loading succeeds without throwing.
-						    ScriptDefinition def = ScriptDefinition.Load(dsPath, relativePath);
+						    ScriptDefinition.Load(dsPath, relativePath);
 						    return CMItemType.SCRIPT;
 					    }
 					    else

@@ -24,14 +24,13 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
         internal DiskObj				m_file; 
 		
 		private bool IsMicrosoftTempFile(){
-			bool match = true;
 			string sMSPattern = "~sak";
 			string sFileLoc = m_file.GetPath();
 			int iPos = sFileLoc.LastIndexOf('\\');
 			if (iPos != -1) {
 				sFileLoc = sFileLoc.Substring(iPos+1);
 			}
-			return (sFileLoc.StartsWith(sMSPattern) == match);
+			return sFileLoc.StartsWith(sMSPattern);
 		}
 		
 		/// <summary>

@@ -44,7 +44,6 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
         /// </summary>
         public IFileContent Instantiate(string sLocation, bool bUseEditor){
 
-            DiskObj file = new DiskObj(sLocation);
             m_bUseEditor = bUseEditor;
             string sDataStore = Privaro.Test.Ft.Script.Impl.DatastoreDefinition.GetDatastorePathForFile(new System.IO.FileInfo(sLocation));
             DTE dte = CMDTEHolder.GetInstance().GetDTE();

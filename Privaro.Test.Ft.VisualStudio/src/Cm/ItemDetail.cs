@@ -161,14 +161,13 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
 		/// case-sensitively.
 		/// </summary>
 		private bool IsMicrosoftTempFile(){
-			bool match = true;
 			string sMSPattern = "~sak";
 			string sFileLoc = m_file.GetPath();
 			int iPos = sFileLoc.LastIndexOf('\\');
 			if (iPos != -1) {
 				sFileLoc = sFileLoc.Substring(iPos+1);
 			}
-			return (sFileLoc.StartsWith(sMSPattern) == match);
+			return sFileLoc.StartsWith(sMSPattern);
 		}
 
 		/// <summary>
@@ -179,7 +178,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
         protected virtual void LookupAttributes() {
             // Such files are always allowed and applied with no message, and no CM lookup is made.
             if (IsMicrosoftTempFile()) {
-			  m_ePermission = CMItemStatus.ALLOWED;;
+			  m_ePermission = CMItemStatus.ALLOWED;
               m_bApply = true;
               m_sErrorString = "";
               return;

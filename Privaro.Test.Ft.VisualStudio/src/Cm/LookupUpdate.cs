@@ -34,16 +34,12 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 
 		public override CMItemStatus GetPermission()
 		{
-			CMItemStatus eStatus = CMItemStatus.ALLOWED;
-
-			return eStatus;
+			return CMItemStatus.ALLOWED;
 		}
 
 		public override string GetErrorString()
 		{
-			string s = "";
-
-			return s;
+			return "";
 		}
 	}
 }

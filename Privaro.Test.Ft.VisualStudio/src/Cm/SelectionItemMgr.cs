@@ -67,7 +67,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 				item = selectionItem;
 				// Reference comparison: the selected item counts as present only if it is the same
 				// object still in the list.
-				if ( (object) selectionItem == (object) m_selectedItem ) {
+				if ( selectionItem == m_selectedItem ) {
 					bItemFound = true;
 					// The detail viewer is refreshed once, from the selected item.
 					selectionItem.RefreshViewer(detailViewer, labelError);
