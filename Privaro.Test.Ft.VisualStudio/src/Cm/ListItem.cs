@@ -71,13 +71,13 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
                 ShowCancelIfAppropriate(uifb, m_eOperation);
                 // The per-file count is multiplied by the number of filtered files, and adding to
                 // CM reserves 4 extra steps. For example, 3 per file and 5 files give 19.
-                int l = GetFeedbackItemCount() * m_filteredList.Count;
+                int iItemCount = GetFeedbackItemCount() * m_filteredList.Count;
                 if (m_eOperation == CMOperation.ADDTOCM_OPERATION) {
                     int iAdditionalCount = 4;
-                    l += iAdditionalCount;
+                    iItemCount += iAdditionalCount;
                  }
 
-                uifb.SetItemCount(l, 3);
+                uifb.SetItemCount(iItemCount, 3);
                 CMListTransaction lct = new CMListTransaction(uifb);
                 RunInternal(lct);
 				}
