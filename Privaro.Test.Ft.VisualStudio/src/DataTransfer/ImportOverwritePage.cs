@@ -217,7 +217,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		#endregion
 
 
-		#region Imnplementation
+		#region Implementation
 		
 		/**
 		 * GetSelectionList()
