@@ -327,7 +327,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 
 		public void ValidatePage (string destinationText)
 		{
-			SetErrorMessage ((string) null);
+			SetErrorMessage (null);
 			ArrayList al = pageControl.GetCheckedNodes ();
 			if (al == null) {
 				SetPageComplete (false);

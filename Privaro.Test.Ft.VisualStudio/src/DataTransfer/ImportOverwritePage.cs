@@ -66,7 +66,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				pageControl.Visible = false;
 				mainPage.SetPageComplete(true);
 				string srcFile = mainPage.GetImportFileName();
-				rational_ft_client fClient = FtClientManager.GetClient((string) datastore, false);
+				rational_ft_client fClient = FtClientManager.GetClient(datastore, false);
 				string[] xferFiles = fClient.GetMatchingDataTransferFiles(datastore, srcFile);
 				if (xferFiles == null || xferFiles.Length == 0)
 					return;

@@ -56,7 +56,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 				pageControl.labelSpecifyFileForImport.Text = Message.Fmt("vs.importpage.destination_label");
 				pageControl.buttonBrowse.Text = Message.Fmt("vs.importpage.browse");
 				pageControl.fileDialogFilterName = Message.Fmt("exportpage.filedialogfiltername");
-				FtClientManager.GetClient((string)datastore, false);
+				FtClientManager.GetClient(datastore, false);
 				RestorePersistentValues();
 			}
 		}
@@ -157,7 +157,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 			try
 			{
 				// A content check by the client; any exception it throws counts as invalid.
-				if (!FtClientManager.GetClient((string)datastore, false).ValidateDataTransferFile(importFile))
+				if (!FtClientManager.GetClient(datastore, false).ValidateDataTransferFile(importFile))
 				{
 					SetErrorMessage(Message.Fmt("importpage.import_file_invalid"));
 					pageControl.importNameField.Focus();
@@ -180,7 +180,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		public override bool CanFlipToNextPage()
 		{
 			string srcFile = GetImportFileName();
-			rational_ft_client fClient = FtClientManager.GetClient((string) datastore, false);
+			rational_ft_client fClient = FtClientManager.GetClient(datastore, false);
 			string[] xferFiles = fClient.GetMatchingDataTransferFiles(datastore, srcFile);
 			if (xferFiles == null || xferFiles.Length == 0)
 				return false;

@@ -98,8 +98,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 						FileInfo[] fis = fileInfo.Directory.GetFiles();
 						for(int i = 0; i < (fis.Length ); i++)
 						{
-							FileInfo fis_copy = fis[i]; 
-							transaction = new CMFileTransaction(fis_copy.FullName);
+							transaction = new CMFileTransaction(fis[i].FullName);
 							transaction.CheckoutIfNecessary("",false,false);
 						}
 					}
