@@ -122,9 +122,9 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		public override bool CanFinish()
 		{
 			bool ret = base.CanFinish();
-			bool isOverwriteEnabled = !importOverwritePage.IsVisible();
+			bool isOverwritePageHidden = !importOverwritePage.IsVisible();
 			
-			if ((ret) && (isOverwriteEnabled))
+			if ((ret) && (isOverwritePageHidden))
 			{				
 				return !mainPage.CanFlipToNextPage();
 			}
