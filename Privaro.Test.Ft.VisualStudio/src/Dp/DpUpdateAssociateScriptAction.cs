@@ -40,9 +40,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			DpUpdateAssociateScriptWizard wizard = new DpUpdateAssociateScriptWizard(dte, datastore, datapoolFile, oldName, newName );
 			
 
-			IWizard iWizard = (IWizard)wizard;
-
-			using (WizardDialog wizardDialog = new WizardDialog(iWizard))
+			using (WizardDialog wizardDialog = new WizardDialog(wizard))
 			{
 				//only open wizard if the length of the node collection is greater than zero
 				if (wizard.GetNodes() != 0) {

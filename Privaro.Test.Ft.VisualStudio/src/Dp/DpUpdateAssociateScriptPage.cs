@@ -402,8 +402,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 								int tempOffset, tempLine;
 
 								string currentLineFragment;
-								object TextDoc = doc.Object("TextDocument");
-								TextDocument txtdoc = (TextDocument) TextDoc;
+								TextDocument txtdoc = (TextDocument) doc.Object("TextDocument");
 
 								string TargetString = "(\"" + oldName + "\")";
 
@@ -420,7 +419,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																tempOffset = editPoint.LineCharOffset;
 																tempLine = editPoint.Line;
 																editPoint.StartOfLine();
-																currentLineFragment = (string) editPoint.GetText(editPoint.LineLength);
+																currentLineFragment = editPoint.GetText(editPoint.LineLength);
 																if (IsOnNonCommentLine(currentLineFragment)) {
 																				bool replaced = false;
 																				foreach (string s in DpFuncList) {

@@ -39,7 +39,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       InitializeComponent();
       this.page = page;	
       // Initialize the separator list
-      comboBoxSeparators.Items.AddRange((object[])CSV_SEPARATORS);
+      comboBoxSeparators.Items.AddRange(CSV_SEPARATORS);
       // Selecting index 0 raises SelectedIndexChanged, so the separator starts as "," rather than
       // null.
       comboBoxSeparators.SelectedIndex = 0;
