@@ -461,7 +461,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 				dpFile = new FileInfo (datapoolFile);
 				if(dpFactory != null)
 				{
-					ftData = (IDatapool)dpFactory.Load (dpFile, true);
+					ftData = dpFactory.Load (dpFile, true);
 				}
 			}
 			EnvDTE.Document doc = dte.ActiveDocument;
@@ -485,7 +485,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			if (addToDatapool) {
 				if (ftData != null) {       
 					// An index of -1 means the column does not exist yet.
-					nVarCheck = ((IDatapool)ftData).GetVariableIndex (columnName);
+					nVarCheck = ftData.GetVariableIndex (columnName);
 					int nVarCount = ftData.GetVariableCount ();   
 					// Records need an equivalence class, so one is created for an empty datapool.
 					if (ftData.GetEquivalenceClassCount () == 0) {
@@ -493,7 +493,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 					}
 					int nEC = ftData.GetDefaultEquivalenceClassIndex ();
 					if (nEC > -1) {
-						ec = (IDatapoolEquivalenceClass) ftData.GetEquivalenceClass (nEC);
+						ec = ftData.GetEquivalenceClass (nEC);
 					}
 					if (ec != null) {
 						int nRecordCount = ec.GetRecordCount ();
@@ -509,11 +509,11 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							if (nRecordCount == 0) {									
 								record = ec.ConstructRecord (null);
 								ec.AppendRecord (record);
-								((IDatapoolCell)((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+								record.GetCell (nVarCheck).SetCellValue (text);
 							} else {
 								for (int i = 0; i < nRecordCount; ++i) {
-									record = (IDatapoolRecord)((IDatapoolEquivalenceClass)ec).GetRecord (i);
-									((IDatapoolCell) ((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+									record = ec.GetRecord (i);
+									record.GetCell (nVarCheck).SetCellValue (text);
 								}
 							}
 						}
@@ -522,16 +522,15 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							// For an existing column a copy of the last record is appended with
 							// only this column changed. With no records, nothing is added.
 							if(nRecordCount > 0){
-								IDatapoolRecord currentRecord = (IDatapoolRecord)((IDatapoolEquivalenceClass)ec).GetRecord (nRecordCount-1);
-								int cellcount = ((IDatapoolRecord)currentRecord).GetCellCount();
+								IDatapoolRecord currentRecord = ec.GetRecord (nRecordCount-1);
+								int cellcount = currentRecord.GetCellCount();
 								object[] clonedcells = new object[cellcount];
 								for(int i =0;i<cellcount;i++){
-									object copy =RegisteredConverters.Copy(((IDatapoolRecord)currentRecord).GetCell(i).GetCellValue());
-									clonedcells[i] = copy;
+									clonedcells[i] = RegisteredConverters.Copy(currentRecord.GetCell(i).GetCellValue());
 								} 
 								record = ec.ConstructRecord (clonedcells);
 								ec.AppendRecord (record);
-								((IDatapoolCell) ((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+								record.GetCell (nVarCheck).SetCellValue (text);
 							}
 						}
 					}
