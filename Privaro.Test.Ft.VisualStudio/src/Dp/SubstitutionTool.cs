@@ -87,12 +87,10 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 		private String DpFunc(String lineText, int nIndex)
 		{
-			String retval;
-			foreach (String DpFunc in DpFuncList)
+			foreach (String funcName in DpFuncList)
 			{
-				if (String.Compare (lineText, nIndex, DpFunc, 0, DpFunc.Length) == 0) {  
-					retval = DpFunc;
-					return retval;
+				if (String.Compare (lineText, nIndex, funcName, 0, funcName.Length) == 0) {  
+					return funcName;
 				}
 			}
 			return null;		
@@ -132,9 +130,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 						// A call name counts here only when it occurs after the first character of
 						// the selected text; IndexOf returning 0 does not match.
 						String sFind = ts.Text;
-						foreach (String DpFunc in DpFuncList)
+						foreach (String funcName in DpFuncList)
 						{
-							if (sFind.IndexOf(DpFunc) > 0) {
+							if (sFind.IndexOf(funcName) > 0) {
 								nLineInx = nCol;
 								retval = true;
 								break;
