@@ -557,7 +557,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 			}
 			else if (text.ToLower() == "true" || text.ToLower() == "false") {
-				theFunc = theFunc = "DpBoolean(\""+ dpColumnName+"\")";
+				theFunc = "DpBoolean(\""+ dpColumnName+"\")";
 			}
 			else if (text.IndexOf(".") > 0) {
 				theFunc = "DpDouble(\""+ dpColumnName+"\")";
