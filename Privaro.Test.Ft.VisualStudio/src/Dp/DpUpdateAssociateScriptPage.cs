@@ -126,7 +126,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																}
 												}
 
-												string scriptName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
+												string datapoolName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
 
 												FileInfo[] files = rootDirectory.GetFiles();
 												foreach (FileInfo child in files) {
@@ -138,7 +138,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																				string dpFile = sd.GetDatapoolName();
 																				// The match ignores case, e.g. "Data\\Pool.rftdp"
 																				// matches "data\\pool.rftdp".
-																				if (dpFile != null && string.Compare(dpFile, scriptName, true) == 0) {
+																				if (dpFile != null && string.Compare(dpFile, datapoolName, true) == 0) {
 																								AddNode(child, nodes, SCRIPT);
 																				}
 																}
@@ -176,7 +176,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 
 
-												string scriptName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
+												string datapoolName = datapoolFile.Substring(datastore.Length + 1).Replace('/', '\\');
 
 												FileInfo[] files = rootDirectory.GetFiles();
 												foreach (FileInfo child in files) {
@@ -186,7 +186,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																				plainFileName = FileManager.StripFileSuffix(plainFileName);
 																				ScriptDefinition sd = ScriptDefinition.Load(datastore, plainFileName);
 																				string dpFile = sd.GetDatapoolName();
-																				if (dpFile != null && string.Compare(dpFile, scriptName, true) == 0) {
+																				if (dpFile != null && string.Compare(dpFile, datapoolName, true) == 0) {
 																								scriptsFound = true;
 																								break;
 																				}
