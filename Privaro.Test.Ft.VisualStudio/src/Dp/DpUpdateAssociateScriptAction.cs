@@ -43,7 +43,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			using (WizardDialog wizardDialog = new WizardDialog(wizard))
 			{
 				//only open wizard if the length of the node collection is greater than zero
-				if (wizard.GetNodes() != 0) {
+				if (wizard.GetNodeCount() != 0) {
 					DialogResult result = wizardDialog.ShowDialog( ); 
 					
 

@@ -95,7 +95,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 												}
 								}
 
-								public int GetNodes()
+								public int GetNodeCount()
 								{
 												return pageControl.treeViewScripts.Nodes.Count;
 								}

@@ -32,9 +32,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       this.AddPage(dpUpdateAssociateScriptPage);
     }
 
-    public int GetNodes()
+    public int GetNodeCount()
     {
-      return dpUpdateAssociateScriptPage.GetNodes();
+      return dpUpdateAssociateScriptPage.GetNodeCount();
     }
     /// <summary>
     /// The operation-started mark is set before the update and completed whether it succeeds or not;
