@@ -19,7 +19,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
     private ExportDatapoolPageControl pageControl = null;
 
-    private string fromFile = null;
+    private string exportFile = null;
     private string datastore = null;
     
     private bool isVisible = false;
@@ -72,9 +72,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
       }
     }
 
-    public void SetExportFile(string fromFile)
+    public void SetExportFile(string exportFile)
     {
-      this.fromFile = fromFile;
+      this.exportFile = exportFile;
     }
 
     /// <summary>
@@ -85,9 +85,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
     {
       if (isVisible) 
       {
-        fromFile = pageControl.GetExportFile();
+        exportFile = pageControl.GetExportFile();
       } 
-      return fromFile;
+      return exportFile;
     }
 
     /// <summary>
@@ -110,13 +110,13 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
     /// </summary>
     public override bool PreProcessFinish()
     {
-      fromFile = pageControl.GetExportFile();
+      exportFile = pageControl.GetExportFile();
       if (!pageControl.IsFromBrowse())
       {
-        FileInfo fileInfo = new FileInfo(fromFile);
+        FileInfo fileInfo = new FileInfo(exportFile);
         if (fileInfo.Exists)
         {
-          string message = Message.Fmt("exportdatapooltocsv.warning", fromFile);
+          string message = Message.Fmt("exportdatapooltocsv.warning", exportFile);
           DialogResult retValue = MessageBox.Show(message, Message.Fmt("exportdatapooltocsv.title"), MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
           if (retValue == DialogResult.Yes)
           {
