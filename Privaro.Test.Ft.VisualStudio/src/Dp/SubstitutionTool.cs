@@ -26,7 +26,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		
 		private EnvDTE.DTE dte;
 		private static SubstitutionTool st = null;
-		private String datapool = null;
+		private String loadedDatapoolFile = null;
 		private IDatapool ftData = null;
 		private FileInfo dpFile = null;
 		private int nCurrentLine = 0;
@@ -454,8 +454,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			int nVarCheck;
 			IDatapoolEquivalenceClass ec = null;
 			IDatapoolRecord record = null;
-			if ((datapool == null && datapoolFile != null) || !datapool.Equals(datapoolFile)) {
-				datapool = datapoolFile;
+			if ((loadedDatapoolFile == null && datapoolFile != null) || !loadedDatapoolFile.Equals(datapoolFile)) {
+				loadedDatapoolFile = datapoolFile;
 				dpFile = new FileInfo (datapoolFile);
 				if(dpFactory != null)
 				{
@@ -537,7 +537,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 				{
 					dpFactory.Save (ftData);
 					dpFactory.Unload (ftData);
-					datapool = null;
+					loadedDatapoolFile = null;
 				}
 			}	
 		}
