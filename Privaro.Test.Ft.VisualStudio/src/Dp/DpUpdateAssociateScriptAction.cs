@@ -40,12 +40,10 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			DpUpdateAssociateScriptWizard wizard = new DpUpdateAssociateScriptWizard(dte, datastore, datapoolFile, oldName, newName );
 			
 
-			IWizard iWizard = (IWizard)wizard;
-
-			using (WizardDialog wizardDialog = new WizardDialog(iWizard))
+			using (WizardDialog wizardDialog = new WizardDialog(wizard))
 			{
 				//only open wizard if the length of the node collection is greater than zero
-				if (wizard.GetNodes() != 0) {
+				if (wizard.GetNodeCount() != 0) {
 					DialogResult result = wizardDialog.ShowDialog( ); 
 					
 

@@ -26,7 +26,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		
 		private EnvDTE.DTE dte;
 		private static SubstitutionTool st = null;
-		private String datapool = null;
+		private String loadedDatapoolFile = null;
 		private IDatapool ftData = null;
 		private FileInfo dpFile = null;
 		private int nCurrentLine = 0;
@@ -87,12 +87,10 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 		private String DpFunc(String lineText, int nIndex)
 		{
-			String retval;
-			foreach (String DpFunc in DpFuncList)
+			foreach (String funcName in DpFuncList)
 			{
-				if (String.Compare (lineText, nIndex, DpFunc, 0, DpFunc.Length) == 0) {  
-					retval = DpFunc;
-					return retval;
+				if (String.Compare (lineText, nIndex, funcName, 0, funcName.Length) == 0) {  
+					return funcName;
 				}
 			}
 			return null;		
@@ -132,9 +130,9 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 						// A call name counts here only when it occurs after the first character of
 						// the selected text; IndexOf returning 0 does not match.
 						String sFind = ts.Text;
-						foreach (String DpFunc in DpFuncList)
+						foreach (String funcName in DpFuncList)
 						{
-							if (sFind.IndexOf(DpFunc) > 0) {
+							if (sFind.IndexOf(funcName) > 0) {
 								nLineInx = nCol;
 								retval = true;
 								break;
@@ -456,12 +454,12 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			int nVarCheck;
 			IDatapoolEquivalenceClass ec = null;
 			IDatapoolRecord record = null;
-			if ((datapool == null && datapoolFile != null) || !datapool.Equals(datapoolFile)) {
-				datapool = datapoolFile;
+			if ((loadedDatapoolFile == null && datapoolFile != null) || !loadedDatapoolFile.Equals(datapoolFile)) {
+				loadedDatapoolFile = datapoolFile;
 				dpFile = new FileInfo (datapoolFile);
 				if(dpFactory != null)
 				{
-					ftData = (IDatapool)dpFactory.Load (dpFile, true);
+					ftData = dpFactory.Load (dpFile, true);
 				}
 			}
 			EnvDTE.Document doc = dte.ActiveDocument;
@@ -485,7 +483,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 			if (addToDatapool) {
 				if (ftData != null) {       
 					// An index of -1 means the column does not exist yet.
-					nVarCheck = ((IDatapool)ftData).GetVariableIndex (columnName);
+					nVarCheck = ftData.GetVariableIndex (columnName);
 					int nVarCount = ftData.GetVariableCount ();   
 					// Records need an equivalence class, so one is created for an empty datapool.
 					if (ftData.GetEquivalenceClassCount () == 0) {
@@ -493,7 +491,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 					}
 					int nEC = ftData.GetDefaultEquivalenceClassIndex ();
 					if (nEC > -1) {
-						ec = (IDatapoolEquivalenceClass) ftData.GetEquivalenceClass (nEC);
+						ec = ftData.GetEquivalenceClass (nEC);
 					}
 					if (ec != null) {
 						int nRecordCount = ec.GetRecordCount ();
@@ -509,11 +507,11 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							if (nRecordCount == 0) {									
 								record = ec.ConstructRecord (null);
 								ec.AppendRecord (record);
-								((IDatapoolCell)((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+								record.GetCell (nVarCheck).SetCellValue (text);
 							} else {
 								for (int i = 0; i < nRecordCount; ++i) {
-									record = (IDatapoolRecord)((IDatapoolEquivalenceClass)ec).GetRecord (i);
-									((IDatapoolCell) ((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+									record = ec.GetRecord (i);
+									record.GetCell (nVarCheck).SetCellValue (text);
 								}
 							}
 						}
@@ -522,16 +520,15 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 							// For an existing column a copy of the last record is appended with
 							// only this column changed. With no records, nothing is added.
 							if(nRecordCount > 0){
-								IDatapoolRecord currentRecord = (IDatapoolRecord)((IDatapoolEquivalenceClass)ec).GetRecord (nRecordCount-1);
-								int cellcount = ((IDatapoolRecord)currentRecord).GetCellCount();
+								IDatapoolRecord currentRecord = ec.GetRecord (nRecordCount-1);
+								int cellcount = currentRecord.GetCellCount();
 								object[] clonedcells = new object[cellcount];
 								for(int i =0;i<cellcount;i++){
-									object copy =RegisteredConverters.Copy(((IDatapoolRecord)currentRecord).GetCell(i).GetCellValue());
-									clonedcells[i] = copy;
+									clonedcells[i] = RegisteredConverters.Copy(currentRecord.GetCell(i).GetCellValue());
 								} 
 								record = ec.ConstructRecord (clonedcells);
 								ec.AppendRecord (record);
-								((IDatapoolCell) ((IDatapoolRecord)record).GetCell (nVarCheck)).SetCellValue (text);
+								record.GetCell (nVarCheck).SetCellValue (text);
 							}
 						}
 					}
@@ -540,7 +537,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 				{
 					dpFactory.Save (ftData);
 					dpFactory.Unload (ftData);
-					datapool = null;
+					loadedDatapoolFile = null;
 				}
 			}	
 		}
@@ -560,7 +557,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 
 			}
 			else if (text.ToLower() == "true" || text.ToLower() == "false") {
-				theFunc = theFunc = "DpBoolean(\""+ dpColumnName+"\")";
+				theFunc = "DpBoolean(\""+ dpColumnName+"\")";
 			}
 			else if (text.IndexOf(".") > 0) {
 				theFunc = "DpDouble(\""+ dpColumnName+"\")";
