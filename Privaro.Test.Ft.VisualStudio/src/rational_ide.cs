@@ -670,7 +670,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		}
 
 		
-		#region Methods to implement: rational_ide_nostatic
+		#region Fonts, log and open datapools
 		public Value.FontInfo GetDialogFont() { 
 			return this.dialogFontInfo;
 		}
@@ -741,7 +741,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 
 		#endregion
 
-		#region Methods to implement: rational_ide_nostatic part 2
+		#region Long operations
 		
 		public void SetOperationStarted() {
 			try {	

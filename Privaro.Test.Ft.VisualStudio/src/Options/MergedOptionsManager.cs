@@ -278,7 +278,7 @@ namespace Privaro.Test.Ft.VisualStudio.Options
 		
 		#endregion
 		
-		#region ScriptAssurePreferences
+		#region Highlight, monitor and IDE mode preferences
 		/// <summary>
 		/// Sets the ADT preferences for the behaviour of the highlight flashing.
 		/// </summary>
