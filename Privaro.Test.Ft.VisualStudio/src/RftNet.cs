@@ -816,7 +816,7 @@ namespace Privaro.Test.Ft.VisualStudio
 				datastore,
 				0);
 
-			actionRefreshDatastore.SetRefreshOption(2, false);
+			actionRefreshDatastore.SetRefreshOption(Project.RefreshDatastoreAction.O_UPDATE_TM_ASSOC, false);
 
 			actionRefreshDatastore.Run();
 		}

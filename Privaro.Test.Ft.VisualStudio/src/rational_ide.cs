@@ -701,7 +701,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 			int isize = int.Parse(size);
 			Value.FontInfo fi = new
 				Value.FontInfo(fname,
-				               0,
+				               Sys.Graphical.FontStyles.PLAIN,
 				               isize);
 			return fi;
 		}
