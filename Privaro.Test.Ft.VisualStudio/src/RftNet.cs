@@ -767,8 +767,8 @@ namespace Privaro.Test.Ft.VisualStudio
 				store.SetValue(timestampLabel, currentTimestamp);
 			}
 
-			String script = "rt.enable_default_environments";
-			MergedOption option = MergedOptions.GetOption(script);
+			String optionName = "rt.enable_default_environments";
+			MergedOption option = MergedOptions.GetOption(optionName);
 			// The cast assumes this option is defined as an OptionDefinitionJava holding a bool.
 			// Any other definition throws InvalidCastException here.
 			reenable = (bool) ((OptionDefinitionJava) option).GetDefaultValue();

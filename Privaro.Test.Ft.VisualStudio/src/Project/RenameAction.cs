@@ -63,12 +63,12 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                     case TYPE_SCRIPT:
                         ScriptDefinition sd = m_util.GetScriptDefinitionFromScriptFileName(oldFilePath);
                         CMScriptTransaction source = new CMScriptTransaction(sd, monitor);
-                        // Despite its name, this holds the new script name. It is datastore
+                        // The new script name is datastore
                         // relative, without extension and dot separated, so "a\b\Script1.vb"
                         // becomes "a.b.Script1".
-                        string oldName = m_util.StripExtension(m_util.GetDatastoreRelativeFileName(sd.GetDatastore(), newFilePath));
-                        oldName = m_util.ConvertSlashToDot(oldName);
-                        source.RenameTo(oldName);
+                        string newName = m_util.StripExtension(m_util.GetDatastoreRelativeFileName(sd.GetDatastore(), newFilePath));
+                        newName = m_util.ConvertSlashToDot(newName);
+                        source.RenameTo(newName);
                         // The open editor for the old script file is closed because that file no
                         // longer exists under its old name.
                         auto.CloseActive(false);
@@ -131,7 +131,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                             // The file transaction takes the new base name without its extension.
                             string sNewName = m_util.StripExtension(fileNew.Name);
                             string sOldShortName = DatastoreDefinition.GetDatastoreRelativeName(new FileInfo(oldFilePath));
-                            bool bDefaultDP = false;
+                            bool bDefaultMap = false;
                             if (nType == FILE_TYPE_MAP)
                             {
                                 string sDefaultMap = Datastore.GetDefaultMapName(sDataStore);
@@ -144,7 +144,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                                     if (sDefaultMap.StartsWith("\\"))
                                         sDefaultMap = sDefaultMap.Substring(1);
                                     if (sDefaultMap.Equals(sOldShortName))
-                                        bDefaultDP = true;
+                                        bDefaultMap = true;
                                 }
                             }
                             t.RenameTo(sNewName);
@@ -162,7 +162,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                             }
                             // The renamed map was the default, so the default is reset to the new
                             // relative name with the leading backslash put back.
-                            if (bDefaultDP)
+                            if (bDefaultMap)
                             {
                                 string newShortName = DatastoreDefinition.GetDatastoreRelativeName(fileNew);
                                 Datastore.SetDefaultMapName(sDataStore, "\\" + newShortName);
@@ -206,20 +206,20 @@ namespace Privaro.Test.Ft.VisualStudio.Project
         /// </summary>
         protected void UpdateMapReferences(string sDatastore)
         {
-            string sScriptname = m_util.GetDatastoreRelativeFileName(sDatastore, oldFilePath);
+            string sOldName = m_util.GetDatastoreRelativeFileName(sDatastore, oldFilePath);
             IEnumerator iter = null;
 			DatastoreDefinition dsDef = DatastoreDefinition.Get(sDatastore);
 			// The definition is refreshed so that the lookup below sees current map usage.
 			DatastoreDefinition.Refresh(sDatastore);
 
-            iter = dsDef.GetObjectMapScripts(sScriptname);
+            iter = dsDef.GetObjectMapScripts(sOldName);
             PathUtil util = new PathUtil();
-            string newScriptname = this.newFilePath;
+            string newName = this.newFilePath;
             // A path longer than the datastore path is made datastore relative. Otherwise the new
             // path is used as given.
-            if (sDatastore.Length < newScriptname.Length)
+            if (sDatastore.Length < newName.Length)
             {
-                newScriptname = util.GetDatastoreRelativeFileName(sDatastore, newScriptname);
+                newName = util.GetDatastoreRelativeFileName(sDatastore, newName);
             }
             iter.Reset();
             while (iter.MoveNext()) 
@@ -228,7 +228,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                 ScriptDefinition scriptDef = ScriptDefinition.Load(sDatastore, inputScriptName);
                 CMScriptTransaction update = new CMScriptTransaction(scriptDef);
                 update.CheckoutIfNecessary("", true, false);
-                scriptDef.SetMapName(newScriptname);
+                scriptDef.SetMapName(newName);
                 ScriptDefinition.Store(scriptDef,scriptDef.GetScriptDefinitionFile());
 			}
         
@@ -243,16 +243,16 @@ namespace Privaro.Test.Ft.VisualStudio.Project
         protected void UpdateDatapoolReferences(string sDatastore)
         {
             IEnumerator iter = null;
-            string sScriptname = m_util.GetDatastoreRelativeFileName(sDatastore, oldFilePath);
+            string sOldName = m_util.GetDatastoreRelativeFileName(sDatastore, oldFilePath);
             DatastoreDefinition dsDef = DatastoreDefinition.Get(sDatastore);
 			DatastoreDefinition.Refresh(sDatastore);
 
-            iter = dsDef.GetDatapoolScripts(sScriptname);
+            iter = dsDef.GetDatapoolScripts(sOldName);
             PathUtil util = new PathUtil();
-            string newScriptname = this.newFilePath;
-            if (sDatastore.Length < newScriptname.Length)
+            string newName = this.newFilePath;
+            if (sDatastore.Length < newName.Length)
             {
-                newScriptname = util.GetDatastoreRelativeFileName(sDatastore, newScriptname);
+                newName = util.GetDatastoreRelativeFileName(sDatastore, newName);
             }
 
 			iter.Reset();
@@ -262,7 +262,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
                 ScriptDefinition scriptDef = ScriptDefinition.Load(sDatastore, inputScriptName);
                 CMScriptTransaction update = new CMScriptTransaction(scriptDef);
                 update.CheckoutIfNecessary("", true, false);
-                scriptDef.SetDatapoolName(newScriptname);
+                scriptDef.SetDatapoolName(newName);
                 ScriptDefinition.Store(scriptDef,scriptDef.GetScriptDefinitionFile());
             }
 
