@@ -12,7 +12,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 	/// </summary>
 	internal class IDEModes : IIDEModes {
 
-		static IDEModes wm;
+		static IDEModes instance;
 		EnvDTE.DTE dte;
 		bool isDebug = false;
 
@@ -64,12 +64,12 @@ namespace Privaro.Test.Ft.VisualStudio {
 		public IDEModes(EnvDTE.DTE dte) {
 			// The most recently constructed instance is the one GetInstance returns; it is null
 			// until one is built.
-			wm = this;
+			instance = this;
 			this.dte = dte;
 		}
 
 		public static IDEModes GetInstance() {
-			return wm;
+			return instance;
 		}
 
 
@@ -189,10 +189,10 @@ namespace Privaro.Test.Ft.VisualStudio {
 		public void SetVisible(bool visible) {
 			int flags = (visible) ? SW_SHOW : SW_HIDE;
 			IntPtr hwnd = IntPtr.Zero;
-			IntPtr hlps = (System.IntPtr)dte.MainWindow.HWnd;
+			IntPtr mainhwnd = (System.IntPtr)dte.MainWindow.HWnd;
 			// Walks GetParent up to the topmost ancestor so the whole top-level window is shown or
 			// hidden.
-			for (IntPtr hp = hlps; hp != IntPtr.Zero; hp = GetParent(hp))
+			for (IntPtr hp = mainhwnd; hp != IntPtr.Zero; hp = GetParent(hp))
 			{
 				hwnd = hp;
 			}

@@ -578,8 +578,8 @@ namespace Privaro.Test.Ft.VisualStudio
 		public bool DeleteFile(String file, DeleteHow eHow)
 		{
 			System.IO.FileInfo fileInf = new System.IO.FileInfo(file);
-			System.IO.FileAttributes ivFileAttributes = fileInf.Attributes;
-			if ((ivFileAttributes & System.IO.FileAttributes.Directory) != 0)
+			System.IO.FileAttributes attributes = fileInf.Attributes;
+			if ((attributes & System.IO.FileAttributes.Directory) != 0)
 			{
 				return new Project.DeleteAction(file, Project.RationalType.LOG, eHow).Run();
 			}

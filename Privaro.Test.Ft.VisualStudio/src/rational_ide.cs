@@ -691,11 +691,11 @@ namespace Privaro.Test.Ft.VisualStudio {
 			// The editor font is read live from the IDE settings rather than cached like the other
 			// fonts.
 			EnvDTE.Properties props = dte.get_Properties("FontsAndColors", "TextEditor");
-			EnvDTE.Property prop = props.Item("FontFamily");
+			EnvDTE.Property familyProp = props.Item("FontFamily");
 
-			EnvDTE.Property prop2 = props.Item("FontSize");
-			String size = prop2.Value.ToString();	// size is string
-			String fname = prop.Value.ToString();
+			EnvDTE.Property sizeProp = props.Item("FontSize");
+			String size = sizeProp.Value.ToString();	// size is string
+			String fname = familyProp.Value.ToString();
 			// FontSize arrives as an object and is parsed through its string form; style is always
 			// 0.
 			int isize = int.Parse(size);

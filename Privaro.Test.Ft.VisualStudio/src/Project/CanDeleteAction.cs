@@ -69,10 +69,10 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 					} 
 					else 
 					{
-						bool v = userDialog.AskYesNoQuestion(
+						answer = userDialog.AskYesNoQuestion(
 							Privaro.Test.Ft.Util.Message.Fmt("rftvsnet.deleteaction.confirmccsnapshot", disk.GetName()));
 				
-						if (v) 
+						if (answer) 
 						{
 							return DeleteHow.DELETE_FROM_CM;
 						} 
