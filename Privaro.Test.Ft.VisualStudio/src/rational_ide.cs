@@ -329,11 +329,11 @@ namespace Privaro.Test.Ft.VisualStudio {
 			string helpfile = "";
 			// Only DTE versions starting with 7 or 8 get a help URL; for any other version
 			// helpfile stays empty and nothing is launched.
-			if (((EnvDTE._DTE)dte.Application).Version.StartsWith("7"))
+			if (dte.Application.Version.StartsWith("7"))
 			{
 				helpfile = "ms-help://MS.VSCC.2003/IBM.RATIONAL.IVORY.USER.2003" + languageCode + "/ftnet_toc/topics/" + topicURL;
 			}
-			else if (((EnvDTE._DTE)dte.Application).Version.StartsWith("8"))
+			else if (dte.Application.Version.StartsWith("8"))
 			{
 				helpfile = "ms-help://MS.VSCC.v80/IBM.RATIONAL.IVORY.USER.2005" + languageCode + "/ftnet_toc/topics/" + topicURL;
 			}

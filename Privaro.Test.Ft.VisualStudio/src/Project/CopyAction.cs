@@ -40,7 +40,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 				if (type == SCRIPT) 
 				{
 					ScriptDefinition definition = m_util.GetScriptDefinitionFromScriptFileName(oldFilePath);
-					CMScriptTransaction tx = new CMScriptTransaction(definition, (IActionMonitor)monitorDialog);
+					CMScriptTransaction tx = new CMScriptTransaction(definition, monitorDialog);
 					// The target script name is datastore-relative, without its extension, and
 					// uses dots instead of slashes.
 					string relativeName = m_util.StripExtension(m_util.GetDatastoreRelativeFileName(

@@ -277,8 +277,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 			int nInd = sProjectLocation.LastIndexOf(Path.DirectorySeparatorChar) + 1;
 			if (nInd > 0)
 			{
-				string temp = sProjectLocation.Substring(nInd, (sProjectLocation.Length-nInd));
-				return temp;
+				return sProjectLocation.Substring(nInd, (sProjectLocation.Length-nInd));
 			}
 			return null;
 		}
@@ -289,8 +288,7 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 			int nInd = sProjectLocation.LastIndexOf(Path.DirectorySeparatorChar) + 1;
 			if (nInd > 0)
 			{
-				string temp = sProjectLocation.Substring(0, nInd-1);
-				return temp;
+				return sProjectLocation.Substring(0, nInd-1);
 			}
 			return null;
 		}

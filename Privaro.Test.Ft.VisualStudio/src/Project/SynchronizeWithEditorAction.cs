@@ -36,12 +36,11 @@ namespace Privaro.Test.Ft.VisualStudio.Project {
             for (int i=0;i<nameSplits.Length-1;i++)
                 sName=sName+nameSplits[i]+@"\";
             sName=sName+nameSplits[nameSplits.Length-1];
-            string scriptItem = sName;
 
 
             // The path is the solution name without extension, then the project node, then the
             // script path. A missing node or a missing active document throws.
-            UIHierarchyItem uiItem = uiHierarchy.GetItem(solutionName + "\\" + projectName + "\\" + scriptItem);
+            UIHierarchyItem uiItem = uiHierarchy.GetItem(solutionName + "\\" + projectName + "\\" + sName);
             uiItem.Select(vsUISelectionType.vsUISelectionTypeSelect);
         }
 
