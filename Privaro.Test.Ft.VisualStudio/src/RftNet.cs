@@ -1192,7 +1192,7 @@ namespace Privaro.Test.Ft.VisualStudio
 		{
 			System.IO.FileInfo template = templateManager.GetTemplateFile(type);
 			EnvDTE.Window window = dte.OpenFile(
-				"{00000000-0000-0000-0000-000000000000}", template.FullName);
+				EnvDTE.Constants.vsViewKindPrimary, template.FullName);
 			window.Visible = true;
 		}
 

@@ -439,9 +439,9 @@ namespace Privaro.Test.Ft.VisualStudio {
         {
             try
             {
-                // The all-zero GUID asks for the default view; a failure to open is shown to the
+                // The primary view kind asks for the default view; a failure to open is shown to the
                 // user and thrown on to the caller, leaving the IDE unchanged.
-                Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", fileName);
+                Window window = dte.OpenFile(EnvDTE.Constants.vsViewKindPrimary, fileName);
                 window.Visible = true;
             }
             catch (System.Exception e)
@@ -581,7 +581,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		{
 			// The project tree window is activated first because its UIHierarchy object is used
 			// below to select the item.
-			EnvDTE.Window w = dte.Windows.Item("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+			EnvDTE.Window w = dte.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer);
 			w.Activate();
 
 			EnvDTE.Project dataStore = this.GetDatastore(datastore);
@@ -609,7 +609,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		/// <returns>(bool) true / false indicating whether the1st Datastore was selected or not.</returns>
 		private bool SelectFirstDatastore()
 		{
-			EnvDTE.Window w = dte.Windows.Item("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+			EnvDTE.Window w = dte.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer);
 			w.Activate();
 
 			EnvDTE.Projects projects = dte.Solution.Projects;
