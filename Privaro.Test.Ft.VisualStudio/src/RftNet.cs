@@ -578,8 +578,8 @@ namespace Privaro.Test.Ft.VisualStudio
 		public bool DeleteFile(String file, DeleteHow eHow)
 		{
 			System.IO.FileInfo fileInf = new System.IO.FileInfo(file);
-			System.IO.FileAttributes ivFileAttributes = fileInf.Attributes;
-			if ((ivFileAttributes & System.IO.FileAttributes.Directory) != 0)
+			System.IO.FileAttributes attributes = fileInf.Attributes;
+			if ((attributes & System.IO.FileAttributes.Directory) != 0)
 			{
 				return new Project.DeleteAction(file, Project.RationalType.LOG, eHow).Run();
 			}
@@ -767,8 +767,8 @@ namespace Privaro.Test.Ft.VisualStudio
 				store.SetValue(timestampLabel, currentTimestamp);
 			}
 
-			String script = "rt.enable_default_environments";
-			MergedOption option = MergedOptions.GetOption(script);
+			String optionName = "rt.enable_default_environments";
+			MergedOption option = MergedOptions.GetOption(optionName);
 			// The cast assumes this option is defined as an OptionDefinitionJava holding a bool.
 			// Any other definition throws InvalidCastException here.
 			reenable = (bool) ((OptionDefinitionJava) option).GetDefaultValue();
@@ -816,7 +816,7 @@ namespace Privaro.Test.Ft.VisualStudio
 				datastore,
 				0);
 
-			actionRefreshDatastore.SetRefreshOption(2, false);
+			actionRefreshDatastore.SetRefreshOption(Project.RefreshDatastoreAction.O_UPDATE_TM_ASSOC, false);
 
 			actionRefreshDatastore.Run();
 		}
@@ -1192,7 +1192,7 @@ namespace Privaro.Test.Ft.VisualStudio
 		{
 			System.IO.FileInfo template = templateManager.GetTemplateFile(type);
 			EnvDTE.Window window = dte.OpenFile(
-				"{00000000-0000-0000-0000-000000000000}", template.FullName);
+				EnvDTE.Constants.vsViewKindPrimary, template.FullName);
 			window.Visible = true;
 		}
 

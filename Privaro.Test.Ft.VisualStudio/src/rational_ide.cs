@@ -329,11 +329,11 @@ namespace Privaro.Test.Ft.VisualStudio {
 			string helpfile = "";
 			// Only DTE versions starting with 7 or 8 get a help URL; for any other version
 			// helpfile stays empty and nothing is launched.
-			if (((EnvDTE._DTE)dte.Application).Version.StartsWith("7"))
+			if (dte.Application.Version.StartsWith("7"))
 			{
 				helpfile = "ms-help://MS.VSCC.2003/IBM.RATIONAL.IVORY.USER.2003" + languageCode + "/ftnet_toc/topics/" + topicURL;
 			}
-			else if (((EnvDTE._DTE)dte.Application).Version.StartsWith("8"))
+			else if (dte.Application.Version.StartsWith("8"))
 			{
 				helpfile = "ms-help://MS.VSCC.v80/IBM.RATIONAL.IVORY.USER.2005" + languageCode + "/ftnet_toc/topics/" + topicURL;
 			}
@@ -439,9 +439,9 @@ namespace Privaro.Test.Ft.VisualStudio {
         {
             try
             {
-                // The all-zero GUID asks for the default view; a failure to open is shown to the
+                // The primary view kind asks for the default view; a failure to open is shown to the
                 // user and thrown on to the caller, leaving the IDE unchanged.
-                Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", fileName);
+                Window window = dte.OpenFile(EnvDTE.Constants.vsViewKindPrimary, fileName);
                 window.Visible = true;
             }
             catch (System.Exception e)
@@ -581,7 +581,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		{
 			// The project tree window is activated first because its UIHierarchy object is used
 			// below to select the item.
-			EnvDTE.Window w = dte.Windows.Item("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+			EnvDTE.Window w = dte.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer);
 			w.Activate();
 
 			EnvDTE.Project dataStore = this.GetDatastore(datastore);
@@ -609,7 +609,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		/// <returns>(bool) true / false indicating whether the1st Datastore was selected or not.</returns>
 		private bool SelectFirstDatastore()
 		{
-			EnvDTE.Window w = dte.Windows.Item("{3AE79031-E1BC-11D0-8F78-00A0C9110057}");
+			EnvDTE.Window w = dte.Windows.Item(EnvDTE.Constants.vsWindowKindSolutionExplorer);
 			w.Activate();
 
 			EnvDTE.Projects projects = dte.Solution.Projects;
@@ -670,7 +670,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 		}
 
 		
-		#region Methods to implement: rational_ide_nostatic
+		#region Fonts, log and open datapools
 		public Value.FontInfo GetDialogFont() { 
 			return this.dialogFontInfo;
 		}
@@ -691,17 +691,17 @@ namespace Privaro.Test.Ft.VisualStudio {
 			// The editor font is read live from the IDE settings rather than cached like the other
 			// fonts.
 			EnvDTE.Properties props = dte.get_Properties("FontsAndColors", "TextEditor");
-			EnvDTE.Property prop = props.Item("FontFamily");
+			EnvDTE.Property familyProp = props.Item("FontFamily");
 
-			EnvDTE.Property prop2 = props.Item("FontSize");
-			String size = prop2.Value.ToString();	// size is string
-			String fname = prop.Value.ToString();
+			EnvDTE.Property sizeProp = props.Item("FontSize");
+			String size = sizeProp.Value.ToString();	// size is string
+			String fname = familyProp.Value.ToString();
 			// FontSize arrives as an object and is parsed through its string form; style is always
 			// 0.
 			int isize = int.Parse(size);
 			Value.FontInfo fi = new
 				Value.FontInfo(fname,
-				               0,
+				               Sys.Graphical.FontStyles.PLAIN,
 				               isize);
 			return fi;
 		}
@@ -741,7 +741,7 @@ namespace Privaro.Test.Ft.VisualStudio {
 
 		#endregion
 
-		#region Methods to implement: rational_ide_nostatic part 2
+		#region Long operations
 		
 		public void SetOperationStarted() {
 			try {	
