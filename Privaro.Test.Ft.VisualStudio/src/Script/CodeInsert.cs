@@ -57,18 +57,18 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             return insertionLine != -1;
         }
 
-        private string getVpNameToAddToCurrentScrip(string vpName, string testObjectName) {
+        private string GetVpCodeToAddToCurrentScript(string vpName, string testObjectName) {
             // The datastore is the document's project folder, and the script's dotted name is
             // its path there without suffix, as the other actions take them.
             PathUtil util = new PathUtil();
             string docFullName = doc.FullName;
             string datastorePath = FileManager.GetDirectory(doc.ProjectItem.ContainingProject.FileName);
-            string datastoreName = util.ConvertSlashToDot(util.StripExtension(util.GetDatastoreRelativeFileName(datastorePath, docFullName)));
+            string scriptName = util.ConvertSlashToDot(util.StripExtension(util.GetDatastoreRelativeFileName(datastorePath, docFullName)));
             String suffix = null;
             Boolean returnObject = true; //returned is either a TestData or an FtVerificationPointData
             try {
-                if (datastorePath != null && datastoreName != null && !datastoreName.Equals("") && vpName != null && !vpName.Equals("")) {
-                    Object obj = FtVerificationPointData.Load(FtVerificationPoint.GetVPBaselineFileName(datastorePath, datastoreName, vpName));
+                if (datastorePath != null && scriptName != null && !scriptName.Equals("") && vpName != null && !vpName.Equals("")) {
+                    Object obj = FtVerificationPointData.Load(FtVerificationPoint.GetVPBaselineFileName(datastorePath, scriptName, vpName));
                     Object specFile = null;
                     if (obj is FtVerificationPointData) {
                         specFile = ((FtVerificationPointData)obj).GetVPMetaData("FTVerificationPointType");
@@ -211,7 +211,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
 
         public void AddVpToCurrentScript(string vpName, string testObjectName)
         {
-            string value = getVpNameToAddToCurrentScrip(vpName, testObjectName);
+            string value = GetVpCodeToAddToCurrentScript(vpName, testObjectName);
             if (value != null && !value.Equals(""))
                 AddToCurrentScript(value);
         }

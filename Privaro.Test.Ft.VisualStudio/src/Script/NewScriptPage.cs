@@ -62,12 +62,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 				//Bug# 346700 - Get the next unique DefaultScript name
 				int count = 0;
 				String newScriptName = null;
-				bool validName = true;
-				while(validName)
+				bool nameTaken = true;
+				while(nameTaken)
 				{
 					count++;
 					newScriptName = Message.Fmt("vs.newscriptpage.default_script_name", count);
-					validName = File.Exists(location + "\\" + newScriptName + ".vb");
+					nameTaken = File.Exists(location + "\\" + newScriptName + ".vb");
 				}
 				pageControl.scriptNameField.Text = newScriptName;	
 				pageControl.scriptLocationField.Text = location;
@@ -84,7 +84,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 			return scriptFile;
 		}
 		
-		public String GetDatasote() 
+		public String GetDatastore() 
 		{
 			return datastore;
 		}

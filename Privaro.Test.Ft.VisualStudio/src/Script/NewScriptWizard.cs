@@ -132,8 +132,8 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 // target "C:\p\a\B.vb" give "\a\B.vb", then "a.B".
                 string fileName = targetFile.FullName.Substring(datastore.Length);
                 string iteratorClassName = "";
-                string iteratorClass = "";
-                string clazz = selectNewScriptAssetsPage.GetScriptIterator();
+                string description = "";
+                string selectedDescription = selectNewScriptAssetsPage.GetScriptIterator();
                 DatapoolFactory.IteratorClassName[] names = DatapoolFactory.Get().GetIteratorClassNames();
                 int count = (names != null ? names.Length : 0);
                 // Maps the description shown in the combo box back to the iterator class name with
@@ -141,8 +141,8 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 // Create receives "".
                 for (int loop = 0; loop < count; loop++)
                 {
-                    iteratorClass = names[loop].GetDescription();
-                    if (iteratorClass.CompareTo(clazz) == 0)
+                    description = names[loop].GetDescription();
+                    if (description.CompareTo(selectedDescription) == 0)
                     {
                         iteratorClassName = names[loop].GetName();
                         break;

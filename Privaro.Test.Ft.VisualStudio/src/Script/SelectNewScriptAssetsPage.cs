@@ -263,7 +263,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
             if (isVisible)
             {
                 string helper = pageControl.GetHelperName();
-                if (pageControl.GetRemeberHelperName())
+                if (pageControl.GetRememberHelperName())
                 {
                     ScriptPreferences.GetScriptPreferences().SetHelperSuperclass(
                         datastore, helper);

@@ -458,7 +458,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 		/// Boolean indicating whether to remember default override of superclass or not.
 		/// </summary>
 		/// <returns></returns>
-		public bool GetRemeberHelperName()
+		public bool GetRememberHelperName()
 		{
 			return this.rememberSuperClass;
 		}	
