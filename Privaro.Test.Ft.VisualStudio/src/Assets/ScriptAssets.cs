@@ -471,9 +471,9 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				int newNumVars = 0;
 				int defEquivClass = -1;
 				// Both datapools must be unloaded on every return path after loading.
-				oldDatapool = (IDatapool)dsFactory.Load(oldFile, true);
+				oldDatapool = dsFactory.Load(oldFile, true);
 				try {
-					newDatapool = (IDatapool)dsFactory.Load(newFile, true);
+					newDatapool = dsFactory.Load(newFile, true);
 				} catch (Exception) {
 					dsFactory.Unload(oldDatapool);
 					throw;
@@ -513,12 +513,12 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 							IDatapoolSuggestedType newSType= null;
 							getVar = (IDatapoolVariable)oldDatapool.GetVariable(i);
 							if (getVar != null) {
-								oldSType = (IDatapoolSuggestedType) getVar.GetSuggestedType();
+								oldSType = getVar.GetSuggestedType();
 							}
 
 							getVar = (IDatapoolVariable)newDatapool.GetVariable(newNamePos);
 							if (getVar != null) {
-								newSType = (IDatapoolSuggestedType) getVar.GetSuggestedType();
+								newSType = getVar.GetSuggestedType();
 							}
 
 							if (oldSType != null && newSType != null) {

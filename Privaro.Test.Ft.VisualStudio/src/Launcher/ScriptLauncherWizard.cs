@@ -75,8 +75,7 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 			if (chooseLog)
 			{
 				logFolderName = selectLogPage.GetLogFolderName( );
-				// The cast makes this a reference comparison with null.
-				if ((System.Object) logFolderName == null)
+				if (logFolderName == null)
 				{
 					return false;
 				}

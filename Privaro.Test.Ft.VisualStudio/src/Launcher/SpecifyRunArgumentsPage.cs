@@ -131,8 +131,7 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 
 		public string GetIterationCount()
 		{
-			String iterCount = pageControl.GetIterationCount();
-			return iterCount;
+			return pageControl.GetIterationCount();
 		}
 		public override void PerformHelp()
 		{

@@ -83,7 +83,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 			// get 333 each, 999 in all. With no items, or 1000 or more, each item counts 1.
 			if (monitorWorkSize < 1000 && monitorWorkSize > 0)
 			{
-				monitorIncrement = (int) (1000 / monitorWorkSize);
+				monitorIncrement = 1000 / monitorWorkSize;
 			}
 			else
 			{

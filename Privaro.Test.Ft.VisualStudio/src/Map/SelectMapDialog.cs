@@ -81,7 +81,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 				{
 					// add the shared maps
 					string map = (string)maps.Current;
-					ListViewItem item = new ListViewItem((string)maps.Current, 0);
+					ListViewItem item = new ListViewItem(map, 0);
 					listViewMaps.Items.Add(item);
 					if(currentMap != null && currentMap.Equals(map))
 					{
@@ -253,7 +253,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 			ListView.SelectedListViewItemCollection items = listViewMaps.SelectedItems;
 			if(items.Count > 0)
 			{
-				ListViewItem item = (ListViewItem)items[0];
+				ListViewItem item = items[0];
 				textBoxMapName.Text = item.Text;
 				buttonOK.Enabled = true;
 			}

@@ -42,11 +42,9 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             }
             TextSelection textSel = (TextSelection)doc.Selection;
 
-            int insertionLine = textDoc.Selection.TopPoint.Line; // line to insert text into
-
-            // The caret line is validated, replacing the value read just above. A value of -1
-            // means a warning was already shown and nothing is inserted.
-            insertionLine = GetValidInsertionLine(textDoc);
+            // The caret line is validated. A value of -1 means a warning was already shown and
+            // nothing is inserted.
+            int insertionLine = GetValidInsertionLine(textDoc);
             if (insertionLine != -1) {
                 textDoc.Selection.GotoLine(insertionLine, true);
                 // The code is appended to the current selection. AddToCurrentScript returns false
@@ -135,7 +133,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             int currentSubLine = -1;
             int curLine = textDoc.Selection.TopPoint.Line;
             TextSelection textSel = textDoc.Selection;
-            EditPoint ep = (EditPoint)textSel.ActivePoint.CreateEditPoint();
+            EditPoint ep = textSel.ActivePoint.CreateEditPoint();
             ep.MoveToLineAndOffset(1, 1);
 
             //count the most recent start sub or function lines

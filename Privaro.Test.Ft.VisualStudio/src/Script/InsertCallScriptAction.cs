@@ -124,7 +124,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 				// Strips the datastore prefix and the active script's extension, then dots the
 				// path, so a selected script compares equal to currentScript only if its extension
 				// matches.
-				script = ((script.Substring(datastore.Length)).Substring(0, (int)((script.Substring(datastore.Length)).Length - ext.Length))).Replace(Path.DirectorySeparatorChar.ToString(), ".").Trim(new Char[] {'.'});
+				script = ((script.Substring(datastore.Length)).Substring(0, (script.Substring(datastore.Length)).Length - ext.Length)).Replace(Path.DirectorySeparatorChar.ToString(), ".").Trim(new Char[] {'.'});
 				// A script calling itself would recurse, so a comment line is emitted in its
 				// place.
 				if (currentScript.Equals(script)) 

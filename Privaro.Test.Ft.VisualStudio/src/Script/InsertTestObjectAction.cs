@@ -42,7 +42,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 			projFile = new FileInfo(projFile).Directory.FullName;
 			// Dotted script name relative to the project folder, e.g. "Tests\Login.vb" becomes
 			// "Tests.Login".
-			String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (int)((currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length)).Replace(Path.DirectorySeparatorChar.ToString(), ".").Trim(new Char[] {'.'});			
+			String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length).Replace(Path.DirectorySeparatorChar.ToString(), ".").Trim(new Char[] {'.'});			
 
 			IDEModes modes = IDEModes.GetInstance();
 			UIFeedback feedback = new UIFeedback();

@@ -45,7 +45,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 			projFile = new FileInfo(projFile).Directory.FullName;
 			// Only backslashes are replaced here, so this name matches the other actions only
 			// where backslash is the directory separator.
-			System.String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (int)((currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length)).Replace("\\", ".").Trim(new Char[] {'.'});
+			System.String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length).Replace("\\", ".").Trim(new Char[] {'.'});
 		
 			IDEModes modes = IDEModes.GetInstance();
 			UIFeedback feedback = new UIFeedback();

@@ -75,7 +75,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 			// The extension is removed only when it matches the language, so "a.txt" keeps its dot
 			// and is rejected.
 			if (fileExt == ("." + lang)) {	
-				scriptName = scriptName.Substring(0, (int)(scriptName.Length - fileExt.Length));
+				scriptName = scriptName.Substring(0, scriptName.Length - fileExt.Length);
 			}
 			if (scriptName.IndexOf('.') != -1) 
 			{

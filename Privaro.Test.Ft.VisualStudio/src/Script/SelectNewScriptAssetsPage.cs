@@ -141,8 +141,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
         /// </summary>
         public string GetScriptIterator()
         {
-            string scriptIterator = pageControl.GetIteratorClass();
-            return scriptIterator;
+            return pageControl.GetIteratorClass();
         }
 
         private string[] GetIteratorDescriptions()
