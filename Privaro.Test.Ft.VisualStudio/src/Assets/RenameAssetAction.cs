@@ -55,7 +55,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 				TextRanges replacements= null; 
 				// The active document is edited and saved, so it must be the script that uses the
 				// asset.
-				txtDoc.ReplacePattern(searchString, newString, 2, ref replacements);
+				txtDoc.ReplacePattern(searchString, newString, (int)vsFindOptions.vsFindOptionsMatchWholeWord, ref replacements);
 				doc.Save(doc.FullName);
 			}
 		}

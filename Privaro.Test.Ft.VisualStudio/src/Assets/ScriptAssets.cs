@@ -351,9 +351,9 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 					Window objWindow = dte.OpenFile(EnvDTE.Constants.vsViewKindPrimary, scriptPath);
 					objWindow.Visible = true;
 				} else {
-					// With no custom superclass, a tool window is activated by its fixed GUID
+					// With no custom superclass, the Object Browser window is activated
 					// instead of opening a file.
-					dte.Windows.Item("{269A02DC-6AF8-11D3-BDC4-00C04F688E50}").Activate();
+					dte.Windows.Item(EnvDTE.Constants.vsWindowKindObjectBrowser).Activate();
 				}
 			}
 		}

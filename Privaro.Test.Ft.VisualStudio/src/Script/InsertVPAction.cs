@@ -65,15 +65,15 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 					{
 						if (results[i] != null && !results[i].Equals("")) 
 						{
-							if (results[i].StartsWith("VP")) 
+							if (results[i].StartsWith(CodeInsert.VPNAME)) 
 							{
 								// Skips the prefix and one separator, e.g. "VP=Check1" gives
 								// "Check1".
-								vpName = results[i].Substring("VP".Length + 1);
+								vpName = results[i].Substring(CodeInsert.VPNAME.Length + 1);
 							} 
-							else if (results[i].StartsWith("TestObjectName")) 
+							else if (results[i].StartsWith(CodeInsert.TESTOBJECTNAME)) 
 							{
-								testObjectName = results[i].Substring("TestObjectName".Length + 1);
+								testObjectName = results[i].Substring(CodeInsert.TESTOBJECTNAME.Length + 1);
 							}
 						}
 					}

@@ -117,7 +117,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
             try
             {
                 // A failure while opening is shown to the user, and the caret is left where it is.
-                Window window = dte.OpenFile("{00000000-0000-0000-0000-000000000000}", this.file.FullName);
+                Window window = dte.OpenFile(EnvDTE.Constants.vsViewKindPrimary, this.file.FullName);
                 window.Visible = true;
             }
             catch (Exception e)
