@@ -83,8 +83,8 @@ namespace Privaro.Test.Ft.VisualStudio.Launcher
 				// The don't-show-again choice is stored only when it differs from the current
 				// default.
 				MergedOption dontShow = MergedOptions.GetOption ("rt.use_default_log_info");
-				bool x = dontShow.GetDefaultValue().Equals(selectLogPage.GetDontShowAgain());
-				if (!x) {
+				bool unchanged = dontShow.GetDefaultValue().Equals(selectLogPage.GetDontShowAgain());
+				if (!unchanged) {
 					dontShow.OverrideDefaultValue(selectLogPage.GetDontShowAgain());
 					MergedOptions.Store();
 				}
