@@ -129,8 +129,8 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
         /// it shows a warning and returns -1.
         /// </summary>
         public static int GetValidInsertionLine(TextDocument textDoc) {
-            int currentFunctionLine = -1;
-            int currentSubLine = -1;
+            int blockStartLine = -1;
+            int blockEndLine = -1;
             int curLine = textDoc.Selection.TopPoint.Line;
             TextSelection textSel = textDoc.Selection;
             EditPoint ep = textSel.ActivePoint.CreateEditPoint();
@@ -184,19 +184,19 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             }
 
             if (funcStartLine != -1 && funcEndLine == -1) {
-                currentFunctionLine = funcStartLine;
-                currentSubLine = funcEndLine;
+                blockStartLine = funcStartLine;
+                blockEndLine = funcEndLine;
             }
 
             // An open Sub overrides an open Function when both are detected.
             if (subStartLine != -1 && subEndLine == -1) {
-                currentFunctionLine = subStartLine;
-                currentSubLine = subEndLine;
+                blockStartLine = subStartLine;
+                blockEndLine = subEndLine;
             }
 
-            // The caret on the declaration line itself is rejected. currentSubLine is always -1 by
+            // The caret on the declaration line itself is rejected. blockEndLine is always -1 by
             // this point.
-            if (curLine == currentFunctionLine || curLine == currentSubLine || (currentFunctionLine == -1 && currentSubLine == -1)) {
+            if (curLine == blockStartLine || curLine == blockEndLine || (blockStartLine == -1 && blockEndLine == -1)) {
                 UIMessage msg = new UIMessage();
      
                 msg.ShowWarning(Message.Fmt("vs.insertintoscript.nolinelocation"));
