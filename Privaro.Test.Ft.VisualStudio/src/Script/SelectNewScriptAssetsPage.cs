@@ -15,7 +15,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
     /// </summary>
     internal class SelectNewScriptAssetsPage : WizardPage
     {
-        private string[] iteratorClasses;
+        private string[] iteratorDescriptions;
         private SelectNewScriptAssetsPageControl pageControl = null;
 
         /// <summary>
@@ -89,13 +89,13 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 
                 pageControl.labelIteratorClass.Text = Message.Fmt(
                     "vs.selectnewscriptassetspage.selectiteratorlabel");
-                iteratorClasses = this.GetIteratorDescriptions();
+                iteratorDescriptions = this.GetIteratorDescriptions();
                 // The items are refilled on every show, so showing the page again lists each
                 // entry once. Index 0 throws if no iterators are registered.
                 pageControl.comboBoxIteratorClass.Items.Clear();
-                pageControl.comboBoxIteratorClass.Items.AddRange(iteratorClasses);
+                pageControl.comboBoxIteratorClass.Items.AddRange(iteratorDescriptions);
                 pageControl.comboBoxIteratorClass.SelectedIndex = 0;
-                pageControl.comboBoxIteratorClass.Text = iteratorClasses[0];
+                pageControl.comboBoxIteratorClass.Text = iteratorDescriptions[0];
 
                 pageControl.labelRememberSettings.Text = Message.Fmt(
                     "vs.selectnewscriptassetspage.defaults");
@@ -141,7 +141,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
         /// </summary>
         public string GetScriptIterator()
         {
-            return pageControl.GetIteratorClass();
+            return pageControl.GetIteratorDescription();
         }
 
         private string[] GetIteratorDescriptions()

@@ -54,7 +54,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 		private String map;
 		private String superclass;
 		private String datapool;
-		private String iteratorClass;
+		private String iteratorDescription;
 
 		/// <summary>
 		/// Settings for rememeber asset defaults.
@@ -335,8 +335,8 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 		private void comboBoxIteratorClass_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			// The combo is a DropDownList, so the stored name is always one of its items.
-			this.iteratorClass = this.comboBoxIteratorClass.SelectedItem.ToString();
-			this.comboBoxIteratorClass.Text = this.iteratorClass;
+			this.iteratorDescription = this.comboBoxIteratorClass.SelectedItem.ToString();
+			this.comboBoxIteratorClass.Text = this.iteratorDescription;
 		}
 
 		/// <summary>
@@ -480,12 +480,12 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 
 
 		/// <summary>
-		/// Return the iterator class name.
+		/// Return the iterator description.
 		/// </summary>
 		/// <returns></returns>
-		public String GetIteratorClass()
+		public String GetIteratorDescription()
 		{
-			return this.iteratorClass;
+			return this.iteratorDescription;
 		}
 
 
