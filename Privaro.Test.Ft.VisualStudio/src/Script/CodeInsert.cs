@@ -42,11 +42,9 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             }
             TextSelection textSel = (TextSelection)doc.Selection;
 
-            int insertionLine = textDoc.Selection.TopPoint.Line; // line to insert text into
-
-            // The caret line is validated, replacing the value read just above. A value of -1
-            // means a warning was already shown and nothing is inserted.
-            insertionLine = GetValidInsertionLine(textDoc);
+            // The caret line is validated. A value of -1 means a warning was already shown and
+            // nothing is inserted.
+            int insertionLine = GetValidInsertionLine(textDoc);
             if (insertionLine != -1) {
                 textDoc.Selection.GotoLine(insertionLine, true);
                 // The code is appended to the current selection. AddToCurrentScript returns false
@@ -57,18 +55,18 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             return insertionLine != -1;
         }
 
-        private string getVpNameToAddToCurrentScrip(string vpName, string testObjectName) {
+        private string GetVpCodeToAddToCurrentScript(string vpName, string testObjectName) {
             // The datastore is the document's project folder, and the script's dotted name is
             // its path there without suffix, as the other actions take them.
             PathUtil util = new PathUtil();
             string docFullName = doc.FullName;
             string datastorePath = FileManager.GetDirectory(doc.ProjectItem.ContainingProject.FileName);
-            string datastoreName = util.ConvertSlashToDot(util.StripExtension(util.GetDatastoreRelativeFileName(datastorePath, docFullName)));
+            string scriptName = util.ConvertSlashToDot(util.StripExtension(util.GetDatastoreRelativeFileName(datastorePath, docFullName)));
             String suffix = null;
             Boolean returnObject = true; //returned is either a TestData or an FtVerificationPointData
             try {
-                if (datastorePath != null && datastoreName != null && !datastoreName.Equals("") && vpName != null && !vpName.Equals("")) {
-                    Object obj = FtVerificationPointData.Load(FtVerificationPoint.GetVPBaselineFileName(datastorePath, datastoreName, vpName));
+                if (datastorePath != null && scriptName != null && !scriptName.Equals("") && vpName != null && !vpName.Equals("")) {
+                    Object obj = FtVerificationPointData.Load(FtVerificationPoint.GetVPBaselineFileName(datastorePath, scriptName, vpName));
                     Object specFile = null;
                     if (obj is FtVerificationPointData) {
                         specFile = ((FtVerificationPointData)obj).GetVPMetaData("FTVerificationPointType");
@@ -131,11 +129,11 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
         /// it shows a warning and returns -1.
         /// </summary>
         public static int GetValidInsertionLine(TextDocument textDoc) {
-            int currentFunctionLine = -1;
-            int currentSubLine = -1;
+            int blockStartLine = -1;
+            int blockEndLine = -1;
             int curLine = textDoc.Selection.TopPoint.Line;
             TextSelection textSel = textDoc.Selection;
-            EditPoint ep = (EditPoint)textSel.ActivePoint.CreateEditPoint();
+            EditPoint ep = textSel.ActivePoint.CreateEditPoint();
             ep.MoveToLineAndOffset(1, 1);
 
             //count the most recent start sub or function lines
@@ -186,19 +184,19 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
             }
 
             if (funcStartLine != -1 && funcEndLine == -1) {
-                currentFunctionLine = funcStartLine;
-                currentSubLine = funcEndLine;
+                blockStartLine = funcStartLine;
+                blockEndLine = funcEndLine;
             }
 
             // An open Sub overrides an open Function when both are detected.
             if (subStartLine != -1 && subEndLine == -1) {
-                currentFunctionLine = subStartLine;
-                currentSubLine = subEndLine;
+                blockStartLine = subStartLine;
+                blockEndLine = subEndLine;
             }
 
-            // The caret on the declaration line itself is rejected. currentSubLine is always -1 by
+            // The caret on the declaration line itself is rejected. blockEndLine is always -1 by
             // this point.
-            if (curLine == currentFunctionLine || curLine == currentSubLine || (currentFunctionLine == -1 && currentSubLine == -1)) {
+            if (curLine == blockStartLine || curLine == blockEndLine || (blockStartLine == -1 && blockEndLine == -1)) {
                 UIMessage msg = new UIMessage();
      
                 msg.ShowWarning(Message.Fmt("vs.insertintoscript.nolinelocation"));
@@ -211,7 +209,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script {
 
         public void AddVpToCurrentScript(string vpName, string testObjectName)
         {
-            string value = getVpNameToAddToCurrentScrip(vpName, testObjectName);
+            string value = GetVpCodeToAddToCurrentScript(vpName, testObjectName);
             if (value != null && !value.Equals(""))
                 AddToCurrentScript(value);
         }

@@ -45,7 +45,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 			projFile = new FileInfo(projFile).Directory.FullName;
 			// Only backslashes are replaced here, so this name matches the other actions only
 			// where backslash is the directory separator.
-			System.String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (int)((currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length)).Replace("\\", ".").Trim(new Char[] {'.'});
+			System.String script = (currentScriptFile.FullName.Substring(projFile.Length)).Substring(0, (currentScriptFile.FullName.Substring(projFile.Length)).Length - currentScriptFile.Extension.Length).Replace("\\", ".").Trim(new Char[] {'.'});
 		
 			IDEModes modes = IDEModes.GetInstance();
 			UIFeedback feedback = new UIFeedback();
@@ -65,15 +65,15 @@ namespace Privaro.Test.Ft.VisualStudio.Script
 					{
 						if (results[i] != null && !results[i].Equals("")) 
 						{
-							if (results[i].StartsWith("VP")) 
+							if (results[i].StartsWith(CodeInsert.VPNAME)) 
 							{
 								// Skips the prefix and one separator, e.g. "VP=Check1" gives
 								// "Check1".
-								vpName = results[i].Substring("VP".Length + 1);
+								vpName = results[i].Substring(CodeInsert.VPNAME.Length + 1);
 							} 
-							else if (results[i].StartsWith("TestObjectName")) 
+							else if (results[i].StartsWith(CodeInsert.TESTOBJECTNAME)) 
 							{
-								testObjectName = results[i].Substring("TestObjectName".Length + 1);
+								testObjectName = results[i].Substring(CodeInsert.TESTOBJECTNAME.Length + 1);
 							}
 						}
 					}
