@@ -13,20 +13,20 @@ namespace Privaro.Test.Ft.Util
 	/// </summary>
 	public sealed class FileManager
 	{
-		internal const int PROJECT = 1;
-		internal const int HELPER_LOCATION = 2;
-		internal const int SCRIPT_DEFINITION = 3;
-		internal const int SHARED_MAP = 4;
-		internal const int PRIVATE_MAP = 5;
-		internal const int VP = 6;
-		internal const int LEFTOVER = 8;
-		internal const int HELPER = 9;
-		internal const int DATA_TRANSFER = 10;
-		internal const int VB_SOURCE = 11;
-		internal const int SCRIPT_SOURCE = 13;
-		internal const int CS_SOURCE = 15;
-		internal const int SHARED_DATAPOOL = 21;
-		internal const int PRIVATE_DATAPOOL = 22;
+		public const int PROJECT = 1;
+		public const int HELPER_LOCATION = 2;
+		public const int SCRIPT_DEFINITION = 3;
+		public const int SHARED_MAP = 4;
+		public const int PRIVATE_MAP = 5;
+		public const int VP = 6;
+		public const int LEFTOVER = 8;
+		public const int HELPER = 9;
+		public const int DATA_TRANSFER = 10;
+		public const int VB_SOURCE = 11;
+		public const int SCRIPT_SOURCE = 13;
+		public const int CS_SOURCE = 15;
+		public const int SHARED_DATAPOOL = 21;
+		public const int PRIVATE_DATAPOOL = 22;
 
 		internal const string RESOURCES = "resources";
 
