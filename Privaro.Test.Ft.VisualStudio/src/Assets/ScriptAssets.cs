@@ -565,7 +565,7 @@ namespace Privaro.Test.Ft.VisualStudio.Assets {
 			if (datapoolName != null) {
 				// A name is private when its suffix differs from the suffix for type 21, compared
 				// without case.
-				return FileManager.GetFileSuffix(21).ToUpper()
+				return FileManager.GetFileSuffix(FileManager.SHARED_DATAPOOL).ToUpper()
 					!= FileManager.GetFileSuffix(datapoolName).ToUpper();
 			}
 			return false;

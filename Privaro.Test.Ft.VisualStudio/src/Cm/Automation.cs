@@ -39,7 +39,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			// shared datapool.
 			string suffix = Privaro.Test.Ft.Util.FileManager.GetFileSuffix(s);
 			int nType = Privaro.Test.Ft.Util.FileManager.GetFileType(suffix);
-			return (nType == 21);
+			return (nType == FileManager.SHARED_DATAPOOL);
 		}
 
 		/// <summary>

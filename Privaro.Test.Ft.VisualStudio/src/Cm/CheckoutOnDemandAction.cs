@@ -40,7 +40,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
                 // Private datapool
                 string suffix = Privaro.Test.Ft.Util.FileManager.GetFileSuffix(m_sPath);
                 int nType = Privaro.Test.Ft.Util.FileManager.GetFileType(suffix);
-                if ((nType == 21) || (nType == 22))
+                if ((nType == FileManager.SHARED_DATAPOOL) || (nType == FileManager.PRIVATE_DATAPOOL))
                 {
                     if (Privaro.Test.Ft.Util.FileManager.IsPrivateDatapool(m_sPath)) 
                     {

@@ -27,13 +27,13 @@ namespace Privaro.Test.Ft.VisualStudio.Cm{
         /// Returns null when the script path is shorter than the datastore path.
         /// </summary>
         private string GetScriptDefinitionFromScript(string sDatastore, string sScriptLocation){
-            string sBase = sDatastore + System.IO.Path.DirectorySeparatorChar + FileManager.GetFileDataStoreLocation(3);
+            string sBase = sDatastore + System.IO.Path.DirectorySeparatorChar + FileManager.GetFileDataStoreLocation(FileManager.SCRIPT_DEFINITION);
             int iCount = sScriptLocation.Length - sDatastore.Length;
             if (iCount < 0) return null;
             sBase += sScriptLocation.Substring(sDatastore.Length, iCount);
             int iVbIndex = sBase.LastIndexOf('.');
             if (iVbIndex != -1) sBase = sBase.Substring(0, iVbIndex);
-            sBase += "." + FileManager.GetFileSuffix(3);
+            sBase += "." + FileManager.GetFileSuffix(FileManager.SCRIPT_DEFINITION);
             return sBase;
         }
 

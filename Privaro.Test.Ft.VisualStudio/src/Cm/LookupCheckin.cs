@@ -44,10 +44,10 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
         private bool IsLatestSource() {
             string sPath = m_file.GetPath();
             int iType = FileManager.GetFileType(FileManager.GetFileSuffix(sPath));
-            if (iType != 11 && iType != 15) {
+            if (iType != FileManager.VB_SOURCE && iType != FileManager.CS_SOURCE) {
                 return true ;
             }
-            string sHelperLocation = FileManager.GetFileDataStoreLocation(2);
+            string sHelperLocation = FileManager.GetFileDataStoreLocation(FileManager.HELPER_LOCATION);
             bool bIsHelper = sPath.IndexOf(sHelperLocation) != -1
                 && sPath.IndexOf(FileManager.GetHelperClassNameSuffix()) != -1 ;
             if (bIsHelper) {
@@ -80,7 +80,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
             if (!IsLatestSource())
                 return CMItemStatus.MAYBE_ALLOWED ;
             // An empty file of type 6 may be checked in only after confirmation.
-            if (m_file.Length() == 0L && iType == 6)
+            if (m_file.Length() == 0L && iType == FileManager.VP)
                 return CMItemStatus.MAYBE_ALLOWED ;
             return CMItemStatus.ALLOWED ;
         }
@@ -120,7 +120,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
                 return Message.Fmt("wsw.lookup_checkin.notinview");
             if (!m_state.IsUnderCM())
                 return Message.Fmt("wsw.lookup_checkin.notadd");
-            if (m_file.Length() == 0L && iType == 6)
+            if (m_file.Length() == 0L && iType == FileManager.VP)
                 return Message.Fmt("wsw.lookup_checkin.zerolength");
             if (!IsLatestSource())
                 return Message.Fmt("wsw.lookup_checkin.notlatest");

@@ -24,16 +24,16 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 				{
 					int type = FileManager.GetFileType(FileManager.GetFileSuffix(m_file.GetPath()));
 
-					// Types 4 and 5 and helper files all get the same element type.
-					if (type == 4 || type == 5)
+					// Shared and private maps and helper files all get the same element type.
+					if (type == FileManager.SHARED_MAP || type == FileManager.PRIVATE_MAP)
 					{
 						ClearCase.GetInstance().SetTypeIfNecessary(m_file.GetPath(), "rftmap");
 					}
-					else if (type == 6)
+					else if (type == FileManager.VP)
 					{
 						ClearCase.GetInstance().SetTypeIfNecessary(m_file.GetPath(), "rftvp");
 					}
-					else if (type == 3)
+					else if (type == FileManager.SCRIPT_DEFINITION)
 					{
 						ClearCase.GetInstance().SetTypeIfNecessary(m_file.GetPath(), "rftdef");
 					}

@@ -80,7 +80,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			string sExt = FileManager.GetFileSuffix(m_file.GetPath());
 			int type = FileManager.GetFileType(sExt);
 
-			if (type == 6)
+			if (type == FileManager.VP)
 			{
 				int npos = 0;
 
@@ -96,7 +96,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 					sScriptPath = sScriptPath.Substring(0, npos);
 				}
 
-				sExt = FileManager.GetFileSuffix(3);
+				sExt = FileManager.GetFileSuffix(FileManager.SCRIPT_DEFINITION);
 				string sScriptDefPath = sScriptPath + "." + sExt;
 				ClearCaseState scriptState = ClearCase.GetInstance().GetState(sScriptDefPath);
 

@@ -575,7 +575,7 @@ namespace Privaro.Test.Ft.VisualStudio.Cm
 			string sSuffix = FileManager.GetFileSuffix(file.GetPath());
 			int nType = FileManager.GetFileType(sSuffix);
 			// File type 4 is what this code treats as a shared map.
-			if (nType == 4) {
+			if (nType == FileManager.SHARED_MAP) {
 				return true;
 			}
 			return false;

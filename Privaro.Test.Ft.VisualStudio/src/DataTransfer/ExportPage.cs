@@ -175,7 +175,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 		{
 			// Adds the export suffix unless it is already there, ignoring case: "out" becomes
 			// "out." plus the suffix, and empty text stays empty.
-			string suffix = "."+FileManager.GetFileSuffix (10);
+			string suffix = "."+FileManager.GetFileSuffix (FileManager.DATA_TRANSFER);
 			string destinationValue = pageControl.GetDestinationText ().Trim ();
 			if (destinationValue.Length > 0 && !destinationValue.ToLower ().EndsWith (suffix.ToLower ())) 
 			{

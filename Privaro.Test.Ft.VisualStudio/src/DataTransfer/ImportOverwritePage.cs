@@ -96,7 +96,7 @@ namespace Privaro.Test.Ft.VisualStudio.DataTransfer
 					 * Don't display the files in the help folder
 					 */ 
 					string ftHelpFolderRelativeLocation = xferFiles[i].Substring(datastore.Length).TrimStart('\\', '/');
-					if (ftHelpFolderRelativeLocation.Replace('/', '\\').StartsWith(FileManager.GetFileDataStoreLocation(3) + "\\"))
+					if (ftHelpFolderRelativeLocation.Replace('/', '\\').StartsWith(FileManager.GetFileDataStoreLocation(FileManager.SCRIPT_DEFINITION) + "\\"))
 						continue;
 
 					if (fDatastore.IsScript(fileInfo))

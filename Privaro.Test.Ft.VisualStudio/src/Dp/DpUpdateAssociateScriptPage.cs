@@ -299,7 +299,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 																// The dotted script name becomes a path, e.g.
 																// "a.b.Test" gives datastore\\a\\b\\Test plus the
 																// suffix from GetFileSuffix.
-																string scriptFullName = datastore + Path.DirectorySeparatorChar + scriptName + "." + FileManager.GetFileSuffix(13);
+																string scriptFullName = datastore + Path.DirectorySeparatorChar + scriptName + "." + FileManager.GetFileSuffix(FileManager.SCRIPT_SOURCE);
 																string currentName;
 																bool found = false;
 																Documents docs = dte.Documents;

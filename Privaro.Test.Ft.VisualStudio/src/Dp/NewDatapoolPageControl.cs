@@ -354,8 +354,8 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 				String fileSuffix = FileManager.GetFileSuffix(importFile);
 				// Case is ignored, so DATA.CSV is accepted.
 				if (String.Compare(fileSuffix,"csv",true)== 0
-					|| String.Compare(fileSuffix,FileManager.GetFileSuffix(21),true)== 0
-					|| String.Compare(fileSuffix,FileManager.GetFileSuffix(22),true) == 0)
+					|| String.Compare(fileSuffix,FileManager.GetFileSuffix(FileManager.SHARED_DATAPOOL),true)== 0
+					|| String.Compare(fileSuffix,FileManager.GetFileSuffix(FileManager.PRIVATE_DATAPOOL),true) == 0)
 				{
 					//do nothing otherwise
 				}

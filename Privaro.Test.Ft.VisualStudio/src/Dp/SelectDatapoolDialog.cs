@@ -59,7 +59,7 @@ namespace Privaro.Test.Ft.VisualStudio.Dp
 		{
 			foreach (FileInfo file in folder.GetFiles())
 			{
-				if (String.Compare(FileManager.GetFileSuffix(file.FullName), FileManager.GetFileSuffix(21), true) == 0)
+				if (String.Compare(FileManager.GetFileSuffix(file.FullName), FileManager.GetFileSuffix(FileManager.SHARED_DATAPOOL), true) == 0)
 				{
 					ListViewItem item = new ListViewItem(file.FullName.Substring(datastore.Length + 1).Replace('/', '\\'));
 					item.Selected = item.Text.Equals(currentDatapool);

@@ -110,7 +110,7 @@ namespace Privaro.Test.Ft.VisualStudio.Map
 						srcCMScript.CheckoutIfNecessary("",true,false);
 					}
 					// The file passed on is the data store relative name of the script's definition.
-					file = FileManager.GetDataStoreRelativeName(testName,3);
+					file = FileManager.GetDataStoreRelativeName(testName,FileManager.SCRIPT_DEFINITION);
 				}
 				else
 				{

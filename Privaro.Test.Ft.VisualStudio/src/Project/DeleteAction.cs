@@ -26,8 +26,8 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 		const int TYPE_TEXTFILE = 3;
 		const int TYPE_PROJECT = 4;
 		const int TYPE_FOLDER = 5;
-		const int FILE_TYPE_MAP = 4;
-		const int FILE_TYPE_DATAPOOL = 21;
+		const int FILE_TYPE_MAP = FileManager.SHARED_MAP;
+		const int FILE_TYPE_DATAPOOL = FileManager.SHARED_DATAPOOL;
 
 		string m_sPath;
 		int    m_nType;

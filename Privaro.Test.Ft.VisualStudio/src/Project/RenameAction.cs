@@ -25,8 +25,8 @@ namespace Privaro.Test.Ft.VisualStudio.Project
 		const int TYPE_SCRIPT = 1;
 		const int TYPE_FILE_OR_FOLDER = 3;
 		const int TYPE_PROJECT = 4;
-		const int FILE_TYPE_MAP = 4;
-		const int FILE_TYPE_DATAPOOL = 21;
+		const int FILE_TYPE_MAP = FileManager.SHARED_MAP;
+		const int FILE_TYPE_DATAPOOL = FileManager.SHARED_DATAPOOL;
 
 		string oldFilePath;
 		string newFilePath;

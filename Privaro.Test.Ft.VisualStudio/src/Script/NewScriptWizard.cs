@@ -166,7 +166,7 @@ namespace Privaro.Test.Ft.VisualStudio.Script
                 // the open-map step below is skipped.
                 int fileType = FileManager.GetFileType(FileManager.GetFileSuffix(map));
 
-                if (fileType == 4)
+                if (fileType == FileManager.SHARED_MAP)
                 {
                     if (map != null && !map.Equals(""))
                     {
